@@ -1,0 +1,109 @@
+using UnityEngine;
+
+public class DownloadController : DownloadBase
+{
+	private enum State
+	{
+		Construct,
+		Download,
+		Error,
+		Finish
+	}
+
+	public GameObject downloadView;
+
+	private StateMachine<State> stateMachine = new StateMachine<State>();
+
+	private bool isDownloadError;
+
+	private bool isFinished;
+
+	public int frameRate = 60;
+
+	private void Awake()
+	{
+		stateMachine.Add(State.Construct, ConstructEnter);
+		stateMachine.Add(State.Download, null, DownloadUpdate);
+		stateMachine.Add(State.Error, ErrorEnter, ErrorUpdate);
+		stateMachine.Add(State.Finish, FinishEnter);
+		stateMachine.SetState(State.Construct);
+	}
+
+	private void Update()
+	{
+		stateMachine.Update();
+	}
+
+	private void ConstructEnter()
+	{
+		MakeLoader();
+		stateMachine.SetState(State.Download);
+	}
+
+	private void DownloadUpdate()
+	{
+		// Strictly greater, so with the limit at 10 the eleventh failure triggers the error state.
+		if (Loader.errorCount > downloadErrorLimit)
+		{
+			stateMachine.SetState(State.Error);
+			return;
+		}
+		bool flag = false;
+		Loader[] array = loaders;
+		foreach (Loader loader in array)
+		{
+			flag |= loader.Execution();
+		}
+		if (!flag)
+		{
+			stateMachine.SetState(State.Finish);
+		}
+	}
+
+	private void ErrorEnter()
+	{
+		// Clear also resets errorCount, so the dialog below receives 0.
+		Loader.Clear();
+		isDownloadError = true;
+		GameObject gameObject = DialogController.Open(downloadView, "Download/DownloadError");
+		GameObject gameObject2 = gameObject.transform.FindChild(DialogBase.childName).gameObject;
+		DownloadError component = gameObject2.GetComponent<DownloadError>();
+		component.errorCount = Loader.errorCount;
+
+		gameObject.transform.ChangeLayersRecursively("NGUIPanel");
+	}
+
+	private void ErrorUpdate()
+	{
+		// Nothing in this class sets the flag back to false.
+		if (!isDownloadError)
+		{
+			stateMachine.SetState(State.Download);
+		}
+	}
+
+	private void FinishEnter()
+	{
+		Loader.Clear();
+		// The records are saved only after every worker is idle, so an interrupted session saves
+		// nothing.
+		GamePlayerPrefs.SaveDict(GamePlayerPrefs.AssetBundleDownloadType1, dictDownloaded);
+		GamePlayerPrefs.SaveDict(GamePlayerPrefs.AssetBundleDownloadTypeAudio, dictDownloadedAudio);
+		CleanUp();
+		isFinished = true;
+		base.enabled = false;
+	}
+
+	public bool IsFinishedDownload()
+	{
+		return isFinished;
+	}
+
+	public float Progress()
+	{
+		// Counts dequeued items, so in-flight downloads already count as done; divides by zero
+		// when nothing was queued.
+		int value = totalDwnloadCount - Loader.Count();
+		return (float)value / (float)totalDwnloadCount;
+	}
+}

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Same flow as the medal multi-draw, but paid with gold coins through the coin request and coin
+/// error codes.
+/// </summary>
+public class GachaConfirmManyPremium : GachaConfirmManyNormal
+{
+    public GachaConfirmManyPremium() {}
+
+    override protected int playerAmount() {
+        return GameData.userData.GetInt(Api.Key.CoinSum);
+    }
+
+    override protected void SetL10nText() {
+        // Uses the LabelPGacha node, so the premium prefab must provide it in place of LabelGacha.
+        UILabel LabelGacha = transform.FindChild("BG/LabelPGacha").GetComponent<UILabel>();
+        UILabel ViewNeedAmountBGLabel = transform.FindChild("BG/ViewNeedAmountBG").GetComponent<UILabel>();
+        UILabel LabelMedal = transform.FindChild("BG/Label").GetComponent<UILabel>();
+        UILabel ViewAmountBGAmount = transform.FindChild("BG/ViewAmountBG/Amount").GetComponent<UILabel>();
+
+        LabelGacha.text = L10n.Format("{0}を回しますか？", this.gachaMaster.GetGachaName());
+        ViewNeedAmountBGLabel.text = L10n.Format("[ffd605]{0}[-] かい きんのたま [ffd605]{1}[-] こ", this.gachaNum, this.gachaMaster.price * this.gachaNum);
+        LabelMedal.text = L10n.Get("きんのたま所持数");
+        ViewAmountBGAmount.text = this.playerAmount().ToString();
+    }
+
+    protected override RequestController GetRequestController() {
+     
+        Dictionary<string, string> setDict
+            = new Dictionary<string, string>()
+        {
+            {"num", this.gachaNum.ToString()},
+        };
+
+        return RequestController.Create(Api.RequestApi.GachaCoin, setDict);
+               
+    }
+
+    /// <summary>
+    /// Only the coin failure codes are handled here; medal codes fall through to false.
+    /// </summary>
+    protected override bool ApiErrorDialog(Api.FailedCode failedCode) {
+        switch (failedCode) {
+            case Api.FailedCode.GachaCoinMinus:
+                DialogController.Open(ApiParentGameObject(), "Gold/GoldShortage", false);
+                return true;
+
+            case Api.FailedCode.GachaCoinComplete:
+                GachaCompleteDialog(ApiParentGameObject());
+                return true;
+
+            default:
+                return false;
+        }
+    }
+
+}

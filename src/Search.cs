@@ -1,0 +1,15 @@
+using UnityEngine;
+using DefineNGUIDepth;
+
+/// <summary>
+/// Has empty Start and Update; no behaviour is defined here.
+/// </summary>
+public class Search : MonoBehaviour {
+  // Use this for initialization
+  void Start () {
+  }
+	
+  // Update is called once per frame
+  void Update () {
+  }      
+}

@@ -1,0 +1,365 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Awards distance points and fires power-ups from distance thresholds and jump counters.
+/// </summary>
+public class SkillController
+{
+	public enum EffectType
+	{
+		None,
+		Rocket,
+		Magnet,
+		Ladder,
+		Barrier,
+		Giant,
+		Shadow
+	}
+
+	public enum SweetsKind
+	{
+		Confetties = 1,
+		Candys,
+		Cookies,
+		Donuts,
+		Cakes,
+		Chocobi,
+		CottonCandy,
+		Macaron,
+		Curry
+	}
+
+	private RunSceneController scene;
+
+	private PlayerController playerController;
+
+	private Dictionary<int, Pair<int, int>> addDistanceDic;
+
+	public int distanceRocketMeter;
+
+	public int distanceMagnetMeter;
+
+	public int distanceLadderMeter;
+
+	public int distanceGiganticMeter;
+
+	public int distanceRocketCount;
+
+	public int distanceMagnetCount;
+
+	public int distanceLadderCount;
+
+	public int distanceGiganticCount;
+
+	public int doubleJumpCount_Rocket;
+
+	public int doubleJumpCount_Magnet;
+
+	public int doubleJumpCount_Ladder;
+
+	public int doubleJumpCount_Barrier;
+
+	public int doubleJumpCount_Giant;
+
+	public int tripleJumpCount_Rocket;
+
+	public int tripleJumpCount_Magnet;
+
+	public int tripleJumpCount_Ladder;
+
+	public int tripleJumpCount_Barrier;
+
+	public int tripleJumpCount_Giant;
+
+	public SkillController()
+	{
+		scene = RefCache.Get<RunSceneController>("RunSceneController");
+		playerController = RefCache.Get<PlayerController>("PlayerController");
+		addDistanceDic = new Dictionary<int, Pair<int, int>>();
+	}
+
+	/// <summary>
+	/// A later call for the same meter replaces its point value and the count of awards already
+	/// given.
+	/// </summary>
+	public void SetAddDistanceDic(int meter, int point, int count = 0)
+	{
+		addDistanceDic[meter] = Util.MakePair(point, count);
+	}
+
+	/// <summary>
+	/// Distance is measured from the mileage at death, not from the start. Each entry pays once per
+	/// whole multiple of its meter, and a big jump in one frame pays every step it skipped. For
+	/// example, key 100 with count 2 at 350m pays 1 x point.
+	/// </summary>
+	public void AddScoreDistance()
+	{
+		float num = scene.mileage - playerController.GetDeadMileage();
+		Dictionary<int, int> dictionary = new Dictionary<int, int>();
+		foreach (KeyValuePair<int, Pair<int, int>> item in addDistanceDic)
+		{
+			int key = item.Key;
+			int first = item.Value.first;
+			int second = item.Value.second;
+			if (first > 0)
+			{
+				int num2 = Mathf.FloorToInt(num / (float)key);
+				if (num2 > second)
+				{
+					scene.AddScore((long)(first * (num2 - second)), $"Distance{key}m");
+					dictionary[key] = num2;
+				}
+			}
+		}
+		// Updates are gathered first and written afterward because a dictionary cannot be changed
+		// while it is being enumerated.
+		foreach (KeyValuePair<int, int> item2 in dictionary)
+		{
+			Pair<int, int> value = addDistanceDic[item2.Key];
+			value.second = item2.Value;
+			addDistanceDic[item2.Key] = value;
+		}
+	}
+
+	/// <summary>
+	/// Each power-up fires once per new multiple of its meter interval. An interval of 0 or less
+	/// turns it off. If several multiples are crossed at once, it fires only one time.
+	/// </summary>
+	public void CountUpDistanceSkill()
+	{
+		float num = scene.mileage - playerController.GetDeadMileage();
+		if (distanceRocketMeter > 0)
+		{
+			int num2 = Mathf.FloorToInt(num / (float)distanceRocketMeter);
+			if (num2 > distanceRocketCount)
+			{
+				StartRocket();
+				distanceRocketCount = num2;
+			}
+		}
+		if (distanceMagnetMeter > 0)
+		{
+			int num3 = Mathf.FloorToInt(num / (float)distanceMagnetMeter);
+			if (num3 > distanceMagnetCount)
+			{
+				StartMagnet();
+				distanceMagnetCount = num3;
+			}
+		}
+		if (distanceLadderMeter > 0)
+		{
+			int num4 = Mathf.FloorToInt(num / (float)distanceLadderMeter);
+			if (num4 > distanceLadderCount)
+			{
+				StartLadder();
+				distanceLadderCount = num4;
+			}
+		}
+		if (distanceGiganticMeter <= 0)
+		{
+			return;
+		}
+		int num5 = Mathf.FloorToInt(num / (float)distanceGiganticMeter);
+		if (num5 > distanceGiganticCount)
+		{
+			StartGiant();
+			distanceGiganticCount = num5;
+		}
+	}
+
+	/// <summary>
+	/// Counters pause while dash is active, and each also pauses while its own mode runs. Reaching
+	/// the smallest configured threshold resets the counter and fires the power-up.
+	/// </summary>
+	public void CountUpDoubleJumpSkill()
+	{
+		if (!playerController.isDashMode)
+		{
+			doubleJumpCount_Rocket++;
+			if (!playerController.isMagnetMode)
+			{
+				doubleJumpCount_Magnet++;
+			}
+			if (!playerController.isLadderMode)
+			{
+				doubleJumpCount_Ladder++;
+			}
+			if (!playerController.isBarrierMode)
+			{
+				doubleJumpCount_Barrier++;
+			}
+			if (!playerController.isGiganticMode)
+			{
+				doubleJumpCount_Giant++;
+			}
+		}
+		if (EffectUtil.IsEnable(EffectBase.Type.DoubleJump_Rocket))
+		{
+			int num = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Rocket));
+			if (doubleJumpCount_Rocket >= num)
+			{
+				doubleJumpCount_Rocket = 0;
+				StartRocket();
+			}
+		}
+		if (EffectUtil.IsEnable(EffectBase.Type.DoubleJump_Magnet))
+		{
+			int num2 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Magnet));
+			if (doubleJumpCount_Magnet >= num2)
+			{
+				doubleJumpCount_Magnet = 0;
+				StartMagnet();
+			}
+		}
+		if (EffectUtil.IsEnable(EffectBase.Type.DoubleJump_Ladder))
+		{
+			int num3 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Ladder));
+			if (doubleJumpCount_Ladder >= num3)
+			{
+				doubleJumpCount_Ladder = 0;
+				StartLadder();
+			}
+		}
+		if (EffectUtil.IsEnable(EffectBase.Type.DoubleJump_Barrier))
+		{
+			int num4 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Barrier));
+			if (doubleJumpCount_Barrier >= num4)
+			{
+				doubleJumpCount_Barrier = 0;
+				StartBarrier();
+			}
+		}
+		if (EffectUtil.IsEnable(EffectBase.Type.DoubleJump_Giant))
+		{
+			int num5 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Giant));
+			if (doubleJumpCount_Giant >= num5)
+			{
+				doubleJumpCount_Giant = 0;
+				StartGiant();
+			}
+		}
+	}
+
+	public void CountUpTripleJumpSkill()
+	{
+		if (!playerController.isDashMode)
+		{
+			tripleJumpCount_Rocket++;
+			if (!playerController.isMagnetMode)
+			{
+				tripleJumpCount_Magnet++;
+			}
+			if (!playerController.isLadderMode)
+			{
+				tripleJumpCount_Ladder++;
+			}
+			if (!playerController.isBarrierMode)
+			{
+				tripleJumpCount_Barrier++;
+			}
+			if (!playerController.isGiganticMode)
+			{
+				tripleJumpCount_Giant++;
+			}
+		}
+		if (EffectUtil.IsEnable(EffectBase.Type.TripleJump_Rocket))
+		{
+			int num = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Rocket));
+			if (tripleJumpCount_Rocket >= num)
+			{
+				tripleJumpCount_Rocket = 0;
+				StartRocket();
+			}
+		}
+		if (EffectUtil.IsEnable(EffectBase.Type.TripleJump_Magnet))
+		{
+			int num2 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Magnet));
+			if (tripleJumpCount_Magnet >= num2)
+			{
+				tripleJumpCount_Magnet = 0;
+				StartMagnet();
+			}
+		}
+		if (EffectUtil.IsEnable(EffectBase.Type.TripleJump_Ladder))
+		{
+			int num3 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Ladder));
+			if (tripleJumpCount_Ladder >= num3)
+			{
+				tripleJumpCount_Ladder = 0;
+				StartLadder();
+			}
+		}
+		if (EffectUtil.IsEnable(EffectBase.Type.TripleJump_Barrier))
+		{
+			int num4 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Barrier));
+			if (tripleJumpCount_Barrier >= num4)
+			{
+				tripleJumpCount_Barrier = 0;
+				StartBarrier();
+			}
+		}
+		if (EffectUtil.IsEnable(EffectBase.Type.TripleJump_Giant))
+		{
+			int num5 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Giant));
+			if (tripleJumpCount_Giant >= num5)
+			{
+				tripleJumpCount_Giant = 0;
+				StartGiant();
+			}
+		}
+	}
+
+	private void StartRocket()
+	{
+		if (!playerController.isLastSpurtMode)
+		{
+			AudioUtil.PlaySingleVoice("say_rocket");
+		}
+		// A boosted first-rocket rate lengthens only the first dash, then resets to 1 so later
+		// rockets use the normal duration.
+		if (playerController.firstRocketTimeRate > 1f)
+		{
+			playerController.StartDashMode(RunParameter.instance.dashDuration * playerController.firstRocketTimeRate);
+			if (EffectUtil.IsEnableAdultSkill(EffectBase.Type.FirstDashUp))
+			{
+				playerController.AdultFirstRocketTimeRateOff();
+			}
+			playerController.firstRocketTimeRate = 1f;
+		}
+		else
+		{
+			playerController.StartDashMode(RunParameter.instance.dashDuration);
+		}
+		scene.CountUpObject("ItemDash");
+	}
+
+	private void StartMagnet()
+	{
+		AudioUtil.PlaySingleVoice("say_magnet");
+		playerController.StartMagnetMode(RunParameter.instance.magnetDuration);
+		scene.CountUpObject("ItemMagnet");
+	}
+
+	private void StartLadder()
+	{
+		// The voice and the ladder start share the same 0.5 second delay so they stay in sync.
+		float num = 0.5f;
+		AudioUtil.PlayDelayedVoice("say_ladder", num);
+		playerController.StartLadderMode(RunParameter.instance.ladderDuration, num);
+		scene.CountUpObject("ItemLadder");
+	}
+
+	private void StartBarrier()
+	{
+		AudioUtil.PlaySingleVoice("say_barrier");
+		playerController.StartBarrierMode(1);
+	}
+
+	private void StartGiant()
+	{
+		AudioUtil.PlaySingleVoice("say_big");
+		playerController.StartGiganticMode(RunParameter.instance.giantDuration);
+		scene.CountUpObject("ItemGiant");
+	}
+}
