@@ -1,5 +1,4 @@
 using UnityEngine;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// Shows the ladder while any player is in ladder mode and hides it when nobody is. The ladder

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// When the local player enters, a guide is shown guidePositionX ahead of the camera for appearTime

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// Launches a player with springForce on contact. Players whose springTrigger is already set are

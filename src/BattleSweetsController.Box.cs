@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// Flies in a straight line from its spawn point to spawn + goalPosition, turning three full spins

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// In sweets mode, this spawns count + 1 pooled sweets spread over duration seconds. Each one

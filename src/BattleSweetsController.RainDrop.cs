@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// Runs in three phases. From 0 to 1 s it rises to start + turning with three spins. From 1 to 1.5

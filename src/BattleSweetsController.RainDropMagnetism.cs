@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// Once activeMagnetic is set, the object eases from startPosition to the player with InQuad over

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// A fixed sweet that each player slot can collect once. Collecting it hides only the renderer, and

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Api;
+using static Api;
 
 /// <summary>
 /// Shop dialog showing paid and free coin balances from the locally stored user data.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TorneRa;
 
 /// <summary>
 /// Coin-bonus campaign state; a null response means no campaign and resets every field.

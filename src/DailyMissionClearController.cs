@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PandoraSDK;
 using UnityEngine;
 /// <summary>
 /// Results screen for a cleared daily mission. It reads the mission and the record from RefCache.

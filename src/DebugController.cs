@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Api;
+using static Api;
 using UnityEngine;
 
 /// <summary>

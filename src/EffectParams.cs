@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MasterData;
+using static MasterData;
 
 /// <summary>
 /// Built from a nested record whose "cosplay" list is required, while "supporter", "adult" and

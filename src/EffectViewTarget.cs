@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MasterData;
+using static MasterData;
 
 public class EffectViewTarget : RecordBase<EffectViewTarget> {
     public int effect_id { get; private set; }

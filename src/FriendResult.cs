@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Api;
+using static Api;
 
 /// <summary>
 /// Result dialog after applying for or accepting a friendship; shows the outcome and the current

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MasterData;
+using static MasterData;
 
 /// <summary>
 /// One personal achievement tier of an event, reached at thresholdPoint.

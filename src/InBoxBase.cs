@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Api;
+using static Api;
 
 public class InBoxBase : DialogBase {
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UniLinq;
-using Api;
+using static Api;
 
 public class InBoxPresent : InBoxBase
 {

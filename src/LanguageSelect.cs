@@ -1,5 +1,5 @@
 using UnityEngine;
-using Api;
+using static Api;
 
 /// <summary>
 /// Language picker shown under PanelMain; adds the atlas settings component before the base wires

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Api;
+using static Api;
 
 /// <summary>
 /// Wires the English and Spanish buttons; subclasses decide where the confirmation dialog opens.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Api;
+using static Api;
 
 public class LanguageSelectConfirm : LanguageSelectConfirmBase
 {

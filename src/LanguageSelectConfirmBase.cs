@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using TorneRa;
 
 /// <summary>
 /// Shared confirmation dialog: shows the chosen language's images and text and blocks closing once

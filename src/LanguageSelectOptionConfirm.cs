@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Api;
+using static Api;
 
 /// <summary>
 /// Options-menu confirmation: saves the language and reloads Title without fetching a dictionary.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 
 /// <summary>
 /// Shown after a successful purchase; the caller runs Display once the server totals have been

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 
 /// <summary>
 /// Medal shortage prompt. Either answer restores the scroll view and arrows on the grandparent of

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GoogleMobileAds.Api;
-using Facebook.MiniJSON;
 
 public class MenuController : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DefineNGUIDepth;
 
 /// <summary>
 /// Opens the rename dialog from the rename button on the player's own panel.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Api;
+using static Api;
 
 /// <summary>
 /// Confirmation dialog for a costume transformation paid in gold balls or bags; Draw must run

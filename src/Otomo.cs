@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Api;
+using static Api;
 
 /// <summary>
 /// Companion list dialog. Input is ignored until isRefresh is set, which happens only after

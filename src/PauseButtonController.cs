@@ -1,6 +1,4 @@
 using UnityEngine;
-using MiniJSON;
-using Extensions;
 
 /// <summary>
 /// ポーズ及び再開ボタン

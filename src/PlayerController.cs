@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Ferromagnetism;
+using static Ferromagnetism;
 
 public class PlayerController : MonoBehaviourExtends
 {

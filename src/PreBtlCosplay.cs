@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 
 public class PreBtlCosplay : Cosplay {
 	private PreBattleSceneController sceneController;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Cyan;
 
 /// <summary>
 /// Lists nearby hosts reported for group play, animates while searching or connecting, and gives up

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DefineNGUIDepth;
 
 /// <summary>
 /// Has empty Start and Update; no behaviour is defined here.

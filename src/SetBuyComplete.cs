@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cyan;
 
 /// <summary>
 /// Result dialog shown after a starter set purchase, showing the set name and the new gold ball

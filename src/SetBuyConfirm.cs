@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Cyan;
 
 /// <summary>
 /// Confirms a starter set purchase with gold balls, sends the purchase, applies the result to user

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cyan;
 using System.Collections;
 using System.Collections.Generic;
 

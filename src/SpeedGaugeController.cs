@@ -1,5 +1,4 @@
 using UnityEngine;
-using Jigbox.AssetBundleHelper;
 
 /// <summary>
 /// スピードゲージ管理コンポーネント

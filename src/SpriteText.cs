@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using Debug = DebugEx;
 
 /// <summary>
 /// Draws a string as one child SpriteRenderer per character, placing glyphs left to right by their

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ScorePointRanking;
 
 /// <summary>
 /// Shows a supporter's score rate above that supporter, holds it for waitDulation, then fades it

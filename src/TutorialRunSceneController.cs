@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Api;
+using static Api;
 
 
 /////////////////
