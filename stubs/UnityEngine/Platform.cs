@@ -1,0 +1,163 @@
+// Stands in for the Unity engine: Debug, Application, PlayerPrefs, Input, Screen, SystemInfo and the device helpers.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace UnityEngine
+{
+	public enum LogType { Error, Assert, Warning, Log, Exception }
+
+	public static class Debug
+	{
+		/// <summary>False, as in a release build, unless the host starts a debug build.</summary>
+		public static bool isDebugBuild { get; set; }
+		public static void Log(object message) { Write(LogType.Log, "", message); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+		public static void LogWarning(object message) { Write(LogType.Warning, "[warning] ", message); }
+		public static void LogWarning(object message, Object context) { LogWarning(message); }
+		public static void LogError(object message) { Write(LogType.Error, "[error] ", message); }
+		public static void LogError(object message, Object context) { LogError(message); }
+		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+		public static void LogException(Exception exception) { Write(LogType.Exception, "[exception] ", exception); }
+		public static void LogException(Exception exception, Object context) { LogException(exception); }
+		public static void Break() { }
+		public static void DrawLine(Vector3 start, Vector3 end) { }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0, bool depthTest = true) { }
+		public static void DrawRay(Vector3 start, Vector3 dir) { }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0, bool depthTest = true) { }
+		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
+
+		static void Write(LogType type, string prefix, object message)
+		{
+			string text = message == null ? "Null" : message.ToString();
+			Console.WriteLine(prefix + text);
+			Application.Report(text, type == LogType.Exception ? ((Exception)message).StackTrace ?? "" : "", type);
+		}
+	}
+
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum SystemLanguage { Japanese = 22, English = 10, Spanish = 34, Chinese = 6, Korean = 23, French = 14, German = 15, Unknown = 42 }
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+		public static event LogCallback logMessageReceived;
+		internal static void Report(string text, string stack, LogType type) { LogCallback cb = logMessageReceived; if (cb != null) cb(text, stack, type); }
+
+		static string dataPath, cachePath;
+		/// <summary>A real folder; the host may set it (default: a folder under the system temp folder).</summary>
+		public static string persistentDataPath
+		{
+			get { if (dataPath == null) dataPath = Path.Combine(Path.GetTempPath(), "unity-standin", "persistent"); Directory.CreateDirectory(dataPath); return dataPath; }
+			set { dataPath = value; PlayerPrefs.store = null; }
+		}
+		public static string temporaryCachePath
+		{
+			get { if (cachePath == null) cachePath = Path.Combine(Path.GetTempPath(), "unity-standin", "cache"); Directory.CreateDirectory(cachePath); return cachePath; }
+			set { cachePath = value; }
+		}
+		public static string streamingAssetsPath { get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StreamingAssets"); } }
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool isPlaying { get { return true; } }
+		public static bool isEditor { get { return false; } }
+		public static bool isMobilePlatform { get { return true; } }
+		public static bool runInBackground { get; set; }
+		public static string version { get; set; } = "1.0";
+		public static string loadedLevelName { get { return EngineHost.SceneName; } }
+		public static void Quit() { EngineHost.QuitRequested = true; }
+		public static void OpenURL(string url) { Console.WriteLine("[url] " + url); }
+	}
+
+	/// <summary>Kept in a JSON file under Application.persistentDataPath.</summary>
+	public static class PlayerPrefs
+	{
+		class Store { public Dictionary<string, int> i = new Dictionary<string, int>(); public Dictionary<string, float> f = new Dictionary<string, float>(); public Dictionary<string, string> s = new Dictionary<string, string>(); }
+		internal static object store;
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+		static Store S
+		{
+			get
+			{
+				if (store == null) store = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(FilePath)) : new Store();
+				return (Store)store;
+			}
+		}
+		public static void SetInt(string key, int value) { DeleteKey(key); S.i[key] = value; Save(); }
+		public static void SetFloat(string key, float value) { DeleteKey(key); S.f[key] = value; Save(); }
+		public static void SetString(string key, string value) { DeleteKey(key); S.s[key] = value; Save(); }
+		public static int GetInt(string key, int defaultValue = 0) { int v; return S.i.TryGetValue(key, out v) ? v : defaultValue; }
+		public static float GetFloat(string key, float defaultValue = 0) { float v; return S.f.TryGetValue(key, out v) ? v : defaultValue; }
+		public static string GetString(string key, string defaultValue = "") { string v; return S.s.TryGetValue(key, out v) ? v : defaultValue; }
+		public static bool HasKey(string key) { return S.i.ContainsKey(key) || S.f.ContainsKey(key) || S.s.ContainsKey(key); }
+		public static void DeleteKey(string key) { S.i.Remove(key); S.f.Remove(key); S.s.Remove(key); }
+		public static void DeleteAll() { store = new Store(); Save(); }
+		public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(S)); }
+	}
+
+	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public struct Touch
+	{
+		public int fingerId;
+		public Vector2 position, deltaPosition;
+		public TouchPhase phase;
+		public int tapCount;
+	}
+
+	/// <summary>No touches; the host holds keys down for a frame through EngineHost.PressKey.</summary>
+	public static class Input
+	{
+		public static int touchCount { get { return 0; } }
+		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		public static Touch[] touches { get { return new Touch[0]; } }
+		public static bool GetKeyDown(KeyCode key) { return EngineHost.keysDown.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return EngineHost.keysDown.Contains(key); }
+		public static bool GetKey(KeyCode key) { return EngineHost.keysDown.Contains(key); }
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool multiTouchEnabled { get; set; }
+	}
+
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public static class Screen
+	{
+		public static int width { get; set; } = 1280;
+		public static int height { get; set; } = 720;
+		public static float dpi { get { return 320; } }
+		public static bool autorotateToPortrait { get; set; }
+		public static bool autorotateToPortraitUpsideDown { get; set; }
+		public static bool autorotateToLandscapeLeft { get; set; }
+		public static bool autorotateToLandscapeRight { get; set; }
+		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+		public static int sleepTimeout { get; set; }
+	}
+	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+	public static class SystemInfo
+	{
+		public static int processorCount { get { return Environment.ProcessorCount; } }
+		public static string deviceModel { get { return "Headless"; } }
+		public static string operatingSystem { get { return "Android OS (headless stand-in)"; } }
+		public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
+		public static int systemMemorySize { get { return 2048; } }
+	}
+
+	public static class QualitySettings { public static int vSyncCount { get; set; } }
+
+	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+	public static class Handheld
+	{
+		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
+		public static void StartActivityIndicator() { }
+		public static void StopActivityIndicator() { }
+		public static void Vibrate() { }
+	}
+}
