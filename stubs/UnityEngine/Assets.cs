@@ -87,7 +87,9 @@ namespace UnityEngine
 		public T[] LoadAssetWithSubAssets<T>(string name) where T : Object { return new T[] { LoadAsset<T>(name) }; }
 		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest { asset = LoadAsset<T>(name) }; }
 		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest { asset = LoadAsset(name, type) }; }
-		public string[] GetAllAssetNames() { return new string[0]; }
+		// A blank bundle names one asset: itself.
+		public string[] GetAllAssetNames() { return string.IsNullOrEmpty(name) ? new string[0] : new[] { name.ToLowerInvariant() }; }
+		public Object mainAsset { get { return LoadAsset(name, typeof(GameObject)); } }
 		public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
 	}
 	public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
