@@ -385,6 +385,19 @@ public class SkillList : DialogBase
 	}
 
 	/// <summary>
+	/// スキル詳細を開く. 閉じるとRefreshで一覧を描き直す.
+	/// </summary>
+	void Show(AdultEffect adultEffect)
+	{
+		SkillDetail skillDetail = DialogController.Open(gameObject, "Yell/SkillDetail", false).transform.FindChild(DialogBase.childName).GetComponent<SkillDetail>();
+		skillDetail.adultEffect = adultEffect;
+		skillDetail.userAdultEffect = GameData.userData.GetList(Api.Key.AdultCharacter).Find(d => ObjectExtensions.ToInt(d["adult_id"]) == adultEffect.adult_id && ObjectExtensions.ToInt(d["item_id"]) == adultEffect.item_id);
+		skillDetail.onClickSetEquip = SetEquip;
+		skillDetail.onClickRefresh = Refresh;
+		skillDetail.Draw();
+	}
+
+	/// <summary>
 	/// 更新.
 	/// </summary>
 	public void Refresh()

@@ -1,0 +1,120 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Detail dialog for one costume: its tile, its effect tabs and, for an owned costume opened from a
+/// list, buttons that equip it or make it the transform costume. A reward preview shows no level and
+/// no buttons. The caller sets clickCloseCosplayDetail and then calls SetCosplayID.
+/// </summary>
+public class CosplayDetail : DialogBase
+{
+	public ClickCloseCosplayDetail clickCloseCosplayDetail = null;
+
+	private int cosplayId;
+
+	protected override void Awake()
+	{
+		// 閉じるボタン
+		GameObject buttonClose = transform.FindChild("BG/ButtonClose").gameObject;
+		UIEventListener.Get(buttonClose).onClick = Close;
+	}
+
+	public override void Close(GameObject go)
+	{
+		AudioUtil.RandomPlaySingleVoice(AudioUtil.Words.Close);
+		CloseDetail(go);
+	}
+
+	/// <summary>
+	/// Closes without the close voice, so the costume change voice is not cut off.
+	/// </summary>
+	private void CloseDetail(GameObject go)
+	{
+		// 呼び出し元の表示を戻す
+		if (clickCloseCosplayDetail != null)
+		{
+			clickCloseCosplayDetail();
+		}
+		base.Close(go);
+	}
+
+	/// <summary>
+	/// isReward is true when the costume is shown as a reward rather than picked from the player's
+	/// list; the level is then hidden and nothing can be equipped.
+	/// </summary>
+	public void SetCosplayID(int cosplayId__, CosplayBoxEffect.Tab tab, bool isReward)
+	{
+		cosplayId = cosplayId__;
+		CosplayBase cosplayBase = (CosplayBase)GameData.masterData.GetList("cosplay_base").Find(d => StringExtensions.ToInt(d["card_id"]) == cosplayId);
+
+		// コスプレ
+		CosplayBox cosplayBox = transform.FindChild("BG/CosplayBox").GetComponent<CosplayBox>();
+		cosplayBox.SetCosplayBase(cosplayBase);
+		cosplayBox.Draw(true, isReward);
+		transform.FindChild("BG/Text").GetComponent<UILabel>().text = cosplayBase.text;
+
+		// 効果 (注意書きのダイアログはこのダイアログに重ねる)
+		CosplayBoxEffect cosplayBoxEffect = transform.FindChild("BG/CosplayBoxEffect").GetComponent<CosplayBoxEffect>();
+		cosplayBoxEffect.parentObj = gameObject;
+		cosplayBoxEffect.SetCosplayBase(cosplayBase);
+		cosplayBoxEffect.Draw(tab, true);
+
+		// 持っていないコスプレ、ごほうびのコスプレは装備できない
+		if (isReward || GameData.userData.GetListValue(Api.Key.Card, "id", cosplayId.ToString()) == null)
+		{
+			return;
+		}
+		GameObject buttonSet = transform.FindChild("BG/ButtonSet").gameObject;
+		UIEventListener.Get(buttonSet).onClick = OnClickSet;
+		buttonSet.SetActive(true);
+
+		// へんしんコスプレはひとりでランの画面で、へんしんが使えるときだけ
+		if (tab == CosplayBoxEffect.Tab.Alone && GameData.userData.isMutate())
+		{
+			GameObject buttonMutate = transform.FindChild("BG/ButtonMutate").gameObject;
+			UIEventListener.Get(buttonMutate).onClick = OnClickMutate;
+			buttonMutate.SetActive(true);
+		}
+	}
+
+	/// <summary>
+	/// Equips this costume. When it is the transform costume, the card equipped until now takes that
+	/// place, so one card never fills both.
+	/// </summary>
+	public void OnClickSet(GameObject go)
+	{
+		List<Dictionary<string, object>> cards = GameData.userData.GetList(Api.Key.Card);
+		Dictionary<string, object> card = cards.Find(d => d["id"].ToInt() == cosplayId);
+		Dictionary<string, object> oldCard = cards.Find(d => d["id"].ToInt() == GameData.userData.GetInt(Api.Key.EquipCardID));
+		if (cosplayId == GameData.userData.GetInt(Api.Key.MutateCardID) && oldCard != null)
+		{
+			GameData.userData.Set(Api.Key.MutateCardID, oldCard["id"]);
+			GameData.userData.Set(Api.Key.MutateCardLevel, oldCard["lv"]);
+		}
+		GameData.userData.Set(Api.Key.EquipCardID, card["id"]);
+		GameData.userData.Set(Api.Key.EquipCardLevel, card["lv"]);
+
+		AudioUtil.RandomPlayVoice(AudioUtil.Words.CosplayChange);
+		CloseDetail(go);
+	}
+
+	/// <summary>
+	/// Makes this costume the transform costume; the equipped one swaps places as in OnClickSet.
+	/// </summary>
+	public void OnClickMutate(GameObject go)
+	{
+		List<Dictionary<string, object>> cards = GameData.userData.GetList(Api.Key.Card);
+		Dictionary<string, object> card = cards.Find(d => d["id"].ToInt() == cosplayId);
+		Dictionary<string, object> oldCard = cards.Find(d => d["id"].ToInt() == GameData.userData.GetInt(Api.Key.MutateCardID));
+		if (cosplayId == GameData.userData.GetInt(Api.Key.EquipCardID) && oldCard != null)
+		{
+			GameData.userData.Set(Api.Key.EquipCardID, oldCard["id"]);
+			GameData.userData.Set(Api.Key.EquipCardLevel, oldCard["lv"]);
+		}
+		GameData.userData.Set(Api.Key.MutateCardID, card["id"]);
+		GameData.userData.Set(Api.Key.MutateCardLevel, card["lv"]);
+
+		AudioUtil.RandomPlayVoice(AudioUtil.Words.CosplayChange);
+		CloseDetail(go);
+	}
+}
