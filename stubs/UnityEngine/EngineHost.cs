@@ -24,7 +24,7 @@ namespace UnityEngine
 		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		internal static string pendingScene;
 		static bool endOfFrame;
-		static int fillDepth;
+		static readonly List<Component> filling = new List<Component>();
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 		/// <summary>Holds a key down for the next frame (KeyCode.Escape is the back button).</summary>
@@ -186,10 +186,10 @@ namespace UnityEngine
 		}
 
 		// A component added to a blank object gets its unassigned serialized fields filled with blank content.
+		// A field whose type is already being filled up the chain gets that component, so that cycles end.
 		internal static void Fill(Component c)
 		{
-			if (fillDepth >= 3) return;
-			fillDepth++;
+			filling.Add(c);
 			try
 			{
 				for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
@@ -200,7 +200,7 @@ namespace UnityEngine
 						if (v != null) f.SetValue(c, v);
 					}
 			}
-			finally { fillDepth--; }
+			finally { filling.Remove(c); }
 		}
 		internal static bool Serialized(FieldInfo f)
 		{
@@ -213,7 +213,11 @@ namespace UnityEngine
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
 			if (type.IsAbstract || type.IsInterface) return null;
 			if (type == typeof(GameObject)) return (parent.Child(name) ?? parent.BlankChild(name)).go;
-			if (typeof(Component).IsAssignableFrom(type)) return (parent.Child(name) ?? parent.BlankChild(name)).go.GetComponent(type);
+			if (typeof(Component).IsAssignableFrom(type))
+			{
+				Component up = filling.Find(type.IsInstanceOfType);
+				return up != null || filling.Count > 3 ? up : (parent.Child(name) ?? parent.BlankChild(name)).go.GetComponent(type);
+			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
 			if (typeof(Object).IsAssignableFrom(type)) { Object o = (Object)Activator.CreateInstance(type, true); o.name = name; return o; }
 			return null;
@@ -331,7 +335,13 @@ namespace UnityEngine
 			bool more;
 			try { more = routine.MoveNext(); }
 			catch (Exception e) { Debug.LogException(e); more = false; }
-			if (!more || done) { done = true; EngineHost.coroutines.Remove(this); return; }
+			if (!more || done)
+			{
+				done = true; EngineHost.coroutines.Remove(this);
+				// A coroutine waiting on this one goes on in the same frame.
+				foreach (Coroutine c in EngineHost.coroutines.ToArray()) if (c.wait == this && !c.done) c.Step();
+				return;
+			}
 			wait = routine.Current;
 			if (wait is WaitForSeconds) until = Time.time + ((WaitForSeconds)wait).seconds;
 			else if (wait is IEnumerator) wait = EngineHost.StartCoroutine(owner, (IEnumerator)wait, null);
