@@ -21,14 +21,14 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+		internal static HashSet<KeyCode> keysPressed = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		internal static string pendingScene;
 		static bool endOfFrame;
 		static readonly List<Component> filling = new List<Component>();
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		/// <summary>Holds a key down for the next frame (KeyCode.Escape is the back button).</summary>
-		public static void PressKey(KeyCode key) { keysDown.Add(key); }
+		/// <summary>A key goes down in the next frame and up in the one after (KeyCode.Escape is the back button).</summary>
+		public static void PressKey(KeyCode key) { keysPressed.Add(key); }
 
 		/// <summary>Loads a scene now (before the first frame).</summary>
 		public static void LoadScene(string name) { pendingScene = name; DoSceneLoad(); }
@@ -39,6 +39,7 @@ namespace UnityEngine
 		{
 			WWW.WaitAll();
 			Time.Advance();
+			keysUp = keysDown; keysDown = keysPressed; keysPressed = new HashSet<KeyCode>();
 			float fixedStep = Time.fixedDeltaTime;
 			while (Time.fixedTime + fixedStep <= Time.time) { Time.fixedTime += fixedStep; Each(b => b.started, "FixedUpdate"); }
 			Each(b => !b.started, "Start", b => b.started = true);
@@ -49,7 +50,6 @@ namespace UnityEngine
 			foreach (var d in destroyQueue.ToArray())
 				if (d.Value <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Key); }
 			if (pendingScene != null) DoSceneLoad();
-			keysDown.Clear();
 		}
 
 		static void Each(Predicate<MonoBehaviour> which, string message, Action<MonoBehaviour> before = null)

@@ -110,14 +110,14 @@ namespace UnityEngine
 		public int tapCount;
 	}
 
-	/// <summary>No touches; the host holds keys down for a frame through EngineHost.PressKey.</summary>
+	/// <summary>No touches; the host presses keys through EngineHost.PressKey.</summary>
 	public static class Input
 	{
 		public static int touchCount { get { return 0; } }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static bool GetKeyDown(KeyCode key) { return EngineHost.keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return EngineHost.keysDown.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return EngineHost.keysUp.Contains(key); }
 		public static bool GetKey(KeyCode key) { return EngineHost.keysDown.Contains(key); }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 		public static bool GetMouseButtonDown(int button) { return false; }
