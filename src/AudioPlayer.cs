@@ -313,7 +313,7 @@ public class AudioPlayer
 
             var versionData = new AssetBundleVersion(bundleName, version, checksum);
             Util.AssetBundleLoadAsync(
-                  assetBundleVersion: versionData
+                  abv:                versionData
                 , succeed:            OnSucceed
                 , failed:             OnFailed
             );
@@ -468,7 +468,7 @@ public class AudioPlayer
 
         var versionData = new AssetBundleVersion(path, version, checkSum);
         Util.AssetBundleLoadAsync(
-              assetBundleVersion: versionData
+              abv: versionData
             , succeed: (AssetBundle bundle, bool fromCache) => 
                       { 
 				         audioCache[sheetName][audioName] = bundle.GetMainAsset<AudioClip>(); 
@@ -851,7 +851,7 @@ public class AudioPlayer
         CancelPreLoad();
         CoroutineProxy.ExecutionBeyondScene(
               coroutine: PreLoadCoroutine( preloadList )
-            , tag: PreloadCoroutineTag
+            , id: PreloadCoroutineTag
         );
 	}
 

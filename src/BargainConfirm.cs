@@ -73,7 +73,7 @@ public class BargainConfirm
         List<Dictionary<string,string>> bargainPointList = GameData.masterData.GetList ("bargain_point");
         // Reads the premium row of the bargain point table to show how many points one premium
         // draw gives.
-        BargainPoint bargainPoint = (BargainPoint)bargainPointList.Find(d => Int32.Parse(d["type"].ToString()) == (int)BargainPointType.PREMIUM);
+        BargainPoint bargainPoint = (BargainPoint)bargainPointList.Find(d => Int32.Parse(d["type"].ToString()) == (int)BargainPoint.PointType.GachaPremium);
         // The shortfall is price minus current points; for example a 100pt price with 30pt held
         // shows 70.
         string3.text = L10n.Format("あと {0}pt 足りないよ！", gachaPoint - userPoint);

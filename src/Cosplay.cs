@@ -230,10 +230,10 @@ public class Cosplay : DialogBase
     private void SetSortButtonRare(Dictionary<int, int> cosplayCnt)
     {
         sortRareList = new Dictionary<int, GameObject>();
-        sortRareList[(int)CosplayBase.Rarelity.N]   = transform.FindChild("BG/Sort/SortRareN").gameObject;
-        sortRareList[(int)CosplayBase.Rarelity.R]   = transform.FindChild("BG/Sort/SortRareR").gameObject;
-        sortRareList[(int)CosplayBase.Rarelity.SR]  = transform.FindChild("BG/Sort/SortRareSR").gameObject;
-        sortRareList[(int)CosplayBase.Rarelity.SSR] = transform.FindChild("BG/Sort/SortRareSSR").gameObject;
+        sortRareList[(int)CosplayBase.Rare.N]   = transform.FindChild("BG/Sort/SortRareN").gameObject;
+        sortRareList[(int)CosplayBase.Rare.R]   = transform.FindChild("BG/Sort/SortRareR").gameObject;
+        sortRareList[(int)CosplayBase.Rare.SR]  = transform.FindChild("BG/Sort/SortRareSR").gameObject;
+        sortRareList[(int)CosplayBase.Rare.SSR] = transform.FindChild("BG/Sort/SortRareSSR").gameObject;
         sortRareList[sortIndexRecommend]            = transform.FindChild("BG/Sort/SortRecommend").gameObject;
         foreach (KeyValuePair<int, int> cnt in cosplayCnt)
         {
@@ -267,10 +267,10 @@ public class Cosplay : DialogBase
                 rare.Value.SetActive(false);
             }
         }
-        UIEventListener.Get(sortRareList[(int)CosplayBase.Rarelity.N]).onClick   = OnClickSortRare1;
-        UIEventListener.Get(sortRareList[(int)CosplayBase.Rarelity.R]).onClick   = OnClickSortRare2;
-        UIEventListener.Get(sortRareList[(int)CosplayBase.Rarelity.SR]).onClick  = OnClickSortRare3;
-        UIEventListener.Get(sortRareList[(int)CosplayBase.Rarelity.SSR]).onClick = OnClickSortRare4;
+        UIEventListener.Get(sortRareList[(int)CosplayBase.Rare.N]).onClick   = OnClickSortRare1;
+        UIEventListener.Get(sortRareList[(int)CosplayBase.Rare.R]).onClick   = OnClickSortRare2;
+        UIEventListener.Get(sortRareList[(int)CosplayBase.Rare.SR]).onClick  = OnClickSortRare3;
+        UIEventListener.Get(sortRareList[(int)CosplayBase.Rare.SSR]).onClick = OnClickSortRare4;
         UIEventListener.Get(sortRareList[sortIndexRecommend]).onClick            = OnClickSortRecommend;
     }
     private void SetSortButtonSkill()
@@ -297,13 +297,13 @@ public class Cosplay : DialogBase
         uiSpriteArrowLeft.alpha = 0f;
         uiSpriteArrowRight.alpha = 0f;
 
-        dictGrid[(int)CosplayBase.Rarelity.N] = transform.FindChild("BG/ScrollView/GridN").gameObject;
-        dictGrid[(int)CosplayBase.Rarelity.R] = transform.FindChild("BG/ScrollView/GridR").gameObject;
-        dictGrid[(int)CosplayBase.Rarelity.SR] = transform.FindChild("BG/ScrollView/GridSR").gameObject;
-        dictGrid[(int)CosplayBase.Rarelity.SSR] = transform.FindChild("BG/ScrollView/GridSSR").gameObject;
+        dictGrid[(int)CosplayBase.Rare.N] = transform.FindChild("BG/ScrollView/GridN").gameObject;
+        dictGrid[(int)CosplayBase.Rare.R] = transform.FindChild("BG/ScrollView/GridR").gameObject;
+        dictGrid[(int)CosplayBase.Rare.SR] = transform.FindChild("BG/ScrollView/GridSR").gameObject;
+        dictGrid[(int)CosplayBase.Rare.SSR] = transform.FindChild("BG/ScrollView/GridSSR").gameObject;
         // The Special grid is registered so SortRare can target it, even though no Special tab
         // button is set up in SetSortButtonRare.
-        dictGrid[(int)CosplayBase.Rarelity.Special] = transform.FindChild("BG/ScrollView/GridSP").gameObject;
+        dictGrid[(int)CosplayBase.Rare.SP] = transform.FindChild("BG/ScrollView/GridSP").gameObject;
         dictGrid[sortIndexRecommend] = transform.FindChild("BG/ScrollView/GridRecommend").gameObject;
 
         SetSortSkillLabel();
@@ -521,23 +521,23 @@ public class Cosplay : DialogBase
     }
     public void OnClickSortRare1(GameObject go)
     {
-        SortRare((int)CosplayBase.Rarelity.N);
+        SortRare((int)CosplayBase.Rare.N);
     }
     public void OnClickSortRare2(GameObject go)
     {
-        SortRare((int)CosplayBase.Rarelity.R);
+        SortRare((int)CosplayBase.Rare.R);
     }
     public void OnClickSortRare3(GameObject go)
     {
-        SortRare((int)CosplayBase.Rarelity.SR);
+        SortRare((int)CosplayBase.Rare.SR);
     }
     public void OnClickSortRare4(GameObject go)
     {
-        SortRare((int)CosplayBase.Rarelity.SSR);
+        SortRare((int)CosplayBase.Rare.SSR);
     }
     public void OnClickSortRare9(GameObject go)
     {
-        SortRare((int)CosplayBase.Rarelity.Special);
+        SortRare((int)CosplayBase.Rare.SP);
     }
     public void OnClickSortRecommend(GameObject go)
     {
@@ -554,19 +554,19 @@ public class Cosplay : DialogBase
         // The recommend tab has no case here and plays no voice.
         switch (rare)
         {
-            case (int)CosplayBase.Rarelity.Special:
+            case (int)CosplayBase.Rare.SP:
                 AudioUtil.PlaySingleVoice(AudioUtil.Words.Special);
                 break;
-            case (int)CosplayBase.Rarelity.SSR:
+            case (int)CosplayBase.Rare.SSR:
                 AudioUtil.PlaySingleVoice(AudioUtil.Words.SSRare);
                 break;
-            case (int)CosplayBase.Rarelity.SR:
+            case (int)CosplayBase.Rare.SR:
                 AudioUtil.PlaySingleVoice(AudioUtil.Words.SRare);
                 break;
-            case (int)CosplayBase.Rarelity.R:
+            case (int)CosplayBase.Rare.R:
                 AudioUtil.PlaySingleVoice(AudioUtil.Words.Rare);
                 break;
-            case (int)CosplayBase.Rarelity.N:
+            case (int)CosplayBase.Rare.N:
                 AudioUtil.PlaySingleVoice(AudioUtil.Words.Normal);
                 break;
         }

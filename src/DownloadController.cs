@@ -70,7 +70,7 @@ public class DownloadController : DownloadBase
 		DownloadError component = gameObject2.GetComponent<DownloadError>();
 		component.errorCount = Loader.errorCount;
 
-		gameObject.transform.ChangeLayersRecursively("NGUIPanel");
+		Util.ChangeLayersRecursively(gameObject.transform, "NGUIPanel");
 	}
 
 	private void ErrorUpdate()

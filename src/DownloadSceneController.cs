@@ -47,7 +47,7 @@ public class DownloadSceneController : DownloadBase
 			GameObject gameObject2 = gameObject.transform.FindChild(DialogBase.childName).gameObject;
 			DownloadError component = gameObject2.GetComponent<DownloadError>();
 			component.errorCount = errorCount;
-			gameObject.transform.ChangeLayersRecursively("NGUIPanel");
+			Util.ChangeLayersRecursively(gameObject.transform, "NGUIPanel");
 			return;
 		}
 		bool flag = false;

@@ -56,7 +56,7 @@ public class GachaConfirmManyNormal : GachaConfirmManyBase
     protected GameObject GachaCompleteDialog(GameObject parent) {
 
         GameObject dialogObject = DialogController.Open(parent, "Common", false);
-        DialogBase dialogScript = dialogObject.transform.FindChild(DialogBase.childName).GetComponent<DialogCommon>();
+        DialogCommon dialogScript = dialogObject.transform.FindChild(DialogBase.childName).GetComponent<DialogCommon>();
         dialogScript.Display(L10n.Get("レベルアップできるコスプレがないよ\n\n新しいコスプレが追加されるまで\n待ってね"));
 
         return dialogObject;

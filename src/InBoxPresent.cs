@@ -146,7 +146,7 @@ public class InBoxPresent : InBoxBase
 			if(targetData.item_id>300000){
 				//プレゼントのデータから対象ID取得
 				List<Dictionary<string, System.Object>> list = GameData.userData.GetList( Key.AdultCharacter );
-				int adultId = ItemType.convertItemIdFromKind (targetData.item_id, (int)ItemMenuManager.ItemType.AdultCharacter);
+				int adultId = ItemType.convertItemIdFromKind (targetData.item_id, (int)ItemType.Kind.Adult);
 				int adultSubId = ItemType.convertAdultSubIdFromItemId (targetData.item_id);
 
 				// The local entry is matched on both adult_id and item_id, the same pair used as

@@ -19,7 +19,7 @@ public class InfoMutate : DialogBase
 		// Spanish gets its own image; every other language uses the English one.
 		int lang = int.Parse(GamePlayerPrefs.Get(GamePlayerPrefs.Language));
 		string path;
-		if (lang == (int)L10n.LanguageEnum.Spanish) {
+		if (lang == (int)LanguageSelectBase.Lang.Es) {
 			path = "Sprites/Info/transmodeEs";
 		} else {
 			path = "Sprites/Info/transmodeEn";

@@ -152,7 +152,7 @@ public class MenuController : MonoBehaviour
 
         partsUserStatusTop = panelMain.transform.FindChild("PanelTop").GetComponent<PartsUserStatusTop>();
         partsUserStatusTop.parentObj = panelMain;
-        partsUserStatusTop.isModalOpen = ClickButton;
+        partsUserStatusTop.isModalOpen = () => ClickButton();
 
         listUserItem = GameData.userData.GetList(Api.Key.Item);
 
@@ -455,7 +455,7 @@ public class MenuController : MonoBehaviour
                 uiSpriteFeed = uiGridMenu.transform.FindChild("Button2/Button2EventMission/Feed").GetComponent<UISprite>();
                 uiLabelFeedCount = uiSpriteFeed.transform.FindChild("Label").GetComponent<UILabel>();
                 break;
-            case MissionController.MissionKind.Normal:
+            case MissionController.MissionKind.Weekly:
             default:
                 objMissionEvent.SetActive(false);
                 objMissionNormal.SetActive(true);

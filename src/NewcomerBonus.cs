@@ -119,7 +119,7 @@ public class NewcomerBonus : DialogBase
                     rewardView.SetLoginRewardNum(cosplayNumLabel);
                 }
 			}
-            else if (kind == (int)ItemType.Kind.AdultEffect)
+            else if (kind == (int)ItemType.Kind.Adult)
 			{
 				AdultEffect adultEffect = rewardView.GetMasterAdultEffect();
 				

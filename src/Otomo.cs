@@ -713,7 +713,7 @@ public class Otomo : DialogBase
 			}
 			
 			//フィルター操作
-			if(sortIsHas && !GameData.userData.charaList.Contains(supporterBase.id))
+			if(sortIsHas && !GameData.userData.charaList.Contains(supporterBase.character_id))
 			{
 				continue;
 			}
@@ -767,7 +767,7 @@ public class Otomo : DialogBase
 			SupporterStatus supporterStatus			= instance.GetComponent<SupporterStatus>();
 
 			supporterStatus.supporterBase	= supporterBase;
-			supporterStatus.Draw(false, this, CheckSupporterReleaseCondition(supporterBase), GameData.userData.charaList.Contains(supporterBase.id));
+			supporterStatus.Draw(false, this, CheckSupporterReleaseCondition(supporterBase), GameData.userData.charaList.Contains(supporterBase.character_id));
 
 				// Yields once per card to spread instantiation over frames. While this runs,
 				// isRefresh stays false and the input handlers return early.

@@ -1896,34 +1896,34 @@ public class PlayerController : MonoBehaviourExtends
             RunSetting.Enemy.DogSoldier 
         };
         
-        sweetEffectType[EffectBase.Type.SweetsMagnet_Donuts] = new List<SweetsType>(){ 
+        sweetEffectType[EffectBase.Type.Donuts_Magnet] = new List<SweetsType>(){ 
             SweetsType.Donuts 
         };
-        sweetEffectType[EffectBase.Type.SweetsMagnet_Cakes] = new List<SweetsType>(){ 
+        sweetEffectType[EffectBase.Type.Cakes_Magnet] = new List<SweetsType>(){ 
             SweetsType.Cakes 
         };
-        sweetEffectType[EffectBase.Type.SweetsMagnet_Chocobi] = new List<SweetsType>(){ 
+        sweetEffectType[EffectBase.Type.Chocobi_Magnet] = new List<SweetsType>(){ 
             SweetsType.Chocobi 
         };
-        sweetEffectType[EffectBase.Type.SweetsMagnet_Cookies] = new List<SweetsType>(){ 
+        sweetEffectType[EffectBase.Type.Cookies_Magnet] = new List<SweetsType>(){ 
             SweetsType.Cookies 
         };
-        sweetEffectType[EffectBase.Type.SweetsMagnet_Confetties] = new List<SweetsType>(){ 
+        sweetEffectType[EffectBase.Type.Confetties_Magnet] = new List<SweetsType>(){ 
             SweetsType.Confetties 
         };
-        sweetEffectType[EffectBase.Type.SweetsMagnet_Candys] = new List<SweetsType>(){ 
+        sweetEffectType[EffectBase.Type.Candys_Magnet] = new List<SweetsType>(){ 
             SweetsType.Candys 
         };
-        sweetEffectType[EffectBase.Type.SweetsMagnet_CottonCandy] = new List<SweetsType>(){ 
+        sweetEffectType[EffectBase.Type.CottonCandy_Magnet] = new List<SweetsType>(){ 
             SweetsType.CottonCandy 
         };
-        sweetEffectType[EffectBase.Type.SweetsMagnet_Macaron] = new List<SweetsType>(){ 
+        sweetEffectType[EffectBase.Type.Macaron_Magnet] = new List<SweetsType>(){ 
             SweetsType.Macaron 
         };
-        sweetEffectType[EffectBase.Type.SweetsMagnet_Curry] = new List<SweetsType>(){ 
+        sweetEffectType[EffectBase.Type.Curry_Magnet] = new List<SweetsType>(){ 
             SweetsType.Curry 
         };
-        sweetEffectType[EffectBase.Type.SweetsMagnet_Medal] = new List<SweetsType>(){ 
+        sweetEffectType[EffectBase.Type.Medal_Magnet] = new List<SweetsType>(){ 
             SweetsType.Medal 
         };
         

@@ -224,7 +224,7 @@ public class ResultController : MonoBehaviour
 	{
 		// Leaves early when isBonus with None is false; the labels are filled only in the other
 		// case.
-		if (!GameData.weekdayBonus.isBonus ((int)WeekdayBonus.BonusType.None)) {
+		if (!GameData.weekdayBonus.isBonus ((int)WeekdayBonus.BonusIdType.None)) {
 			return;
 		}
 

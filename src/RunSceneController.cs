@@ -547,7 +547,7 @@ public class RunSceneController : MonoBehaviour
 				RefCache.Set("RunVideoAds.adsAvailableResult", adsAvailableResult);
 			}
 
-			if (selectVideoAds != VideoAdsManager.AdType.Off)
+			if (selectVideoAds != VideoAdsManager.AdType.None)
 			{
 				RunDialogController.Enqueue("RunDialog/VideoAds");
 				RefCache.Set("RunVideoAds.SelectVideoAds", (int)selectVideoAds);
@@ -568,7 +568,7 @@ public class RunSceneController : MonoBehaviour
 		{
 			EventCount ufoCount = RefCache.Get<UFOEvent>("UFOEvent").count;
 			// Counts are read for levels 1 to 4; index 0 is not sent.
-			var form = new Dictionary<string, string> {
+			var ufoForm = new Dictionary<string, string> {
 				{"run_lv1", ufoCount.normalCounts[1].ToString()},
 				{"run_lv2", ufoCount.normalCounts[2].ToString()},
 				{"run_lv3", ufoCount.normalCounts[3].ToString()},
@@ -578,7 +578,7 @@ public class RunSceneController : MonoBehaviour
 				{"mutate_lv3", ufoCount.mutateCounts[3].ToString()},
 				{"mutate_lv4", ufoCount.mutateCounts[4].ToString()},
 			};
-			StartCoroutine(RegistGalaxyScore(form));
+			StartCoroutine(RegistGalaxyScore(ufoForm));
 		}
 		else
 		{

@@ -100,8 +100,8 @@ public class SkillController
 		foreach (KeyValuePair<int, Pair<int, int>> item in addDistanceDic)
 		{
 			int key = item.Key;
-			int first = item.Value.first;
-			int second = item.Value.second;
+			int first = item.Value.a;
+			int second = item.Value.b;
 			if (first > 0)
 			{
 				int num2 = Mathf.FloorToInt(num / (float)key);
@@ -117,7 +117,7 @@ public class SkillController
 		foreach (KeyValuePair<int, int> item2 in dictionary)
 		{
 			Pair<int, int> value = addDistanceDic[item2.Key];
-			value.second = item2.Value;
+			value.b = item2.Value;
 			addDistanceDic[item2.Key] = value;
 		}
 	}

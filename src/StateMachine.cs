@@ -43,9 +43,10 @@ public class StateMachine<Type>
 
 	public Type nowKey { get; private set; }
 
-	public void Add(Type key, Action enter, Action update, Action exit)
+	public StateMachine<Type> Add(Type key, Action enter = null, Action update = null, Action exit = null)
 	{
 		stateTable[key] = new State(enter, update, exit);
+		return this;
 	}
 
 	/// <summary>

@@ -9,6 +9,7 @@ public class WeekdayBonus: RecordBase<WeekdayBonus>
 {
 	public enum BonusIdType 
 	{	
+		None = 0, // ボーナスなし
 		Exp = 1, // 経験値
 		Medal = 2, // メダル
 	};
