@@ -174,8 +174,8 @@ public class Config
 					{ "FixedHeight", "640"},
 				}},
 				{ "AES", new Dictionary<string, string> {
-					{ "Iv", "YOUR_AES_IV"},
-					{ "Key", "YOUR_AES_KEY"},
+					{ "Iv", "UbwdomKBOXk5kTgVehPErdGdBtpwyili"},
+					{ "Key", "M2GnZ9H67L4TqRrtYMqT2Bs9Kf8Jc4Ip"},
 				}},
 				{ "FilePath", new Dictionary<string, string> {
 					{ "Persistent", Application.persistentDataPath},
@@ -280,8 +280,8 @@ public class Config
 						{ "FixedHeight", "640"},
 					}},
 				{ "AES", new Dictionary<string, string> {
-						{ "Iv", "YOUR_AES_IV"},
-						{ "Key", "YOUR_AES_KEY"},
+						{ "Iv", "UbwdomKBOXk5kTgVehPErdGdBtpwyili"},
+						{ "Key", "M2GnZ9H67L4TqRrtYMqT2Bs9Kf8Jc4Ip"},
 					}},
 				{ "FilePath", new Dictionary<string, string> {
 						{ "Persistent", Application.persistentDataPath},
@@ -429,8 +429,8 @@ public class Config
 						{ "FixedHeight", "640"},
 					}},
 				{ "AES", new Dictionary<string, string> {
-						{ "Iv", "YOUR_AES_IV"},
-						{ "Key", "YOUR_AES_KEY"},
+						{ "Iv", "UbwdomKBOXk5kTgVehPErdGdBtpwyili"},
+						{ "Key", "M2GnZ9H67L4TqRrtYMqT2Bs9Kf8Jc4Ip"},
 					}},
 				{ "FilePath", new Dictionary<string, string> {
 						{ "Persistent", Application.persistentDataPath},

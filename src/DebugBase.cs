@@ -85,7 +85,7 @@ public class DebugBase : DialogBase
             yield break;
         }
         this.isExec = true;
-        Api.RequestController req = Api.RequestController.Create(Api.RequestApi.DebugUpdate, dataObject ); 
+        RequestController req = RequestController.Create(Api.RequestApi.DebugUpdate, dataObject ); 
         req.errorDialogParent = base.gameObject;
         // The request does not open the error dialog itself; it is opened below, and only on
         // failure.

@@ -103,7 +103,7 @@ public class FriendStatus : MonoBehaviour {
 		// The API takes a list of user ids, here with a single entry.
 		List<System.Object> user_ids = new List<System.Object>() { friend.friend_user_id };
 		dataSet["user_ids"] = user_ids;
-		RequestController req = Api.RequestController.Create(Api.RequestApi.FriendUpdate, dataSet);
+		RequestController req = RequestController.Create(Api.RequestApi.FriendUpdate, dataSet);
 		req.errorDialogParent = gameObject;
 		yield return StartCoroutine(req.SendRequest());
 

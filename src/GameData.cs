@@ -215,6 +215,51 @@ public class GameData : MonoBehaviour
 	}
 
 	/// <summary>
+	/// ログイン処理
+	/// 未登録のプレイヤーはマスターデータと翻訳データを取得してからユーザ登録へ
+	/// </summary>
+	private IEnumerator Login ()
+	{
+		GameObject parentDialog = GameObject.Find("PanelMain");
+		loadingStatus.UpdateProgress(1);
+		if (GamePlayerPrefs.KeyExists (GamePlayerPrefs.RalbenorId)) {
+			ralbenorId = GamePlayerPrefs.Get (GamePlayerPrefs.RalbenorId);
+		}
+		var data = new Dictionary<string, string>();
+		data["player_id"] = GamePlayerPrefs.Get (GamePlayerPrefs.PlayerId);
+		data["check_auth_code"] = checkAuthCode;
+		data["ralbenor_id"] = ralbenorId;
+
+		loadingStatus.UpdateProgress(2);
+		RequestController req = RequestController.Create (Api.RequestApi.Login, data);
+		req.errorDialogParent = parentDialog;
+		req.openErrorDialogApi = false;
+		yield return StartCoroutine (req.SendRequest ());
+		bool isUnregistered = req.errorType == RequestError.Type.ApiFailed && req.apiFailedCode == Api.FailedCode.UndefinedUuId;
+		if (req.error && !isUnregistered) {
+			req.OpenErrorDailog();
+			yield break;
+		}
+		Dictionary<string, object> result = req.apiResult;
+
+		loadingStatus.UpdateProgress(3);
+		yield return StartCoroutine (UpdateMasterData ());
+		loadingStatus.UpdateProgress(4);
+		yield return StartCoroutine (RequestLanguage (parentDialog));
+		if (isUnregistered) {
+			SceneLoader.LoadLevel ("UserRegist");
+			yield break;
+		}
+
+		userData = new UserData (result);
+		appPlayerId = userData.GetInt (Api.Key.PlayerID);
+		acountData = new AcountData (userData.GetInt (Api.Key.UserID), appPlayerId);
+		GamePlayerPrefs.Save (GamePlayerPrefs.PlayerId, appPlayerId.ToString ());
+		loadingStatus.UpdateProgress(5);
+		StartCoroutine ("RemoveInvalidAssetBundles");
+	}
+
+	/// <summary>
 	/// 不要なAssetBundleの削除
 	/// </summary>
 	/// <returns></returns>

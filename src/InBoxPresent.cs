@@ -42,7 +42,7 @@ public class InBoxPresent : InBoxBase
 
 		//Present内部のcloneを削除
 		if (grid.transform.childCount > 0) {
-			Api.Util.UnloadUnusedAssets();
+			Util.UnloadUnusedAssets();
 
 		}
 		// Old rows are destroyed at the end of the frame, so the new rows are placed by explicit
