@@ -1,0 +1,95 @@
+// Stands in for the game's web API server: the state it keeps in memory (players, friendships)
+// and what it serves from its data file, plus the switches a test sets to get the error replies
+// the client handles (maintenance, version up, ban, a new day).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Conversion;
+
+namespace GameServer
+{
+	public class ServerState
+	{
+		// GameServer.json: master_version, master_data (table name -> records), new_player (the
+		// data a registered player starts with) and the served content (terms, tips, ng_words, ...)
+		public readonly Dictionary<string, object> Data;
+		public int MasterVersion;
+		public Dictionary<string, object> MasterData { get { return (Dictionary<string, object>)Data["master_data"]; } }
+
+		// Error replies come from here only: null / false / today by default.
+		public string Maintenance;          // a message: every request gets ServerMaintenacne
+		public string RequiredVersion;      // an app version older than this gets AppVersionUp
+		public DateTime Today = DateTime.UtcNow.Date;   // players who logged in before it get AppOverDate
+
+		public readonly List<Player> Players = new List<Player>();
+		// friendship rows, one per owner: id, owner_user_id, friend_user_id, status (1 send, 2 receive, 3 friend), send_open_at, created_at, updated_at
+		public readonly List<Dictionary<string, object>> Friendships = new List<Dictionary<string, object>>();
+		public int TipIndex;
+		int lastId;
+
+		public ServerState(string dataFile)
+		{
+			Data = (Dictionary<string, object>)Json.Decode(File.ReadAllText(dataFile));
+			MasterVersion = Convert.ToInt32(Data["master_version"]);
+		}
+
+		public Player PlayerByUuid(string uuid)
+		{
+			return Players.Find(p => p.Uuid == uuid);
+		}
+
+		public Player PlayerByUserId(int userId)
+		{
+			return Players.Find(p => p.UserId == userId);
+		}
+
+		// A new player from the new_player data, with full HP. The device's earlier player, if any, is left behind.
+		public Player Register(string uuid, string nickname)
+		{
+			var earlier = PlayerByUuid(uuid);
+			if (earlier != null) earlier.Uuid = null;
+			var player = new Player { Uuid = uuid, Data = (Dictionary<string, object>)Copy(Data["new_player"]) };
+			lastId++;
+			player.Data[Api.Key.UserID] = lastId;
+			player.Data[Api.Key.PlayerID] = 10000000 + lastId;
+			player.Data[Api.Key.Nickname] = nickname;
+			player.Data[Api.Key.HP] = MaxHp;
+			player.Data[Api.Key.LastHealTime] = Now;
+			Players.Add(player);
+			return player;
+		}
+
+		// first row of a one-row master table, as the client's MasterData.GetInt reads it
+		public int MasterInt(string table, string column)
+		{
+			var row = (Dictionary<string, object>)((List<object>)MasterData[table])[0];
+			return Convert.ToInt32(row[column]);
+		}
+
+		public int MaxHp { get { return MasterInt("hp_setting", "max_hp"); } }
+		public int HealSecond { get { return MasterInt("hp_setting", "heal_second"); } }
+
+		// unix time in seconds, as the client's Util.CurrentTime
+		public static int Now { get { return (int)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds; } }
+
+		// a deep copy of decoded JSON
+		public static object Copy(object value)
+		{
+			return Json.Decode(Json.Encode(value));
+		}
+	}
+
+	public class Player
+	{
+		public string Uuid;
+		// the player's data as the client's UserData holds it (Api.Key -> value): coins, medals, HP, items, costumes, supporters, scores, ...
+		public Dictionary<string, object> Data;
+		// present box records: id, item_id, item_num, mes
+		public readonly List<Dictionary<string, object>> Presents = new List<Dictionary<string, object>>();
+		public bool Banned;
+		public DateTime LoginDay;
+
+		public int UserId { get { return Convert.ToInt32(Data[Api.Key.UserID]); } }
+		public int Int(string key) { return Convert.ToInt32(Data[key]); }
+	}
+}
