@@ -12,15 +12,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; } = true;
-		public float progress { get { return isDone ? 1 : 0; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
-	}
-
-	public class TextAsset : Object
-	{
-		public string text { get; internal set; } = "";
-		public byte[] bytes { get { return Encoding.UTF8.GetBytes(text); } }
 	}
 
 	/// <summary>Absent content loads blank: a GameObject or component is a blank prefab, art is a blank placeholder;
@@ -52,11 +43,6 @@ namespace UnityEngine
 				so.name = name;
 				return so;
 			}
-			if (type == typeof(TextAsset))
-			{
-				string txt = Path.Combine(Root, path + ".txt");
-				return File.Exists(txt) ? new TextAsset { name = name, text = File.ReadAllText(txt) } : File.Exists(file) ? new TextAsset { name = name, text = File.ReadAllText(file) } : null;
-			}
 			Object art = (Object)Activator.CreateInstance(type, true);
 			art.name = name;
 			return art;
@@ -71,11 +57,7 @@ namespace UnityEngine
 	public class AssetBundle : Object
 	{
 		readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) }; }
-		public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? new AssetBundle { name = Path.GetFileNameWithoutExtension(path) } : null; }
-		public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle(); }
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return new AssetBundleCreateRequest { assetBundle = new AssetBundle() }; }
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(GameObject)); }
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path) { return new AssetBundleCreateRequest { assetBundle = File.Exists(path) ? new AssetBundle { name = Path.GetFileNameWithoutExtension(path) } : null }; }
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 		public Object LoadAsset(string name, Type type)
 		{
@@ -86,22 +68,18 @@ namespace UnityEngine
 		}
 		public T[] LoadAssetWithSubAssets<T>(string name) where T : Object { return new T[] { LoadAsset<T>(name) }; }
 		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest { asset = LoadAsset<T>(name) }; }
-		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest { asset = LoadAsset(name, type) }; }
 		// A blank bundle names one asset: itself.
 		public string[] GetAllAssetNames() { return string.IsNullOrEmpty(name) ? new string[0] : new[] { name.ToLowerInvariant() }; }
-		public Object mainAsset { get { return LoadAsset(name, typeof(GameObject)); } }
 		public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
 	}
 	public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
 	public class AssetBundleRequest : AsyncOperation
 	{
 		public Object asset { get; internal set; }
-		public Object[] allAssets { get { return new[] { asset }; } }
 	}
 	public static class Caching
 	{
 		public static bool CleanCache() { return true; }
-		public static bool ready { get { return true; } }
 	}
 
 	public sealed class WWWForm
@@ -113,7 +91,6 @@ namespace UnityEngine
 			if (body.Length > 0) body.Append('&');
 			body.Append(Uri.EscapeDataString(fieldName)).Append('=').Append(Uri.EscapeDataString(value ?? ""));
 		}
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 		public byte[] data { get { return Encoding.UTF8.GetBytes(body.ToString()); } }
 	}
 
@@ -128,10 +105,10 @@ namespace UnityEngine
 		byte[] result;
 		string err;
 		AssetBundle bundle;
+		readonly string url;
 
 		public WWW(string url) : this(url, (byte[])null, null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
@@ -183,39 +160,20 @@ namespace UnityEngine
 			foreach (WWW w in now) w.finished.WaitOne(70000);
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1 : 0; } }
 		public string error { get { return done ? err : null; } }
 		public byte[] bytes { get { return done ? result : new byte[0]; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(result) : ""; } }
-		public int bytesDownloaded { get { return bytes.Length; } }
-		public Dictionary<string, string> responseHeaders { get { return new Dictionary<string, string>(); } }
 		public AssetBundle assetBundle { get { if (bundle == null && done && err == null) bundle = new AssetBundle { name = Path.GetFileNameWithoutExtension(new Uri(url).AbsolutePath) }; return bundle; } }
-		public Texture2D texture { get { return new Texture2D(2, 2); } }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 		public void Dispose() { }
 	}
 }
 
 namespace UnityEngine.SceneManagement
 {
-	public struct Scene
-	{
-		public string name { get; internal set; }
-		public int buildIndex { get { return new List<string>(EngineHost.Scenes.Keys).IndexOf(name); } }
-		public bool isLoaded { get { return name == EngineHost.SceneName; } }
-	}
-	public enum LoadSceneMode { Single, Additive }
-
 	public static class SceneManager
 	{
 		/// <summary>At the end of the frame: the scene's objects go, the named scene's controller root comes.</summary>
 		public static void LoadScene(string sceneName) { EngineHost.pendingScene = sceneName; }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(sceneName); }
-		public static void LoadScene(int sceneBuildIndex) { LoadScene(new List<string>(EngineHost.Scenes.Keys)[sceneBuildIndex]); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) { LoadScene(sceneName); return new AsyncOperation(); }
-		public static Scene GetActiveScene() { return new Scene { name = EngineHost.SceneName }; }
 	}
 }

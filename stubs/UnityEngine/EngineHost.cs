@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public static class EngineHost
 	{
-		/// <summary>Scene name → the controller classes its blank root holds; the build index is the order of adding (Title first).</summary>
+		/// <summary>Scene name → its controller classes, each on a blank root named after the class; the build index is the order of adding (Title first).</summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
 		public static string SceneName { get; internal set; }
 		/// <summary>Set by Application.Quit.</summary>
@@ -72,10 +72,7 @@ namespace UnityEngine
 			Console.WriteLine("[scene] " + name);
 			Type[] controllers;
 			if (Scenes.TryGetValue(name, out controllers))
-			{
-				GameObject root = new GameObject(name, true, false);
-				foreach (Type c in controllers) root.AddComponent(c);
-			}
+				foreach (Type c in controllers) new GameObject(c.Name, true, false).AddComponent(c);
 			int level = new List<string>(Scenes.Keys).IndexOf(name);
 			foreach (MonoBehaviour b in behaviours.ToArray()) if (b.live) Call(b, "OnLevelWasLoaded", level);
 		}
@@ -301,7 +298,6 @@ namespace UnityEngine
 
 	public class YieldInstruction { }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -362,8 +358,6 @@ namespace UnityEngine
 		public static float fixedTime { get; internal set; }
 		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static int frameCount { get; private set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		internal static float levelLoadTime;
 
 		internal static void Advance()

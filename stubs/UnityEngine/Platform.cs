@@ -14,12 +14,10 @@ namespace UnityEngine
 		public static bool isDebugBuild { get; set; }
 		public static void Log(object message) { Write(LogType.Log, "", message); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Write(LogType.Warning, "[warning] ", message); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write(LogType.Error, "[error] ", message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, "[exception] ", exception); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
 		public static void Break() { }
@@ -27,7 +25,6 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0, bool depthTest = true) { }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0, bool depthTest = true) { }
-		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
 
 		static void Write(LogType type, string prefix, object message)
 		{
@@ -39,7 +36,6 @@ namespace UnityEngine
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 	public enum SystemLanguage { Japanese = 22, English = 10, Spanish = 34, Chinese = 6, Korean = 23, French = 14, German = 15, Unknown = 42 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
 	public static class Application
 	{
@@ -59,17 +55,10 @@ namespace UnityEngine
 			get { if (cachePath == null) cachePath = Path.Combine(Path.GetTempPath(), "unity-standin", "cache"); Directory.CreateDirectory(cachePath); return cachePath; }
 			set { cachePath = value; }
 		}
-		public static string streamingAssetsPath { get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "StreamingAssets"); } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static bool runInBackground { get; set; }
 		public static string version { get; set; } = "1.0";
-		public static string loadedLevelName { get { return EngineHost.SceneName; } }
 		public static void Quit() { EngineHost.QuitRequested = true; }
 		public static void OpenURL(string url) { Console.WriteLine("[url] " + url); }
 	}
@@ -96,7 +85,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue = "") { string v; return S.s.TryGetValue(key, out v) ? v : defaultValue; }
 		public static bool HasKey(string key) { return S.i.ContainsKey(key) || S.f.ContainsKey(key) || S.s.ContainsKey(key); }
 		public static void DeleteKey(string key) { S.i.Remove(key); S.f.Remove(key); S.s.Remove(key); }
-		public static void DeleteAll() { store = new Store(); Save(); }
 		public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(S)); }
 	}
 
@@ -104,10 +92,8 @@ namespace UnityEngine
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId;
-		public Vector2 position, deltaPosition;
+		public Vector2 position;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	/// <summary>No touches; the host presses keys through EngineHost.PressKey.</summary>
@@ -115,15 +101,9 @@ namespace UnityEngine
 	{
 		public static int touchCount { get { return 0; } }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-		public static Touch[] touches { get { return new Touch[0]; } }
 		public static bool GetKeyDown(KeyCode key) { return EngineHost.keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return EngineHost.keysUp.Contains(key); }
-		public static bool GetKey(KeyCode key) { return EngineHost.keysDown.Contains(key); }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool multiTouchEnabled { get; set; }
 	}
 
 	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
@@ -131,23 +111,18 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 1280;
 		public static int height { get; set; } = 720;
-		public static float dpi { get { return 320; } }
 		public static bool autorotateToPortrait { get; set; }
 		public static bool autorotateToPortraitUpsideDown { get; set; }
 		public static bool autorotateToLandscapeLeft { get; set; }
 		public static bool autorotateToLandscapeRight { get; set; }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static int sleepTimeout { get; set; }
 	}
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class SystemInfo
 	{
 		public static int processorCount { get { return Environment.ProcessorCount; } }
 		public static string deviceModel { get { return "Headless"; } }
 		public static string operatingSystem { get { return "Android OS (headless stand-in)"; } }
-		public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000000"; } }
-		public static int systemMemorySize { get { return 2048; } }
 	}
 
 	public static class QualitySettings { public static int vSyncCount { get; set; } }
@@ -158,6 +133,5 @@ namespace UnityEngine
 		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
 		public static void StartActivityIndicator() { }
 		public static void StopActivityIndicator() { }
-		public static void Vibrate() { }
 	}
 }
