@@ -31,7 +31,7 @@ public class UICamera : MonoBehaviour
 public class UIEventListener : MonoBehaviour
 {
 	public delegate void VoidDelegate(GameObject go);
-	public VoidDelegate onClick;
+	[System.NonSerialized] public VoidDelegate onClick;
 
 	void OnClick() { if (onClick != null) onClick(gameObject); }
 
@@ -53,7 +53,7 @@ public class UIEventTrigger : MonoBehaviour
 
 public class UIButtonColor : MonoBehaviour
 {
-	GameObject mTweenTarget;
+	GameObject mTweenTarget;	// not serialized: a blank button is not given a blank target child
 	/// <summary>The object whose sprite shows the state; the button's own object unless set.</summary>
 	public GameObject tweenTarget
 	{
@@ -71,7 +71,7 @@ public class UIButton : UIButtonColor
 {
 	public static UIButton current;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-	string mNormalSprite;
+	[SerializeField] string mNormalSprite;
 	public string hoverSprite, pressedSprite, disabledSprite;
 
 	/// <summary>The sprite shown while enabled; setting it shows it at once on an enabled button.</summary>
@@ -104,26 +104,28 @@ public class UIButton : UIButtonColor
 
 public class UIToggle : MonoBehaviour
 {
-	public bool value { get; set; }
+	[SerializeField] bool mValue;
+	public bool value { get { return mValue; } set { mValue = value; } }
 
 	void OnClick() { if (enabled) value = !value; }
 }
 
 public class UIInput : MonoBehaviour
 {
-	string mValue = "";
+	[SerializeField] string mValue = "";
 	public string value { get { return mValue; } set { mValue = value ?? ""; } }
 }
 
 public class UIPopupList : MonoBehaviour
 {
 	public List<string> items = new List<string>();
-	public string value { get; set; }
+	[SerializeField] string mValue;
+	public string value { get { return mValue; } set { mValue = value; } }
 }
 
 public class UIProgressBar : MonoBehaviour
 {
-	float mValue = 1f;
+	[SerializeField] float mValue = 1f;
 	public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
 }
 

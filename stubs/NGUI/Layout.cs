@@ -32,10 +32,11 @@ public class UIScrollView : MonoBehaviour
 {
 	public delegate void OnDragFinished();
 	/// <summary>Called when a drag ends; the Player has no drags.</summary>
-	public OnDragFinished onDragFinished;
+	[System.NonSerialized] public OnDragFinished onDragFinished;
 	Vector3 mMoved;
 
-	public UIPanel panel { get { return GetComponent<UIPanel>(); } }
+	/// <summary>NGUI requires a UIPanel beside a scroll view (RequireComponent).</summary>
+	public UIPanel panel { get { UIPanel p = GetComponent<UIPanel>(); return p != null ? p : gameObject.AddComponent<UIPanel>(); } }
 
 	/// <summary>The box around the active child widgets, in this object's space.</summary>
 	public Bounds bounds

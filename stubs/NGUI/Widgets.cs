@@ -27,15 +27,14 @@ public abstract class UIRect : MonoBehaviour
 
 public class UIWidget : UIRect
 {
-	Color mColor = Color.white;
+	[SerializeField] Color mColor = Color.white;
+	[SerializeField] int mDepth, mWidth = 100, mHeight = 100;
 	public Color color { get { return mColor; } set { mColor = value; } }
 	public override float alpha { get { return mColor.a; } set { mColor.a = value; } }
-	public int depth { get; set; }
-	public int width { get; set; }
-	public int height { get; set; }
+	public int depth { get { return mDepth; } set { mDepth = value; } }
+	public int width { get { return mWidth; } set { mWidth = value; } }
+	public int height { get { return mHeight; } set { mHeight = value; } }
 	public bool autoResizeBoxCollider;
-
-	public UIWidget() { width = 100; height = 100; }
 
 	public void SetDimensions(int w, int h)
 	{
@@ -55,7 +54,7 @@ public class UIWidget : UIRect
 public class UILabel : UIWidget
 {
 	static readonly Regex markup = new Regex(@"\[(-|[0-9a-fA-F]{6}([0-9a-fA-F]{2})?|/?[bisuc]|/?su[bp]|/?url[^\]]*)\]");
-	string mText = "";
+	[SerializeField] string mText = "";
 	public string text { get { return mText; } set { mText = value ?? ""; } }
 	public int fontSize = 16;
 	public NGUIText.Alignment alignment = NGUIText.Alignment.Automatic;
@@ -80,7 +79,7 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
-	UIAtlas mAtlas;
+	UIAtlas mAtlas;	// not serialized: a blank sprite is not given a blank atlas child
 	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
 	public string spriteName;
 
@@ -93,12 +92,14 @@ public class UISprite : UIWidget
 
 public class UI2DSprite : UIWidget
 {
-	public Sprite sprite2D { get; set; }
+	[SerializeField] Sprite mSprite;
+	public Sprite sprite2D { get { return mSprite; } set { mSprite = value; } }
 }
 
 public class UITexture : UIWidget
 {
-	public Texture mainTexture { get; set; }
+	[SerializeField] Texture mTexture;
+	public Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
 }
 
 public class UISpriteData
@@ -120,7 +121,6 @@ public class UIAtlas : MonoBehaviour
 			if (mMaterial == null) mMaterial = new Material(Shader.Find("Unlit/Transparent Colored")) { mainTexture = new Texture2D(2, 2) };
 			return mMaterial;
 		}
-		set { mMaterial = value; }
 	}
 
 	public Texture texture { get { return spriteMaterial.mainTexture; } }
@@ -139,10 +139,12 @@ public class UIAtlas : MonoBehaviour
 
 public class UIPanel : UIRect
 {
-	float mAlpha = 1f;
+	[SerializeField] float mAlpha = 1f;
+	[SerializeField] int mDepth;
+	[SerializeField] Vector2 mClipOffset;
 	public override float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
-	public int depth { get; set; }
-	public Vector2 clipOffset { get; set; }
+	public int depth { get { return mDepth; } set { mDepth = value; } }
+	public Vector2 clipOffset { get { return mClipOffset; } set { mClipOffset = value; } }
 	public Vector4 baseClipRegion = new Vector4(0f, 0f, 300f, 200f);
 
 	/// <summary>How far a rectangle (min, max) must move to lie inside the clip region (NGUIMath.ConstrainRect).</summary>
