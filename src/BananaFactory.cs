@@ -90,7 +90,7 @@ public class BananaFactory : MonoBehaviour
 		instance.transform.position =  position;
 		
 		// SE
-		if(this.scene.gameModeType == BattleSceneController.GameModeType.solo ) AudioPlayer.PlaySE("Banana");
+		if(this.scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay ) AudioPlayer.PlaySE("Banana");
 
 
 	}
@@ -106,7 +106,7 @@ public class BananaFactory : MonoBehaviour
 			return ;
 		}
 
-		if(this.scene.gameModeType == BattleSceneController.GameModeType.solo ) AudioUtil.PlayVoice("banana_coming");
+		if(this.scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay ) AudioUtil.PlayVoice("banana_coming");
 
 		// 発生
 		factoryCount = count;

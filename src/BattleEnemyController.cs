@@ -210,7 +210,7 @@ public class BattleEnemyController : MonoBehaviour
 					_obj.transform.position = new Vector3(this.transform.position.x + this.tackleEffectPosition.x, this.transform.position.y + this.tackleEffectPosition.y, this.transform.position.z + this.tackleEffectPosition.z);
 				}
 
-				if( player.isMyPlayer == true && scene.gameModeType == BattleSceneController.GameModeType.solo) AudioPlayer.PlaySE("Tackle");
+				if( player.isMyPlayer == true && scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) AudioPlayer.PlaySE("Tackle");
 			}
 			else
 			{
@@ -249,7 +249,7 @@ public class BattleEnemyController : MonoBehaviour
 
 				if(enemyFlying)
 				{
-					if( player.isMyPlayer == true && scene.gameModeType == BattleSceneController.GameModeType.solo) AudioPlayer.PlaySE("HeadButt");
+					if( player.isMyPlayer == true && scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) AudioPlayer.PlaySE("HeadButt");
 
 					var velocity = other.gameObject.GetComponent<Rigidbody2D>().velocity;
 					// Pushes the player back down after hitting the enemy from below.
@@ -272,7 +272,7 @@ public class BattleEnemyController : MonoBehaviour
 		}
 		else
 		{
-			if( player.isMyPlayer == true && scene.gameModeType == BattleSceneController.GameModeType.solo) AudioPlayer.PlaySE("Tackle");
+			if( player.isMyPlayer == true && scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) AudioPlayer.PlaySE("Tackle");
 		}
 
 

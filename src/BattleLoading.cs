@@ -197,7 +197,7 @@ public class BattleLoading : MonoBehaviour
 		// effect4 also brings up the "no skill" label.
 		if (supporterEffect.effect4 > 0)
 		{
-			int effect_id = supporterEffect.effect4;
+			int effect_id = (int)supporterEffect.effect4;
 			listEffectBaseBattle[1] = (EffectBase)list.Find((Dictionary<string, string> d) => d["effect_id"] == effect_id.ToString());
 			listEffectViewBattle[1] = listEffectBaseBattle[1].GetListEffectView();
 		}
@@ -209,7 +209,7 @@ public class BattleLoading : MonoBehaviour
 		}
 		if (supporterEffect.effect5 > 0)
 		{
-			int effect_id2 = supporterEffect.effect5;
+			int effect_id2 = (int)supporterEffect.effect5;
 			listEffectBaseBattle[2] = (EffectBase)list.Find((Dictionary<string, string> d) => d["effect_id"] == effect_id2.ToString());
 			listEffectViewBattle[2] = listEffectBaseBattle[2].GetListEffectView();
 		}
@@ -220,7 +220,7 @@ public class BattleLoading : MonoBehaviour
 		}
 		if (supporterEffect.effect6 > 0)
 		{
-			int effect_id3 = supporterEffect.effect6;
+			int effect_id3 = (int)supporterEffect.effect6;
 			listEffectBaseBattle[3] = (EffectBase)list.Find((Dictionary<string, string> d) => d["effect_id"] == effect_id3.ToString());
 			listEffectViewBattle[3] = listEffectBaseBattle[3].GetListEffectView();
 		}

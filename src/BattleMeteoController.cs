@@ -123,7 +123,7 @@ public class BattleMeteoController : MonoBehaviour
 			Physics2D.IgnoreLayerCollision(this.gameObject.layer , LayerMask.NameToLayer("Battle" + i ),true );
 		}
 		
-		if(this.scene.gameModeType == BattleSceneController.GameModeType.solo) AudioPlayer.PlaySE("Flying");
+		if(this.scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) AudioPlayer.PlaySE("Flying");
 
 
         // Collisions are ignored layer-wide, so this affects all objects on these layers, not just

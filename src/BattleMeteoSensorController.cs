@@ -90,7 +90,7 @@ public class BattleMeteoSensorController : MonoBehaviour
 			return;
 		}
 		
-		if (scene.gameModeType == BattleSceneController.BattleMode.SINGLE) {
+		if (scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
 			AudioPlayer.PlaySE("Alert");
 		}
 

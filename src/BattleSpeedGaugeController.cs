@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 
 /// <summary>
-/// Speed gauge for SpeedTest mode: shows the speed level sprite and cycles a rainbow frame while
+/// Speed gauge during play: shows the speed level sprite and cycles a rainbow frame while
 /// the player is invincible or debugFlg is set.
 /// </summary>
 public class BattleSpeedGaugeController : MonoBehaviour {
@@ -113,8 +113,8 @@ public class BattleSpeedGaugeController : MonoBehaviour {
 
 	private void RunUpdate()
 	{
-		// Outside SpeedTest mode the gauge stays frozen.
-		if (scene.gameModeType != (int)BattleData.GameMode.SpeedTest) {
+		// Outside play the gauge stays frozen.
+		if (scene.gameModeType != (int)BattleSceneController.GameModeType.GamePlay) {
 			return;
 		}
 
@@ -132,7 +132,7 @@ public class BattleSpeedGaugeController : MonoBehaviour {
 
 	private void RainbowUpdate()
 	{
-		if (scene.gameModeType != (int)BattleData.GameMode.SpeedTest) {
+		if (scene.gameModeType != (int)BattleSceneController.GameModeType.GamePlay) {
 			return;
 		}
 

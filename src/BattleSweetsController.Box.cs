@@ -193,7 +193,7 @@ public class BoxSweetsController : MonoBehaviour
 		}
 
 		if (player.isMyPlayer) {
-			if (scene.gameModeType == BattleSceneController.BattleMode.SINGLE) {
+			if (scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
 				switch (seType) {
 					case SEType.S:
 						AudioPlayer.PlaySingleSE("SweetsS");

@@ -199,7 +199,7 @@ public class BattleTriggerEnemyController : MonoBehaviour
             //ゲージ増加量
             this.scene.AddFirePoint( this.addFirePoint );
 
-            if ( this.scene.gameModeType == BattleSceneController.GameModeType.solo )
+            if ( this.scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay )
                 AudioPlayer.PlaySE( "Tackle" );
 
         }

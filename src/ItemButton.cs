@@ -34,7 +34,7 @@ public class ItemButton : MonoBehaviour {
 	private const int SmallCount							= 10;
 	private const float DelayTime							= 0.7f;
 
-	public BattleItemRatio.ItemID testID					= BattleItemRatio.ItemID.None;
+	public BattleItemRatio.ItemID testID					= BattleItemRatio.ItemID.NoItem;
 
 	private StateMachine<State> stateMachine;
 
@@ -145,8 +145,8 @@ public class ItemButton : MonoBehaviour {
 			itemRenderer.gameObject.SetActive(true);
 		}
 
-		// Outside SpeedTest mode the button stays here and never reaches Empty or uses an item.
-		if (scene.gameModeType != (int)BattleData.GameMode.SpeedTest) {
+		// Until play starts the button stays here and never reaches Empty or uses an item.
+		if (scene.gameModeType != (int)BattleSceneController.GameModeType.GamePlay) {
 			return;
 		}
 
@@ -175,7 +175,7 @@ public class ItemButton : MonoBehaviour {
 
 		// The chosen item is shown for 0.7 seconds before it is applied automatically.
 		if (elapsedTime > DelayTime) {
-			if(scene.gameModeType == (int)BattleData.GameMode.SpeedTest){
+			if(scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay){
 				AudioPlayer.PlaySE ("BattleItemUse");
 			}
 			UseItem();
@@ -219,7 +219,7 @@ public class ItemButton : MonoBehaviour {
 		}
 
 		durationTime = 0;
-		if (scene.gameModeType == (int)BattleData.GameMode.SpeedTest) {
+		if (scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
 			if(Util.TrueOrFalse(0.5f)) {
 				AudioUtil.PlayVoice("toy_box_a");
 			} else {
@@ -281,7 +281,7 @@ public class ItemButton : MonoBehaviour {
 		ItemSet( ItemChoice( PlayersManager.instance.distanceRank[(int)PlayersManager.instance.myStatus.slot]));
 		anime.Play("ItemButton@choice");
 
-		if (scene.gameModeType == (int)BattleData.GameMode.SpeedTest) {
+		if (scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
 			AudioPlayer.PlaySE ("BattleItemChoose");
 		}
 
@@ -290,7 +290,7 @@ public class ItemButton : MonoBehaviour {
 
 	int ItemChoice(int nowRank)
 	{
-		if (testID != BattleItemRatio.ItemID.None) {
+		if (testID != BattleItemRatio.ItemID.NoItem) {
 			return (int)testID;
 		}
 		
@@ -349,10 +349,10 @@ public class ItemButton : MonoBehaviour {
 	
 	void UseItemRocket ()
 	{
-		PlayersManager.PlayerStatus status = PlayersManager.instance.battleStatus[player.slot];
+		PlayersManager.BattleStatus status = PlayersManager.instance.battleStatus[player.slot];
 		player.SetStartDashTime(status.dashDuration);
 
-		if(scene.gameModeType == (int)BattleData.GameMode.SpeedTest) {
+		if(scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
 			int count = 3;
 			// Picks one of three voices from the frame count, as a cheap variation.
 			switch( Time.frameCount % count )
@@ -370,9 +370,9 @@ public class ItemButton : MonoBehaviour {
 	
 	void UseItemLadder()
 	{
-		PlayersManager.PlayerStatus status = PlayersManager.instance.battleStatus[player.slot];
+		PlayersManager.BattleStatus status = PlayersManager.instance.battleStatus[player.slot];
 		player.StartLadderMode( status.ladderDuration );
-		if(scene.gameModeType == (int)BattleData.GameMode.SpeedTest) {
+		if(scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
 			AudioUtil.PlaySingleVoice( "say_ladder");
 		}
 
@@ -385,7 +385,7 @@ public class ItemButton : MonoBehaviour {
 		player.AddBarrier(1);
 		scene.sendBarrier(player.slot, 1);
 
-		if(scene.gameModeType == (int)BattleData.GameMode.SpeedTest) {
+		if(scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
 			AudioUtil.PlaySingleVoice( "say_barrier" );
 		}
 		// Effects with no duration of their own still keep the item icon up for 3 seconds.
@@ -395,7 +395,7 @@ public class ItemButton : MonoBehaviour {
 	void UseItemBananaL()
 	{//大バナナ
 		scene.sendBanana(player.slot, true);
-		if(scene.gameModeType == (int)BattleData.GameMode.SpeedTest) {
+		if(scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
 			AudioUtil.PlaySingleVoice( "banana_get_l" );
 		}
 		durationTime = bananaFactory.duration;
@@ -404,7 +404,7 @@ public class ItemButton : MonoBehaviour {
 	void UseItemBananaS()
 	{
 		scene.sendBanana(player.slot, false);
-		if(scene.gameModeType == (int)BattleData.GameMode.SpeedTest) {
+		if(scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
 			AudioUtil.PlaySingleVoice( "banana_get_s" );			
 		}
 		durationTime = bananaFactory.duration;
@@ -414,7 +414,7 @@ public class ItemButton : MonoBehaviour {
 	{
 		sweetsFactory.StartSweetsMode(count, id);
 
-		if(scene.gameModeType == (int)BattleData.GameMode.SpeedTest) {
+		if(scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
 			// Only a count of 20 (LargeCount) plays the large voice.
 			AudioUtil.PlaySingleVoice( (count == 20) ? "sweets_l" : "sweets_s" );			
 		}
@@ -489,7 +489,7 @@ public class ItemButton : MonoBehaviour {
 		// Sends the level the player ended at, not the requested value.
 		scene.sendSpeedChange(player.slot, player.speedLevel);
 
-		if(scene.gameModeType == (int)BattleData.GameMode.SpeedTest) {
+		if(scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
 			AudioUtil.PlaySingleVoice( voiceName );
 			AudioPlayer.PlaySE (seName);
 		}
@@ -519,7 +519,7 @@ public class ItemButton : MonoBehaviour {
 				player.ChangeSpeed(speed);
 				scene.sendSpeedChange(player.slot, player.speedLevel);
 
-				if(scene.gameModeType == (int)BattleData.GameMode.SpeedTest) {
+				if(scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
 					AudioUtil.PlaySingleVoice( voiceName );
 					AudioPlayer.PlaySE (seName);
 				}

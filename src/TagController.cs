@@ -93,8 +93,8 @@ public class TagController : MonoBehaviour {
 	void RunUpdate()
 	{
 		if (cameraLMode || cameraRMode) {
-			// Edge markers are used only in the Battle mode type.
-			if (scene.gameModeType != (int)BattleModeType.Battle) {
+			// Edge markers are used only while the round is being played.
+			if (scene.gameModeType != (int)BattleSceneController.GameModeType.GamePlay) {
 				if (GetComponent<Renderer>().enabled){
 					GetComponent<Renderer>().enabled = false;
 				}
