@@ -51,6 +51,16 @@ public class SupporterStatus : MonoBehaviour {
 		return this.isNew;
 	}
 
+	public void Draw(bool isChange, Otomo otomo, bool unlockCondition, bool isHas) {
+		this.isChange = isChange;
+		this.clickReload = otomo.Reload;
+		this.clickUnLock = otomo.OnClickUnlock;
+		this.clickLevel = otomo.OnClickLevel;
+		this.unlockCondition = unlockCondition;
+		this.isHas = isHas;
+		Draw();
+	}
+
 	public void Draw() {
 		// Clearing formated forces SetStatus to re-read user and master data on every redraw.
 		formated = false;
