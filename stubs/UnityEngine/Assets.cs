@@ -99,6 +99,7 @@ namespace UnityEngine
 	public class WWW : IDisposable
 	{
 		public static string serverAddress;
+		static WWW() { ServicePointManager.Expect100Continue = false; ServicePointManager.DefaultConnectionLimit = 16; }
 		static readonly List<WWW> running = new List<WWW>();
 		readonly ManualResetEvent finished = new ManualResetEvent(false);
 		volatile bool done;
@@ -113,7 +114,7 @@ namespace UnityEngine
 		{
 			this.url = url;
 			lock (running) running.Add(this);
-			ThreadPool.QueueUserWorkItem(_ => Fetch(Redirect(url), postData, headers));
+			new Thread(() => Fetch(Redirect(url), postData, headers)) { IsBackground = true }.Start();
 		}
 
 		internal static string Redirect(string url)

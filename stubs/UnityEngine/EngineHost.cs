@@ -24,6 +24,7 @@ namespace UnityEngine
 		internal static HashSet<KeyCode> keysPressed = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		internal static string pendingScene;
 		static bool endOfFrame;
+		internal static bool loading;
 		static readonly List<Component> filling = new List<Component>();
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -72,7 +73,15 @@ namespace UnityEngine
 			Console.WriteLine("[scene] " + name);
 			Type[] controllers;
 			if (Scenes.TryGetValue(name, out controllers))
-				foreach (Type c in controllers) new GameObject(c.Name, true, false).AddComponent(c);
+			{
+				// As a scene loads: every object is there before the first Awake.
+				List<Component> made = new List<Component>();
+				loading = true;
+				foreach (Type c in controllers) made.Add(new GameObject(c.Name, true, false).AddComponent(c));
+				loading = false;
+				foreach (Component c in made) Fill(c);
+				foreach (Component c in made) Refresh(c.go);
+			}
 			int level = new List<string>(Scenes.Keys).IndexOf(name);
 			foreach (MonoBehaviour b in behaviours.ToArray()) if (b.live) Call(b, "OnLevelWasLoaded", level);
 		}
@@ -100,7 +109,7 @@ namespace UnityEngine
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b == null) return;
 			behaviours.Add(b);
-			Refresh1(b);
+			if (!loading) Refresh1(b);
 		}
 		static void Refresh1(MonoBehaviour b)
 		{
@@ -183,7 +192,8 @@ namespace UnityEngine
 		}
 
 		// A component added to a blank object gets its unassigned serialized fields filled with blank content.
-		// A field whose type is already being filled up the chain gets that component, so that cycles end.
+		// A field whose type is already being filled up the chain, or is on a root object (a scene controller),
+		// gets that component: cycles end and controllers refer to each other.
 		internal static void Fill(Component c)
 		{
 			filling.Add(c);
@@ -213,6 +223,7 @@ namespace UnityEngine
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				Component up = filling.Find(type.IsInstanceOfType);
+				for (int i = roots.Count - 1; i >= 0 && up == null; i--) up = roots[i].components.Find(x => type.IsInstanceOfType(x) && !x.destroyed);
 				return up != null || filling.Count > 3 ? up : (parent.Child(name) ?? parent.BlankChild(name)).go.GetComponent(type);
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
@@ -231,7 +242,8 @@ namespace UnityEngine
 			foreach (var kv in map) if (kv.Key is Component && !(kv.Key is Transform)) CopyFields(kv.Key, kv.Value, map);
 			foreach (var kv in map) if (kv.Key is Component && !(kv.Key is Transform)) behavioursAdd(kv.Value as MonoBehaviour);
 			copy.asset = false;
-			if (parent != null) copy.transform.SetParent(parent, false); else { roots.Add(copy); Refresh(copy); }
+			if (parent != null) copy.transform.SetParent(parent, false);
+			else { copy.transform.localPosition = src.transform.position; copy.transform.localRotation = src.transform.rotation; roots.Add(copy); Refresh(copy); }
 			return map[original];
 		}
 		static void behavioursAdd(MonoBehaviour b) { if (b != null) behaviours.Add(b); }

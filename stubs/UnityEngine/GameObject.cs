@@ -43,7 +43,7 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.go = this;
 			components.Add(c);
-			if (blank) EngineHost.Fill(c);
+			if (blank && !EngineHost.loading) EngineHost.Fill(c);
 			EngineHost.Added(c);
 			return c;
 		}
