@@ -6,7 +6,7 @@ using UnityEngine;
 /// ボイス再生の補助
 /// 単語（Words）ごとのボイスは AudioList の "voice" シートから引く。
 /// 単語の基本名（例: Close は "say_close"、GoldBall は "gold_ball"）と同じ名前、
-/// または基本名に "_a"・"_1" のような接尾辞を付けた名前のボイスがその単語の候補になる。
+/// または基本名に "_a"・"_1" のような英字1文字か数字の接尾辞を付けた名前のボイスがその単語の候補になる。
 /// </summary>
 public static class AudioUtil
 {
@@ -88,6 +88,7 @@ public static class AudioUtil
 		{ Words.Cosplay, "say_cosplay" },
 		{ Words.KamenRun, "actionkamen_run" },
 		{ Words.Notice, "say_notice" },
+		{ Words.Tutorial, "say_tutorial" },
 	};
 
 	private static Dictionary<Words, List<string>> groups;
@@ -169,16 +170,14 @@ public static class AudioUtil
 		}
 
 		names = new List<string>();
-		string baseName = GetBaseName(words);
+		Regex pattern = new Regex("^" + Regex.Escape(GetBaseName(words)) + "(_([a-z]|[0-9]+))?$");
 		AudioList audioList = Resources.Load<AudioList>("AudioXLS/AudioList");
 		AudioList.Sheet sheet = audioList.sheets.Find(s => s.name == "voice");
 		if (sheet != null)
 		{
 			foreach (AudioList.Param param in sheet.list)
 			{
-				// 基本名そのもの、または基本名 + "_" + 接尾辞（"_" を含まない）
-				if (param.name == baseName
-					|| (param.name.StartsWith(baseName + "_") && param.name.IndexOf('_', baseName.Length + 1) < 0))
+				if (pattern.IsMatch(param.name))
 				{
 					names.Add(param.name);
 				}
