@@ -72,9 +72,22 @@ public class SessionController : MonoBehaviour
 	public Action onBattleEnd;
 
 	private BluetoothTransport transport;
+	/// <summary>
+	/// Frames whose callback is not set yet (the scene that takes them is still loading), kept in
+	/// order until it is.
+	/// </summary>
+	private List<KeyValuePair<string, byte[]>> held = new List<KeyValuePair<string, byte[]>>();
 
 	void Update()
 	{
+		while (held.Count > 0) {
+			var frame = held[0];
+			held.RemoveAt(0);
+			if (!Receive(frame.Key, frame.Value)) {
+				held.Insert(0, frame);
+				break;
+			}
+		}
 		BluetoothTransport.Event e;
 		// A callback may end the session, which drops the transport.
 		while (transport != null && transport.Poll(out e)) {
@@ -103,7 +116,9 @@ public class SessionController : MonoBehaviour
 					OnConnected(new PeerInfo(e.peerID, e.name));
 					break;
 				case BluetoothTransport.EventType.Received:
-					Receive(e.peerID, e.data);
+					if (held.Count > 0 || !Receive(e.peerID, e.data)) {
+						held.Add(new KeyValuePair<string, byte[]>(e.peerID, e.data));
+					}
 					break;
 				case BluetoothTransport.EventType.Disconnected:
 					OnDisconnected(e.peerID);
@@ -148,6 +163,7 @@ public class SessionController : MonoBehaviour
 			transport = null;
 		}
 		lobbyMember.Clear();
+		held.Clear();
 		SetStatus(SessionStatus.BeforeSession);
 	}
 
@@ -215,9 +231,10 @@ public class SessionController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Reads one frame from peerID and hands its packet to the matching callback.
+	/// Reads one frame from peerID and hands its packet to the matching callback; false, with
+	/// nothing done, while that callback is not set.
 	/// </summary>
-	public void Receive(string peerID, byte[] frame)
+	public bool Receive(string peerID, byte[] frame)
 	{
 		using (var reader = new BinaryReader(new MemoryStream(frame))) {
 			switch ((Packet.ID)reader.ReadByte()) {
@@ -227,115 +244,141 @@ public class SessionController : MonoBehaviour
 					if (onLobbyChanged != null) onLobbyChanged();
 					break;
 				case Packet.ID.MEMBER_STATUS:
-					if (onMemberStatus != null) onMemberStatus(reader, peerID);
+					if (onMemberStatus == null) return false;
+					onMemberStatus(reader, peerID);
 					break;
 				case Packet.ID.IN_GAME:
-					if (onInGame != null) onInGame();
+					if (onInGame == null) return false;
+					onInGame();
 					break;
 				case Packet.ID.MISSION_INFO:
-					if (onMissionReceive != null) onMissionReceive(new MissionInfoPacket(reader).missionSettings);
+					if (onMissionReceive == null) return false;
+					onMissionReceive(new MissionInfoPacket(reader).missionSettings);
 					break;
 				case Packet.ID.AREA_INFO:
-					if (areaSetting != null) areaSetting(new AreaInfoPacket(reader).areaID);
+					if (areaSetting == null) return false;
+					areaSetting(new AreaInfoPacket(reader).areaID);
 					break;
 				case Packet.ID.LOAD_READY:
-					if (onLoadReady != null) onLoadReady(new LoadReadyPacket(reader).index);
+					if (onLoadReady == null) return false;
+					onLoadReady(new LoadReadyPacket(reader).index);
 					break;
 				case Packet.ID.PEER_DISCONNECTED:
 					OnDisconnected(new PeerDisconnectedPacket(reader).peerID);
 					break;
 				case Packet.ID.GAME_READY: {
+					if (onGameReady == null) return false;
 					var p = new GameReadyPacket(reader);
-					if (onGameReady != null) onGameReady(p.slot, p.time);
+					onGameReady(p.slot, p.time);
 					break;
 				}
 				case Packet.ID.PART_END:
-					if (onPartEnd != null) onPartEnd();
+					if (onPartEnd == null) return false;
+					onPartEnd();
 					break;
 				case Packet.ID.BATTLE_STATUS: {
+					if (onReceiveBattleStatus == null) return false;
 					var p = new BattleStatusPacket(reader);
-					if (onReceiveBattleStatus != null) onReceiveBattleStatus(p.slot, p.status);
+					onReceiveBattleStatus(p.slot, p.status);
 					break;
 				}
 				case Packet.ID.STAGE_INFO:
-					if (onChangeSeed != null) onChangeSeed(new StageInfoPacket(reader).seed);
+					if (onChangeSeed == null) return false;
+					onChangeSeed(new StageInfoPacket(reader).seed);
 					break;
 				case Packet.ID.BANANA: {
+					if (onReceiveBananaUse == null) return false;
 					var p = new BattleBananaPacket(reader);
-					if (onReceiveBananaUse != null) onReceiveBananaUse(p.use_slot, p.large);
+					onReceiveBananaUse(p.use_slot, p.large);
 					break;
 				}
 				case Packet.ID.BANANA_DAMAGE:
-					if (onBananaDamage != null) onBananaDamage(new BananaDamagePacket(reader).slot);
+					if (onBananaDamage == null) return false;
+					onBananaDamage(new BananaDamagePacket(reader).slot);
 					break;
 				case Packet.ID.JUMP: {
+					if (onJump == null) return false;
 					var p = new JumpPacket(reader);
-					if (onJump != null) onJump(p.slot, p.position);
+					onJump(p.slot, p.position);
 					break;
 				}
 				case Packet.ID.GLIDE: {
+					if (onGlide == null) return false;
 					var p = new GlidePacket(reader);
-					if (onGlide != null) onGlide(p.slot, p.enable, p.glideTime);
+					onGlide(p.slot, p.enable, p.glideTime);
 					break;
 				}
 				case Packet.ID.SPIN: {
+					if (onSpin == null) return false;
 					var p = new SpinPacket(reader);
-					if (onSpin != null) onSpin(p.slot, p.enable, p.time);
+					onSpin(p.slot, p.enable, p.time);
 					break;
 				}
 				case Packet.ID.POSITION: {
+					if (onPosition == null) return false;
 					var p = new BattlePositionPacket(reader);
-					if (onPosition != null) onPosition(p.slot, p.position);
+					onPosition(p.slot, p.position);
 					break;
 				}
 				case Packet.ID.DEAD: {
+					if (onDead == null) return false;
 					var p = new DeadPacket(reader);
-					if (onDead != null) onDead(p.slot, p.position);
+					onDead(p.slot, p.position);
 					break;
 				}
 				case Packet.ID.MISSION_COUNT: {
+					if (onMissionCount == null) return false;
 					var p = new MissionCountPacket(reader);
-					if (onMissionCount != null) onMissionCount(p.slot, p.count);
+					onMissionCount(p.slot, p.count);
 					break;
 				}
 				case Packet.ID.UNRIVAL_MODE: {
+					if (onUnrivalMode == null) return false;
 					var p = new UnrivalModePacket(reader);
-					if (onUnrivalMode != null) onUnrivalMode(p.slot, p.duration);
+					onUnrivalMode(p.slot, p.duration);
 					break;
 				}
 				case Packet.ID.ROCKET_MODE: {
+					if (onRocketMode == null) return false;
 					var p = new RocketModePacket(reader);
-					if (onRocketMode != null) onRocketMode(p.slot, p.duration);
+					onRocketMode(p.slot, p.duration);
 					break;
 				}
 				case Packet.ID.SPEED_CHENGE: {
+					if (onSpeedChange == null) return false;
 					var p = new SpeedChengePacket(reader);
-					if (onSpeedChange != null) onSpeedChange(p.slot, p.speed);
+					onSpeedChange(p.slot, p.speed);
 					break;
 				}
 				case Packet.ID.LADDER: {
+					if (onLadder == null) return false;
 					var p = new LadderPacket(reader);
-					if (onLadder != null) onLadder(p.slot, p.duration);
+					onLadder(p.slot, p.duration);
 					break;
 				}
 				case Packet.ID.BARRIER: {
+					if (onBarrier == null) return false;
 					var p = new BarrierPacket(reader);
-					if (onBarrier != null) onBarrier(p.slot, p.barrier);
+					onBarrier(p.slot, p.barrier);
 					break;
 				}
 				case Packet.ID.PART_RESULT: {
+					if (onPartResult == null) return false;
 					var p = new PartResultPacket(reader);
-					if (onPartResult != null) onPartResult(p.slot, p.count);
+					onPartResult(p.slot, p.count);
 					break;
 				}
 				case Packet.ID.NEXT_BATTLE:
-					if (onNextBattle != null) onNextBattle();
+					if (onNextBattle == null) return false;
+					onNextBattle();
 					break;
 				case Packet.ID.END_BATTLE:
-					if (onBattleEnd != null) onBattleEnd();
+					if (onBattleEnd == null) return false;
+					onBattleEnd();
 					break;
 			}
 		}
+		return true;
 	}
 
 	/// <summary>
