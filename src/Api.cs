@@ -74,6 +74,7 @@ public static class Api
 		BattleStart,
 		BattlePartHistory,
 		BattleFinalHistory,
+		PaymentCoin,
 	}
 
 	// 応答のキー

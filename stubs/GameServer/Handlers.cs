@@ -38,7 +38,7 @@ namespace GameServer
 		Dictionary<string, object> Refusal(string api)
 		{
 			if (state.Maintenance != null) return Reply("failed", (int)Api.FailedCode.ServerMaintenacne, "failed_mes", state.Maintenance);
-			if (state.RequiredVersion != null && new Version(Param("version")) < new Version(state.RequiredVersion)) return Failed(Api.FailedCode.AppVersionUp);
+			if (state.RequiredVersion != null && new System.Version(Param("version")) < new System.Version(state.RequiredVersion)) return Failed(Api.FailedCode.AppVersionUp);
 			if (player != null && player.Banned) return Failed(Api.FailedCode.AccountBanned);
 			if (startUp.Contains(api)) return null;
 			if (player == null) return Failed(Api.FailedCode.UndefinedUuId);
