@@ -57,7 +57,7 @@ namespace UnityEngine
 		}
 		public Component GetComponent(string type) { Type tp = EngineHost.TypeByName(type); return tp == null ? null : GetComponent(tp); }
 		public T[] GetComponents<T>() { List<T> l = new List<T>(); Collect(l, false, true); return l.ToArray(); }
-		public T GetComponentInChildren<T>() { T[] a = GetComponentsInChildren<T>(); return a.Length > 0 ? a[0] : default(T); }
+		public T GetComponentInChildren<T>() { T[] a = GetComponentsInChildren<T>(); return a.Length > 0 ? a[0] : blank ? GetComponent<T>() : default(T); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { List<T> l = new List<T>(); Collect(l, true, includeInactive); return l.ToArray(); }
 		internal void Collect<T>(List<T> l, bool deep, bool includeInactive)

@@ -44,7 +44,7 @@ namespace UnityEngine
 		internal static void Report(string text, string stack, LogType type) { LogCallback cb = logMessageReceived; if (cb != null) cb(text, stack, type); }
 
 		static string dataPath, cachePath;
-		/// <summary>A real folder; the host may set it (default: a folder under the system temp folder).</summary>
+		/// <summary>A real folder; the host may set it (default: a folder under the system temp folder). The cache folder is inside it unless set.</summary>
 		public static string persistentDataPath
 		{
 			get { if (dataPath == null) dataPath = Path.Combine(Path.GetTempPath(), "unity-standin", "persistent"); Directory.CreateDirectory(dataPath); return dataPath; }
@@ -52,7 +52,7 @@ namespace UnityEngine
 		}
 		public static string temporaryCachePath
 		{
-			get { if (cachePath == null) cachePath = Path.Combine(Path.GetTempPath(), "unity-standin", "cache"); Directory.CreateDirectory(cachePath); return cachePath; }
+			get { string p = cachePath ?? Path.Combine(persistentDataPath, "Cache"); Directory.CreateDirectory(p); return p; }
 			set { cachePath = value; }
 		}
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
