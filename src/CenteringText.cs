@@ -2,8 +2,9 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps a row of widgets (an icon and the labels beside it) centred: Refresh moves this object
-/// along x so that the active widgets under it are centred on the parent's origin. Labels count with
-/// their printed width, so call Refresh after setting their text.
+/// along x so that the active widgets under it are centred on the parent's origin. Each widget counts
+/// as centred on its position (NGUI's default pivot); labels count with their printed width, so call
+/// Refresh after setting their text.
 /// </summary>
 public class CenteringText : MonoBehaviour
 {
@@ -21,8 +22,8 @@ public class CenteringText : MonoBehaviour
 			}
 			UILabel label = widget as UILabel;
 			float width = (label != null) ? label.printedSize.x : widget.width;
-			// The pivot decides where the widget starts, e.g. a centred 40-wide icon at 0 spans -20 to 20.
-			x -= width * widget.pivotOffset.x;
+			// e.g. a 40-wide icon at 0 spans -20 to 20.
+			x -= width / 2f;
 			left = Mathf.Min(left, x);
 			right = Mathf.Max(right, x + width);
 		}
