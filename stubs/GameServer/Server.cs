@@ -13,6 +13,12 @@ using Conversion;
 
 namespace GameServer
 {
+	/// <summary>
+	/// var server = Server.Start();            // port 0: a free port; Start(port, dataFile) for a set one
+	/// WWW.serverAddress = server.Address;     // the client's API and CDN URLs go to it
+	/// server.State ...                        // players, friendships and the error switches, for tests
+	/// server.Dispose();
+	/// </summary>
 	public class Server : IDisposable
 	{
 		public ServerState State { get; private set; }
