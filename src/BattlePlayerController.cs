@@ -66,7 +66,6 @@ public class BattlePlayerController : MonoBehaviourExtends
 	private bool innerAwaked;
 	private bool innerStarted;
 
-	private bool isGlidable;
 	private bool isTripleJumpable;
 	private float glideDuration;
 	private int barrierHP;
@@ -135,7 +134,6 @@ public class BattlePlayerController : MonoBehaviourExtends
 		GetComponent<Rigidbody2D>().gravityScale = defaultGravityScale;
 		PlayersManager.BattleStatus status = PlayersManager.instance.battleStatus[slot];
 		glideDuration = status.glideDuration;
-		isGlidable = glideDuration > 0f;
 		isTripleJumpable = status.tripleJump;
 		if (status.barrierHP > 0) AddBarrier(status.barrierHP);
 		innerStarted = true;
@@ -217,7 +215,7 @@ public class BattlePlayerController : MonoBehaviourExtends
 
 		// 滑空はジャンプを使い切ってから、押している間
 		bool jumpsUsed = secondJumped && (!isTripleJumpable || thirdJumped);
-		bool glide = play && isGlidable && !isGrounded && jumpsUsed && glideTime < glideDuration &&
+		bool glide = play && glideDuration > 0f && !isGrounded && jumpsUsed && glideTime < glideDuration &&
 			(glideFlag ? !touch.isNon : touch.isBegin);
 		if (glide != glideFlag) {
 			glideFlag = glide;
