@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -48,8 +47,9 @@ namespace UnityEngine
 			StepCoroutines();
 			Each(b => b.started, "LateUpdate");
 			endOfFrame = true; StepCoroutines(); endOfFrame = false;
-			foreach (var d in destroyQueue.ToArray())
-				if (d.Value <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Key); }
+			var due = destroyQueue.FindAll(d => d.Value <= Time.time);
+			destroyQueue.RemoveAll(d => d.Value <= Time.time);
+			foreach (var d in due) DestroyNow(d.Key);
 			if (pendingScene != null) DoSceneLoad();
 		}
 
@@ -168,7 +168,7 @@ namespace UnityEngine
 			try { r = m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
 			IEnumerator e2 = r as IEnumerator;
-			if (e2 != null && (name == "Start" || name == "OnLevelWasLoaded" || name == "Awake")) StartCoroutine(b, e2, null);
+			if (e2 != null && name == "Start") StartCoroutine(b, e2, null);
 			return r;
 		}
 
@@ -274,7 +274,7 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(ScriptableObject); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(All))
 				{
-					if (f.IsStatic || f.IsLiteral || (t.Assembly != typeof(Object).Assembly && !Serialized(f))) continue;
+					if (f.IsStatic || f.IsInitOnly || (t.Assembly != typeof(Object).Assembly && !Serialized(f))) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
 		}
