@@ -67,7 +67,6 @@ namespace GameServer
 		}
 
 		public int MaxHp { get { return MasterInt("hp_setting", "max_hp"); } }
-		public int HealSecond { get { return MasterInt("hp_setting", "heal_second"); } }
 
 		// unix time in seconds, as the client's Util.CurrentTime
 		public static int Now { get { return (int)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds; } }
