@@ -219,7 +219,7 @@ namespace UnityEngine
 			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
 			if (type.IsAbstract || type.IsInterface) return null;
-			if (type == typeof(GameObject)) return (parent.Child(name) ?? parent.BlankChild(name)).go;
+			if (type == typeof(GameObject) || type == typeof(Transform)) { Transform t = parent.Child(name) ?? parent.BlankChild(name); return type == typeof(Transform) ? (object)t : t.go; }
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				Component up = filling.Find(type.IsInstanceOfType);
