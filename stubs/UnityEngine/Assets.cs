@@ -19,7 +19,7 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static string Root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
-		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+		internal static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
 		public static Object Load(string path) { return Load(path, typeof(GameObject)); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }

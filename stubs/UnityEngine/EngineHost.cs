@@ -35,6 +35,15 @@ namespace UnityEngine
 
 		public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
 
+		/// <summary>Ends an earlier run in this process: every object goes (OnDisable, OnDestroy), nothing stays pending.</summary>
+		public static void Reset()
+		{
+			pendingScene = null; QuitRequested = false;
+			foreach (GameObject r in roots.ToArray()) DestroyNow(r);
+			destroyQueue.Clear(); coroutines.Clear(); keysPressed.Clear();
+			Resources.loaded.Clear();
+		}
+
 		public static void Frame()
 		{
 			WWW.WaitAll();
