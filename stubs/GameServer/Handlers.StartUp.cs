@@ -68,7 +68,7 @@ namespace GameServer
 		Dictionary<string, object> LoginCheck()
 		{
 			var reply = new Dictionary<string, object>(player.Data);
-			reply["video_ad_limit"] = Content("video_ad_limit");
+			VideoAdState(reply);
 			return reply;
 		}
 

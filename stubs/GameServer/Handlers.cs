@@ -16,7 +16,8 @@ namespace GameServer
 
 		// start-up and login: answered before a player exists, and not refused for an old master data or a new day
 		static readonly HashSet<string> startUp = new HashSet<string> {
-			"Login", "GetMasterDataApart", "Language", "Register", "NgWord", "LocalizeTerms", "LocalizeDictionary", "LoadingAnnounce", "LoadingAnnounceList" };
+			"Login", "GetMasterDataApart", "Language", "Register", "NgWord", "LocalizeTerms", "LocalizeDictionary", "LoadingAnnounce", "LoadingAnnounceList",
+			"EnterAuthorizationCode", "TransferUser" };
 
 		public Handlers(ServerState state)
 		{

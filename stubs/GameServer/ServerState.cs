@@ -25,7 +25,9 @@ namespace GameServer
 		// friendship rows, one per owner: id, owner_user_id, friend_user_id, status (1 send, 2 receive, 3 friend), send_open_at, created_at, updated_at
 		public readonly List<Dictionary<string, object>> Friendships = new List<Dictionary<string, object>>();
 		public int TipIndex;
-		int lastId;
+		// the Ralbenor ID each device signed in with on the Ralbenor web pages (absent here: a test sets it)
+		public readonly Dictionary<string, string> RalbenorSignIns = new Dictionary<string, string>();
+		int lastId, lastPresentId;
 
 		public ServerState(string dataFile)
 		{
@@ -57,6 +59,12 @@ namespace GameServer
 			player.Data[Api.Key.LastHealTime] = Now;
 			Players.Add(player);
 			return player;
+		}
+
+		// puts a present in a player's box
+		public void Give(Player to, int itemId, int num, string mes)
+		{
+			to.Presents.Add(new Dictionary<string, object> { { "id", ++lastPresentId }, { "item_id", itemId }, { "item_num", num }, { "mes", mes } });
 		}
 
 		// first row of a one-row master table, as the client's MasterData.GetInt reads it

@@ -1,0 +1,366 @@
+// Stands in for the game's web API server: the present box, friends, invite and serial codes, the push
+// setting, data migration and the Ralbenor takeover, video-ad rewards and the debug commands.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Key = Api.Key;
+
+namespace GameServer
+{
+	public partial class Handlers
+	{
+		readonly Dictionary<string, Player> authCodes = new Dictionary<string, Player>();   // migration code -> its player
+		readonly Dictionary<string, int> authCodeEnds = new Dictionary<string, int>();      // migration code -> unix time it ends
+		readonly Dictionary<string, int> videoViews = new Dictionary<string, int>();       // "user_id/day" -> ads watched that day
+		readonly Random codeRandom = new Random();
+
+		// ---- presents
+
+		// Adds num of an item to what the player holds (item ids as in the present box).
+		void Grant(Player p, int itemId, int num)
+		{
+			var d = p.Data;
+			if (itemId > 300000) AddTo(p, Key.AdultCharacter, Reply("adult_id", (itemId - 300000) / 1000 * 1000, "item_id", (itemId - 300000) % 1000), num);
+			else if (itemId > 200000) AddTo(p, Key.Character, Reply("id", itemId - 200000), num);
+			else if (itemId > 100000) AddTo(p, Key.Card, Reply("id", itemId - 100000), num);
+			else if (itemId == 1001) SetHp(p, Hp(p) + num);
+			else if (itemId == 2001 || itemId == 2002) { string coin = itemId == 2001 ? Key.CoinGive : Key.CoinPurchase; d[coin] = p.Int(coin) + num; d[Key.CoinSum] = p.Int(Key.CoinSum) + num; }
+			else if (itemId == 3001) d[Key.Medal] = p.Int(Key.Medal) + num;
+			else if (itemId == 8001) { d[Key.BargainPoint] = Int(d, Key.BargainPoint) + num; d[Key.BargainTotalPoint] = Int(d, Key.BargainTotalPoint) + num; }
+			else AddTo(p, Key.Item, Reply("id", itemId), num);
+		}
+
+		// one more of a costume, supporter or adult levels it up; a new one starts at level 1
+		static void AddTo(Player p, string list, Dictionary<string, object> ids, int num)
+		{
+			if (!p.Data.ContainsKey(list)) p.Data[list] = new List<object>();
+			var rows = (List<object>)p.Data[list];
+			var row = rows.Cast<Dictionary<string, object>>().FirstOrDefault(r => ids.All(id => r[id.Key].ToString() == id.Value.ToString()));
+			if (row == null) { rows.Add(row = ids); row["lv"] = list == Key.Item ? 1 : 0; row["num"] = 0; }
+			if (list != Key.Item) row["lv"] = Convert.ToInt32(row["lv"]) + 1;
+			row["num"] = Convert.ToInt32(row["num"]) + num;
+		}
+
+		static int Int(Dictionary<string, object> d, string key)
+		{
+			object v;
+			return d.TryGetValue(key, out v) ? Convert.ToInt32(v) : 0;
+		}
+
+		// HP with the time-based recovery up to the maximum, as the client counts it
+		int Hp(Player p)
+		{
+			int hp = p.Int(Key.HP);
+			return hp >= state.MaxHp ? hp : Math.Min(state.MaxHp, hp + (ServerState.Now - p.Int(Key.LastHealTime)) / state.MasterInt("hp_setting", "heal_second"));
+		}
+
+		static void SetHp(Player p, int hp)
+		{
+			p.Data[Key.HP] = hp;
+			p.Data[Key.LastHealTime] = ServerState.Now;
+		}
+
+		// present_id: the present leaves the box for what it holds; the reply is the player's data.
+		// Misae tension past the day's maximum is refused; what goes past it is lost.
+		Dictionary<string, object> GetPresent()
+		{
+			var present = player.Presents.Find(r => r["id"].ToString() == Param("present_id"));
+			if (present == null) return Failed(Api.FailedCode.PresentNotFound);
+			int itemId = Convert.ToInt32(present["item_id"]), num = Convert.ToInt32(present["item_num"]);
+			if (itemId == 8001)
+			{
+				int room = state.MasterInt("bargain_setting", "daily_max_total_point") - Int(player.Data, Key.BargainTotalPoint);
+				if (room <= 0) return Failed(Api.FailedCode.PresentTensionDaliyLimit);
+				num = Math.Min(num, room);
+			}
+			player.Presents.Remove(present);
+			Grant(player, itemId, num);
+			return new Dictionary<string, object>(player.Data);
+		}
+
+		// ---- friends
+
+		Player ByPlayerId(string playerId)
+		{
+			return state.Players.Find(p => p.Data[Key.PlayerID].ToString() == playerId);
+		}
+
+		Dictionary<string, object> Row(int owner, int friend)
+		{
+			return state.Friendships.Find(f => Convert.ToInt32(f["owner_user_id"]) == owner && Convert.ToInt32(f["friend_user_id"]) == friend);
+		}
+
+		static string Date(DateTime t)
+		{
+			return t.ToString("yyyy-MM-dd HH:mm:ss");
+		}
+
+		void SetRow(int owner, int friend, int status)
+		{
+			var row = Row(owner, friend);
+			if (row == null)
+			{
+				row = Reply("id", state.Friendships.Select(f => Convert.ToInt32(f["id"])).DefaultIfEmpty().Max() + 1, "owner_user_id", owner, "friend_user_id", friend,
+					"send_open_at", Date(DateTime.UtcNow), "created_at", Date(DateTime.UtcNow));
+				state.Friendships.Add(row);
+			}
+			row["status"] = status;
+			row["updated_at"] = Date(DateTime.UtcNow);
+		}
+
+		void DropRows(int a, int b)
+		{
+			var rows = new[] { Row(a, b), Row(b, a) };
+			state.Friendships.RemoveAll(rows.Contains);
+		}
+
+		int FriendCount(int userId)
+		{
+			return state.Friendships.Count(f => Convert.ToInt32(f["owner_user_id"]) == userId && Convert.ToInt32(f["status"]) == 3);
+		}
+
+		// 0, or why the two cannot become friends: OwnerFriendMax / SenderFriendMax
+		int FriendRoom(int owner, int other)
+		{
+			int max = Convert.ToInt32(Content("friend_max"));
+			return FriendCount(owner) >= max ? (int)Api.FailedCode.OwnerFriendMax : FriendCount(other) >= max ? (int)Api.FailedCode.SenderFriendMax : 0;
+		}
+
+		// player_id: that player's details and friend count; an unknown id gets user null
+		Dictionary<string, object> FriendDetail()
+		{
+			var other = ByPlayerId(Param("player_id"));
+			return Reply("user", other == null ? null : Detail(other), "friend_count", other == null ? 0 : FriendCount(other.UserId));
+		}
+
+		// user_ids: a request to each, who finds it among what they received
+		Dictionary<string, object> FriendRequest()
+		{
+			var details = new List<object>();
+			foreach (object id in (List<object>)param["user_ids"])
+			{
+				int other = Convert.ToInt32(id), detail = FriendRoom(player.UserId, other);
+				if (detail == 0 && Row(player.UserId, other) == null)
+				{
+					SetRow(player.UserId, other, 1);
+					SetRow(other, player.UserId, 2);
+				}
+				details.Add(Reply("user_id", other, "detail", detail));
+			}
+			return Reply("user_details", details);
+		}
+
+		// type permission (accept the requests of user_ids), reject (refuse them) or remove (end the friendships)
+		Dictionary<string, object> FriendUpdate()
+		{
+			var details = new List<object>();
+			foreach (object id in (List<object>)param["user_ids"])
+			{
+				int other = Convert.ToInt32(id), detail = FriendRoom(player.UserId, other);
+				var row = Row(player.UserId, other);
+				if (Param("type") != "permission") DropRows(player.UserId, other);
+				else if (detail == 0 && row != null && Convert.ToInt32(row["status"]) == 2)
+				{
+					SetRow(player.UserId, other, 3);
+					SetRow(other, player.UserId, 3);
+				}
+				details.Add(Reply("user_id", other, "detail", detail));
+			}
+			return Reply("user_details", details);
+		}
+
+		// type nickname: up to limit other players of exactly that nickname
+		Dictionary<string, object> FriendSearch()
+		{
+			return Reply("users", state.Players.Where(p => p != player && p.Uuid != null && p.Data[Key.Nickname].ToString() == Param("param"))
+				.Take(IntParam("limit")).Select(Detail).ToList());
+		}
+
+		// send_user_id gets num of item id from a friend, who can send again after the set interval
+		Dictionary<string, object> PresentSend()
+		{
+			int to = IntParam("send_user_id");
+			if (!SendTo(to)) return Failed(Api.FailedCode.PresentSendUserNotFound);
+			return Reply("send_open_at", Row(player.UserId, to)["send_open_at"]);
+		}
+
+		bool SendTo(int to)
+		{
+			var row = Row(player.UserId, to);
+			if (row == null || Convert.ToInt32(row["status"]) != 3) return false;
+			state.Give(state.PlayerByUserId(to), IntParam("id"), IntParam("num"), string.Format(Content("present_send_mes").ToString(), player.Data[Key.Nickname]));
+			row["send_open_at"] = Date(DateTime.UtcNow.AddSeconds(Convert.ToInt32(Content("present_send_interval"))));
+			return true;
+		}
+
+		// the same to every friend who can be sent to now; the reply carries the friend lists
+		Dictionary<string, object> PresentSendGift()
+		{
+			foreach (var row in state.Friendships.Where(f => Convert.ToInt32(f["owner_user_id"]) == player.UserId && DateTime.Parse(f["send_open_at"].ToString()) <= DateTime.UtcNow).ToList())
+				SendTo(Convert.ToInt32(row["friend_user_id"]));
+			return Reply("friend", FriendInquiry());
+		}
+
+		// ---- codes
+
+		// code: a serial code from the data file, or the player id of the player who invited this one.
+		// Both give their presents; an invitation makes the two friends when they have room.
+		Dictionary<string, object> InviteCode()
+		{
+			string code = Param("code");
+			var serial = ((List<object>)Content("serial_codes")).Cast<Dictionary<string, object>>().FirstOrDefault(s => s["code"].ToString() == code);
+			if (serial != null)
+			{
+				var used = serial.ContainsKey("used_by") ? (List<object>)serial["used_by"] : (List<object>)(serial["used_by"] = new List<object>());
+				if (used.Contains(player.UserId)) return Failed(Api.FailedCode.InviteCodeSerialAlwaysReceive);
+				if (Convert.ToInt32(serial["limit"]) > 0 && used.Count >= Convert.ToInt32(serial["limit"])) return Failed(Api.FailedCode.InviteCodeSerialAlwaysUse);
+				used.Add(player.UserId);
+				state.Give(player, Convert.ToInt32(serial["item_id"]), Convert.ToInt32(serial["item_num"]), serial["mes"].ToString());
+				return Reply();
+			}
+			var inviter = ByPlayerId(code);
+			if (inviter == null || inviter == player) return Failed(Api.FailedCode.AuthCodeNotFound);
+			var reward = (Dictionary<string, object>)Content("invite_reward");
+			if (player.Data.ContainsKey(Key.InvitedAt)
+				|| state.Players.Count(p => Int(p.Data, "invited_by") == inviter.UserId) >= Convert.ToInt32(reward["limit"])) return Failed(Api.FailedCode.InviteCodeLimitOrAlwaysRegist);
+			player.Data[Key.InvitedAt] = Date(DateTime.UtcNow);
+			player.Data["invited_by"] = inviter.UserId;
+			foreach (var p in new[] { player, inviter }) state.Give(p, Convert.ToInt32(reward["item_id"]), Convert.ToInt32(reward["item_num"]), reward["mes"].ToString());
+			if (FriendRoom(player.UserId, inviter.UserId) == 0)
+			{
+				SetRow(player.UserId, inviter.UserId, 3);
+				SetRow(inviter.UserId, player.UserId, 3);
+			}
+			return Reply();
+		}
+
+		Dictionary<string, object> PushStatus()
+		{
+			player.Data["push_ok"] = IntParam("push_ok");
+			return Reply();
+		}
+
+		// ---- data migration and the Ralbenor takeover
+
+		// a new 8-digit code for this player's data, in place of an earlier one, and when it ends
+		Dictionary<string, object> GetAuthorizationCode()
+		{
+			foreach (var old in authCodes.Where(c => c.Value == player).Select(c => c.Key).ToList()) authCodes.Remove(old);
+			string code;
+			do code = codeRandom.Next(100000000).ToString("D8"); while (authCodes.ContainsKey(code));
+			authCodes[code] = player;
+			authCodeEnds[code] = ServerState.Now + Convert.ToInt32(Content("auth_code_life"));
+			return Reply("auth_code", code, "life_time", authCodeEnds[code]);
+		}
+
+		// the player whose data auth_code moves, or why not
+		Player CodeOwner(out Dictionary<string, object> refusal)
+		{
+			Player owner;
+			refusal = null;
+			if (!authCodes.TryGetValue(Param("auth_code") ?? "", out owner) || authCodeEnds[Param("auth_code")] < ServerState.Now) refusal = Failed(Api.FailedCode.AuthCodeNotFound);
+			else if (owner == player) refusal = Failed(Api.FailedCode.AuthCodeSamePlayer);
+			return owner;
+		}
+
+		// auth_code: the details of the player whose data it moves
+		Dictionary<string, object> EnterAuthorizationCode()
+		{
+			Dictionary<string, object> refusal;
+			var owner = CodeOwner(out refusal);
+			if (refusal != null) return refusal;
+			var reply = Detail(owner);
+			reply["auth_code"] = Param("auth_code");
+			return reply;
+		}
+
+		// auth_code: this device takes that player's data; the code is used up
+		Dictionary<string, object> TransferUser()
+		{
+			Dictionary<string, object> refusal;
+			var owner = CodeOwner(out refusal);
+			if (refusal != null) return refusal;
+			authCodes.Remove(Param("auth_code"));
+			MoveTo(owner);
+			return Reply();
+		}
+
+		// the device's earlier player, if any, is left behind
+		void MoveTo(Player owner)
+		{
+			if (player != null) player.Uuid = null;
+			owner.Uuid = Param("uuid");
+		}
+
+		// This device takes the data of the player registered to the Ralbenor ID it signed in with.
+		Dictionary<string, object> TakeoverRalbenor()
+		{
+			string ralbenorId;
+			var owner = state.RalbenorSignIns.TryGetValue(Param("uuid"), out ralbenorId)
+				? state.Players.Find(p => p.Data.ContainsKey(Key.RalbenorID) && p.Data[Key.RalbenorID].ToString() == ralbenorId) : null;
+			if (owner == null) return Failed(Api.FailedCode.AuthCodeNotFound);
+			MoveTo(owner);
+			return new Dictionary<string, object>(owner.Data);
+		}
+
+		// ---- video ads
+
+		string ViewsKey { get { return player.UserId + "/" + state.Today.ToString("yyyyMMdd"); } }
+
+		// what the menu reads of the day's video ads: views left, the ad networks
+		Dictionary<string, object> VideoAdState(Dictionary<string, object> reply)
+		{
+			int views;
+			videoViews.TryGetValue(ViewsKey, out views);
+			reply["video_ad_limit"] = Math.Max(0, Convert.ToInt32(Content("video_ad_limit")) - views);
+			reply["video_ad_enable"] = 1;
+			reply["video_ads_list"] = Content("video_ads_list");
+			reply["rewards"] = Content("video_rewards");
+			return reply;
+		}
+
+		Dictionary<string, object> VideoRewardInfo()
+		{
+			return VideoAdState(Reply());
+		}
+
+		// a watched ad: its rewards go to the present box
+		Dictionary<string, object> VideoRewardGet()
+		{
+			int views;
+			videoViews.TryGetValue(ViewsKey, out views);
+			videoViews[ViewsKey] = views + 1;
+			foreach (Dictionary<string, object> r in (List<object>)Content("video_rewards"))
+				state.Give(player, Convert.ToInt32(r["item_id"]), Convert.ToInt32(r["item_num"]), Content("video_reward_mes").ToString());
+			return VideoAdState(Reply("records", player.Presents.ToList()));
+		}
+
+		// ---- debug screens
+
+		// ptn: the change to make, with its values in params
+		Dictionary<string, object> DebugUpdate()
+		{
+			var p = (Dictionary<string, object>)param["params"];
+			Func<string, int> value = k => Convert.ToInt32(p[k]);
+			switch (Param("ptn"))
+			{
+				case "update_level_plus_1": player.Data[Key.Level] = player.Int(Key.Level) + 1; break;
+				case "update_user_rank": player.Data[Key.Level] = value("level"); break;
+				case "recover_hp_full": SetHp(player, state.MaxHp); break;
+				case "hp_plus_1": Grant(player, 1001, 1); break;
+				case "add_medal_plus_10000": case "add_medal_plus_50000": Grant(player, 3001, value("medal")); break;
+				case "add_coin_give_plus_100": case "add_coin_give_plus_500": Grant(player, 2001, value("coin")); break;
+				case "add_cosplay": Grant(player, 100000 + value("card_id"), 1); break;
+				case "update_league": player.Data["league"] = value("league"); break;
+				case "update_user_score": player.Data[Key.HiPoint] = value("score"); break;
+				case "update_bargain_point": player.Data[Key.BargainPoint] = value("point"); break;
+				case "set_login_yesterday": player.LoginDay = state.Today.AddDays(-1); break;
+				case "video_ad_reset": videoViews.Remove(ViewsKey); break;
+				case "rename_uuid": player.Uuid = p["rename_uuid"].ToString(); break;
+				case "update_initialization": state.Players.Remove(player); break;
+				default: throw new NotSupportedException("DebugUpdate " + Param("ptn"));
+			}
+			return Reply();
+		}
+	}
+}
