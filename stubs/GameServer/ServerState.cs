@@ -45,6 +45,26 @@ namespace GameServer
 			return Players.Find(p => p.UserId == userId);
 		}
 
+		// The players and friendships, kept in a file between runs (the Player keeps them in its data folder).
+		public void Save(string file)
+		{
+			File.WriteAllText(file, Json.Encode(new object[] { lastId, Players, Friendships }));
+		}
+
+		public void Load(string file)
+		{
+			if (!File.Exists(file)) return;
+			var saved = (List<object>)Json.Decode(File.ReadAllText(file));
+			lastId = Convert.ToInt32(saved[0]);
+			foreach (Dictionary<string, object> p in (List<object>)saved[1])
+			{
+				var player = new Player { Uuid = (string)p["Uuid"], Data = (Dictionary<string, object>)p["Data"], Banned = (bool)p["Banned"], LoginDay = DateTime.Parse((string)p["LoginDay"]) };
+				foreach (Dictionary<string, object> present in (List<object>)p["Presents"]) player.Presents.Add(present);
+				Players.Add(player);
+			}
+			foreach (Dictionary<string, object> row in (List<object>)saved[2]) Friendships.Add(row);
+		}
+
 		// A new player from the new_player data, with full HP. The device's earlier player, if any, is left behind.
 		public Player Register(string uuid, string nickname)
 		{

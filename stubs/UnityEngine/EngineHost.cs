@@ -22,7 +22,7 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		internal static HashSet<KeyCode> keysPressed = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		internal static string pendingScene;
-		static bool endOfFrame;
+		static bool endOfFrame, inFrame;
 		internal static bool loading;
 		static readonly List<Component> filling = new List<Component>();
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -51,11 +51,12 @@ namespace UnityEngine
 			keysUp = keysDown; keysDown = keysPressed; keysPressed = new HashSet<KeyCode>();
 			float fixedStep = Time.fixedDeltaTime;
 			while (Time.fixedTime + fixedStep <= Time.time) { Time.fixedTime += fixedStep; Each(b => b.started, "FixedUpdate"); }
+			inFrame = true;
 			Each(b => !b.started, "Start", b => b.started = true);
 			Each(b => b.started, "Update");
 			StepCoroutines();
 			Each(b => b.started, "LateUpdate");
-			endOfFrame = true; StepCoroutines(); endOfFrame = false;
+			endOfFrame = true; StepCoroutines(); endOfFrame = inFrame = false;
 			var due = destroyQueue.FindAll(d => d.Value <= Time.time);
 			destroyQueue.RemoveAll(d => d.Value <= Time.time);
 			foreach (var d in due) DestroyNow(d.Key);
@@ -111,6 +112,16 @@ namespace UnityEngine
 				if (!active) StopCoroutines(b, x => true);
 			}
 			foreach (Transform ch in g.transform.children.ToArray()) Refresh(ch.go);
+		}
+
+		// A component that GetComponent adds to blank content stands in for one the absent scene or prefab held from
+		// the start: within a frame it has started already, as in Unity, unless its prefab was instantiated this frame.
+		internal static Component Started(Component c)
+		{
+			MonoBehaviour b = c as MonoBehaviour;
+			for (Transform t = c.transform; t != null; t = t.parentT) if (t.go.clonedFrame == Time.frameCount) return c;
+			if (inFrame && b != null && b.live && !b.started) { b.started = true; Call(b, "Start", null); }
+			return c;
 		}
 
 		internal static void Added(Component c)
@@ -258,7 +269,7 @@ namespace UnityEngine
 		static void behavioursAdd(MonoBehaviour b) { if (b != null) behaviours.Add(b); }
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
-			GameObject g = new GameObject(src.name, src.blank, true) { tag = src.tag, layer = src.layer, activeFlag = src.activeFlag };
+			GameObject g = new GameObject(src.name, src.blank, true) { tag = src.tag, layer = src.layer, activeFlag = src.activeFlag, clonedFrame = Time.frameCount };
 			Transform t = g.transform, st = src.transform;
 			t.localPosition = st.localPosition; t.localRotation = st.localRotation; t.localScale = st.localScale;
 			map[src] = g; map[st] = t;

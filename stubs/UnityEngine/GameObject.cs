@@ -10,6 +10,7 @@ namespace UnityEngine
 		internal bool activeFlag = true, keep;
 		// blank: stands in for absent scene/prefab content; asset: a prefab, outside the scene.
 		internal bool blank, asset;
+		internal int clonedFrame = -1;
 		readonly Transform t;
 
 		public string tag = "Untagged";
@@ -52,7 +53,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-			if (blank && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform)) return AddComponent(type);
+			if (blank && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform)) return EngineHost.Started(AddComponent(type));
 			return null;
 		}
 		public Component GetComponent(string type) { Type tp = EngineHost.TypeByName(type); return tp == null ? null : GetComponent(tp); }

@@ -34,7 +34,7 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture;
+		public Texture2D texture = new Texture2D();	// a blank sprite has a blank texture
 		public Rect rect;
 		public Vector2 pivot;
 		public float pixelsPerUnit = 100;

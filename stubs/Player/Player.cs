@@ -1,0 +1,135 @@
+// Stands in for the Unity player, the host's part: it starts the engine stand-in (and the server
+// stand-in unless given the address of one), fills the scene table, loads the first scene and runs
+// frames. Typed commands stand in for the touch screen; scene loads and Debug.Log lines are printed.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using UnityEngine;
+
+public class Player : IDisposable
+{
+	// scene name → the controller classes that run it, each on its own root (see ../../../shared/gaps/jobs.md §1)
+	static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]> {
+		{ "Title", new[] { typeof(TitleSceneController), typeof(GameData) } },
+		{ "Download", new[] { typeof(DownloadSceneController) } },
+		{ "LanguageSelect", new[] { typeof(LanguageSelect) } },
+		{ "UserRegist", new[] { typeof(UserRegistController), typeof(ScrollViewController) } },
+		{ "Tutorial", new[] { typeof(TutorialRunSceneController), typeof(TutorialController), typeof(GoToMenu), typeof(SkipController), typeof(PoolContainer) } },
+		{ "Menu", new[] { typeof(MenuSceneController), typeof(MenuController) } },
+		{ "Game", new[] { typeof(RunSceneController), typeof(PoolContainer) } },
+		{ "EventUfo", new[] { typeof(GalaxySceneController), typeof(GalaxyPanelMain) } },
+		{ "Session", new[] { typeof(SessionSceneController), typeof(SessionController) } },
+		{ "PreBattle", new[] { typeof(PreBattleSceneController) } },
+		{ "Battle", new[] { typeof(BattleSceneController) } },
+		{ "BattleResult", new[] { typeof(BattleTotalResult), typeof(GaraponController) } },
+	};
+
+	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";
+	readonly GameServer.Server server;
+
+	/// <summary>dataDir: the device's folder (persistentDataPath). serverAddress: a running server stand-in, else one is started.</summary>
+	public Player(string dataDir, string serverAddress = null, bool debugBuild = false)
+	{
+		EngineHost.Reset();	// an earlier run in this process
+		EngineHost.Scenes.Clear();
+		foreach (var s in scenes) EngineHost.Scenes.Add(s.Key, s.Value);
+		Application.persistentDataPath = Path.GetFullPath(dataDir);
+		Debug.isDebugBuild = debugBuild;
+		if (serverAddress == null) { server = GameServer.Server.Start(); server.State.Load(ServerFile); }
+		WWW.serverAddress = serverAddress ?? server.Address;
+	}
+
+	public GameServer.ServerState ServerState { get { return server == null ? null : server.State; } }
+
+	public void Start(string scene = "Title") { EngineHost.LoadScene(scene); }
+
+	/// <summary>Runs one typed command; returns what it prints (null after quit).</summary>
+	public string Command(string line)
+	{
+		var args = Regex.Matches(line.Trim(), "\"[^\"]*\"|\\S+").Cast<Match>().Select(m => m.Value.Trim('"')).ToArray();
+		if (args.Length == 0) return "";
+		GameObject go = args.Length > 1 ? Find(args[1]) : null;
+		switch (args[0])
+		{
+			case "frames": EngineHost.RunFrames(args.Length > 1 ? int.Parse(args[1]) : 60); return "";
+			case "scene": return Print(EngineHost.SceneName);
+			// The touch screen itself (the run's jump): a finger down for FRAMES frames (default 1) at the centre.
+			case "tap" when args.Length > 1 && args[1] == "screen": EngineHost.Touch(new Vector2(Screen.width / 2, Screen.height / 2), args.Length > 2 ? int.Parse(args[2]) : 1); return "";
+			case "back": EngineHost.PressKey(KeyCode.Escape); return "";
+			case "quit": return null;
+			case "tree": return Print(Tree(args.Length > 1 ? (go == null ? new GameObject[0] : new[] { go }) : EngineHost.Roots.Where(r => r.activeInHierarchy)));
+		}
+		if (go == null) return Print(args.Length > 1 ? "no active object at " + args[1] : Help);
+		switch (args[0])
+		{
+			// A button wired in the absent scene data: METHOD is its UIButton.onClick target on PATH.
+			case "tap": if (args.Length > 2) go.SendMessage(args[2]); else UICamera.Tap(go); return "";
+			case "type": go.GetComponent<UIInput>().value = Regex.Replace(line.Trim(), "^type\\s+(\"[^\"]*\"|\\S+)\\s*", ""); return "";
+			case "drag":
+				UIScrollView view = go.GetComponent<UIScrollView>();
+				view.MoveRelative(new Vector3(0, float.Parse(args[2]), 0));
+				if (view.onDragFinished != null) view.onDragFinished();
+				return "";
+		}
+		return Print(Help);
+	}
+
+	static string Print(string text) { Console.WriteLine(text); return text; }
+
+	/// <summary>An active object by its path from a root: Root/Child/...</summary>
+	public static GameObject Find(string path)
+	{
+		string[] parts = path.Split('/');
+		foreach (GameObject r in EngineHost.Roots.Where(x => x.name == parts[0] && x.activeInHierarchy).ToArray())
+		{
+			Transform at = r.transform;
+			for (int i = 1; i < parts.Length && at != null; i++)
+				at = at.Cast<Transform>().FirstOrDefault(c => c.name == parts[i] && c.gameObject.activeSelf);
+			if (at != null) return at.gameObject;
+		}
+		return null;
+	}
+
+	/// <summary>The active objects with their components, label texts and input values.</summary>
+	public static string Tree(IEnumerable<GameObject> from)
+	{
+		var text = new StringBuilder();
+		Action<Transform, int> write = null;
+		write = (t, depth) =>
+		{
+			text.Append(' ', depth * 2).Append(t.name);
+			var parts = t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c =>
+				c is UILabel ? "UILabel \"" + ((UILabel)c).text.Replace("\n", "\\n") + "\"" : c is UIInput ? "UIInput \"" + ((UIInput)c).value + "\"" : c.GetType().Name);
+			text.Append(" [").Append(string.Join(", ", parts)).AppendLine("]");
+			foreach (Transform c in t) if (c.gameObject.activeSelf) write(c, depth + 1);
+		};
+		foreach (GameObject r in from) write(r.transform, 0);
+		return text.ToString().TrimEnd();
+	}
+
+	// The started server's players stay beside the device's folder, so that a second start is the same player.
+	string ServerFile { get { return Application.persistentDataPath.TrimEnd('/') + ".server.json"; } }
+
+	public void Dispose() { if (server != null) { server.State.Save(ServerFile); server.Dispose(); } }
+
+	public static int Main(string[] argv)
+	{
+		var args = new List<string>(argv);
+		Func<string, string> option = name => { int i = args.IndexOf(name); if (i < 0 || i + 1 >= args.Count) return null; string v = args[i + 1]; args.RemoveRange(i, 2); return v; };
+		string server = option("--server");
+		string data = option("--data") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-player");
+		bool debug = args.Remove("--debug");
+		using (var player = new Player(data, server, debug))
+		{
+			Console.WriteLine("data " + Application.persistentDataPath + ", server " + WWW.serverAddress + "; commands: " + Help);
+			player.Start(args.Count > 0 ? args[0] : "Title");
+			string line;
+			while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+				if (player.Command(line) == null) break;
+		}
+		return 0;
+	}
+}
