@@ -69,6 +69,7 @@ namespace GameServer
 		{
 			var reply = new Dictionary<string, object>(player.Data);
 			VideoAdState(reply);
+			CollectionLoginCheck(reply);
 			return reply;
 		}
 

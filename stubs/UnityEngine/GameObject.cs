@@ -11,6 +11,7 @@ namespace UnityEngine
 		// blank: stands in for absent scene/prefab content; asset: a prefab, outside the scene.
 		internal bool blank, asset;
 		internal int clonedFrame = -1;
+		internal string createdAs;	// the name it was made with: a clone keeps its prefab's name when renamed
 		readonly Transform t;
 
 		public string tag = "Untagged";
@@ -21,7 +22,7 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] components) : this(name) { foreach (Type c in components) AddComponent(c); }
 		internal GameObject(string name, bool blank, bool asset)
 		{
-			this.name = name; this.blank = blank; this.asset = asset;
+			this.name = createdAs = name; this.blank = blank; this.asset = asset;
 			t = new Transform(); t.go = this; components.Add(t);
 			if (!asset) EngineHost.roots.Add(this);
 		}
@@ -54,6 +55,8 @@ namespace UnityEngine
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
 			if (blank && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform)) return EngineHost.Started(AddComponent(type));
+			Type named = blank && type.IsInterface ? EngineHost.TypeByName(createdAs) : null;	// an interface: the class its prefab is named after
+			if (named != null && type.IsAssignableFrom(named)) return GetComponent(named);
 			return null;
 		}
 		public Component GetComponent(string type) { Type tp = EngineHost.TypeByName(type); return tp == null ? null : GetComponent(tp); }
