@@ -27,6 +27,12 @@ public class Player : IDisposable
 		{ "BattleResult", new[] { typeof(BattleTotalResult), typeof(GaraponController) } },
 	};
 
+	// prefab path → the scripts the absent prefab holds that no caller adds
+	static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]> {
+		{ "Prefabs/Dialog/Option/Option", new[] { typeof(Option) } },
+		{ "Prefabs/Dialog/Option/LanguageSelect", new[] { typeof(LanguageOptionSelect) } },
+	};
+
 	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";
 	readonly GameServer.Server server;
 
@@ -36,6 +42,8 @@ public class Player : IDisposable
 		EngineHost.Reset();	// an earlier run in this process
 		EngineHost.Scenes.Clear();
 		foreach (var s in scenes) EngineHost.Scenes.Add(s.Key, s.Value);
+		EngineHost.Prefabs.Clear();
+		foreach (var p in prefabs) EngineHost.Prefabs.Add(p.Key, p.Value);
 		Application.persistentDataPath = Path.GetFullPath(dataDir);
 		Debug.isDebugBuild = debugBuild;
 		if (serverAddress == null) { server = GameServer.Server.Start(); server.State.Load(ServerFile); }
@@ -77,16 +85,19 @@ public class Player : IDisposable
 
 	static string Print(string text) { Console.WriteLine(text); return text; }
 
-	/// <summary>An active object by its path from a root: Root/Child/...</summary>
+	/// <summary>An active object by its path from a root: Root/Child/...; where names repeat, the first that has the whole path.</summary>
 	public static GameObject Find(string path)
 	{
-		string[] parts = path.Split('/');
-		foreach (GameObject r in EngineHost.Roots.Where(x => x.name == parts[0] && x.activeInHierarchy).ToArray())
+		Transform t = Walk(EngineHost.Roots.Where(r => r.activeInHierarchy).Select(r => r.transform), path.Split('/'), 0);
+		return t == null ? null : t.gameObject;
+	}
+
+	static Transform Walk(IEnumerable<Transform> from, string[] parts, int i)
+	{
+		foreach (Transform t in from.Where(x => x.name == parts[i] && x.gameObject.activeSelf).ToArray())
 		{
-			Transform at = r.transform;
-			for (int i = 1; i < parts.Length && at != null; i++)
-				at = at.Cast<Transform>().FirstOrDefault(c => c.name == parts[i] && c.gameObject.activeSelf);
-			if (at != null) return at.gameObject;
+			Transform found = i + 1 == parts.Length ? t : Walk(t.Cast<Transform>(), parts, i + 1);
+			if (found != null) return found;
 		}
 		return null;
 	}

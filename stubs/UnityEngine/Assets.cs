@@ -33,7 +33,13 @@ namespace UnityEngine
 		internal static Object Blank(string path, Type type)
 		{
 			string name = Path.GetFileName(path);
-			if (type == typeof(GameObject) || type == typeof(Object)) return new GameObject(name, true, true);
+			if (type == typeof(GameObject) || type == typeof(Object))
+			{
+				GameObject prefab = new GameObject(name, true, true);
+				Type[] scripts;
+				if (EngineHost.Prefabs.TryGetValue(path, out scripts)) foreach (Type s in scripts) prefab.AddComponent(s);
+				return prefab;
+			}
 			if (typeof(Component).IsAssignableFrom(type)) return new GameObject(name, true, true).GetComponent(type);
 			string file = Path.Combine(Root, path + ".json");
 			if (typeof(ScriptableObject).IsAssignableFrom(type))

@@ -11,6 +11,8 @@ namespace UnityEngine
 	{
 		/// <summary>Scene name → its controller classes, each on a blank root named after the class; the build index is the order of adding (Title first).</summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
+		/// <summary>Resources path of a prefab → the classes it holds that no caller adds (the absent prefab's scripts).</summary>
+		public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
 		public static string SceneName { get; internal set; }
 		/// <summary>Set by Application.Quit.</summary>
 		public static bool QuitRequested { get; internal set; }
