@@ -64,6 +64,8 @@ public class Player : IDisposable
 		{
 			case "frames": EngineHost.RunFrames(args.Length > 1 ? int.Parse(args[1]) : 60); return "";
 			case "scene": return Print(EngineHost.SceneName);
+			// The touch screen itself (the run's jump): a finger down for FRAMES frames (default 1) at the centre.
+			case "tap" when args.Length > 1 && args[1] == "screen": EngineHost.Touch(new Vector2(Screen.width / 2, Screen.height / 2), args.Length > 2 ? int.Parse(args[2]) : 1); return "";
 			case "back": EngineHost.PressKey(KeyCode.Escape); return "";
 			case "quit": return null;
 			case "tree": return Print(Tree(args.Length > 1 ? (go == null ? new GameObject[0] : new[] { go }) : EngineHost.Roots.Where(r => r.activeInHierarchy)));

@@ -31,6 +31,8 @@ namespace UnityEngine
 
 		/// <summary>A key goes down in the next frame and up in the one after (KeyCode.Escape is the back button).</summary>
 		public static void PressKey(KeyCode key) { keysPressed.Add(key); }
+		/// <summary>A finger touches the screen at the next frame, stays down for the given frames (a tap: 1) and lifts.</summary>
+		public static void Touch(Vector2 screenPosition, int frames = 1) { Input.Press(screenPosition, frames); }
 
 		/// <summary>Loads a scene now (before the first frame).</summary>
 		public static void LoadScene(string name) { pendingScene = name; DoSceneLoad(); }
@@ -50,9 +52,9 @@ namespace UnityEngine
 		{
 			WWW.WaitAll();
 			Time.Advance();
-			keysUp = keysDown; keysDown = keysPressed; keysPressed = new HashSet<KeyCode>();
+			keysUp = keysDown; keysDown = keysPressed; keysPressed = new HashSet<KeyCode>(); Input.Advance();
 			float fixedStep = Time.fixedDeltaTime;
-			while (Time.fixedTime + fixedStep <= Time.time) { Time.fixedTime += fixedStep; Each(b => b.started, "FixedUpdate"); }
+			while (Time.fixedTime + fixedStep <= Time.time) { Time.fixedTime += fixedStep; Each(b => b.started, "FixedUpdate"); Physics2DStep.Step(fixedStep); }
 			inFrame = true;
 			Each(b => !b.started, "Start", b => b.started = true);
 			Each(b => b.started, "Update");

@@ -96,11 +96,23 @@ namespace UnityEngine
 		public TouchPhase phase;
 	}
 
-	/// <summary>No touches; the host presses keys through EngineHost.PressKey.</summary>
+	/// <summary>One finger, from the host's EngineHost.Touch; the host presses keys through EngineHost.PressKey.</summary>
 	public static class Input
 	{
-		public static int touchCount { get { return 0; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		static Touch touch;
+		static int held = -1;       // frames the finger stays down after this one; -1: no touch
+		static Touch? next;
+		static int nextHeld;
+		internal static void Press(Vector2 position, int frames) { next = new Touch { position = position, phase = TouchPhase.Began }; nextHeld = frames; }
+		// each frame: a queued touch begins, a held one stays, and it ends one frame after its last held frame
+		internal static void Advance()
+		{
+			if (held > 0) touch.phase = --held == 0 ? TouchPhase.Ended : TouchPhase.Stationary;
+			else if (next != null) { touch = next.Value; held = nextHeld; next = null; }
+			else held = -1;
+		}
+		public static int touchCount { get { return held >= 0 ? 1 : 0; } }
+		public static Touch GetTouch(int index) { if (index >= touchCount) throw new ArgumentException("Index out of bounds."); return touch; }
 		public static bool GetKeyDown(KeyCode key) { return EngineHost.keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return EngineHost.keysUp.Contains(key); }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }

@@ -74,7 +74,7 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), transform.forward); }
 	}
 
-	// Colliders and bodies keep their settings; no physics step runs, so no collision or trigger messages are sent.
+	// Colliders and bodies keep their settings; Physics2DStep moves the 2D bodies and sends the 2D messages.
 	public class Collider : Component { public bool enabled = true; }
 	public class BoxCollider : Collider { public Vector3 size = Vector3.one, center; }
 	public class PhysicsMaterial2D : Object { public float friction = 0.4f; }
@@ -82,6 +82,9 @@ namespace UnityEngine
 	{
 		public bool isTrigger;
 		public PhysicsMaterial2D sharedMaterial;
+		public Vector2 offset;
+		// the body on this object or the nearest one above it
+		public Rigidbody2D attachedRigidbody { get { for (Transform t = transform; t != null; t = t.parentT) foreach (Component c in t.go.components) if (c is Rigidbody2D && !c.destroyed) return (Rigidbody2D)c; return null; } }
 	}
 	public class BoxCollider2D : Collider2D { public Vector2 size = new Vector2(1, 1); }
 	public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
@@ -92,8 +95,9 @@ namespace UnityEngine
 		public Vector2 velocity;
 		public float gravityScale = 1;
 		public CollisionDetectionMode2D collisionDetectionMode;
-		public void Sleep() { }
-		public void WakeUp() { }
+		internal bool asleep;
+		public void Sleep() { asleep = true; }
+		public void WakeUp() { asleep = false; }
 	}
 
 	public class Collision2D
@@ -114,11 +118,6 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = new RaycastHit(); return false; }
-	}
-	public static class Physics2D
-	{
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
-		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask) { return new RaycastHit2D(); }
 	}
 
 	public struct LayerMask
