@@ -56,6 +56,12 @@ namespace GameServer
 			return ((List<object>)state.MasterData[name]).Cast<Dictionary<string, object>>();
 		}
 
+		// sent before every spending call: nothing to answer but success
+		Dictionary<string, object> MasterServer()
+		{
+			return Reply();
+		}
+
 		// per supporter not yet owned: whether it may be unlocked with medals (the player's level has
 		// reached the one the data file names), else only with gold
 		Dictionary<string, object> GetSupporterCondition()
@@ -84,9 +90,9 @@ namespace GameServer
 			}
 			else
 			{
-				var next = SupporterLevelRow(id, Convert.ToInt32(owned["lv"]) + 1);
-				if (next == null) return Failed(Api.FailedCode.GachaMedalMinus);
-				price = Convert.ToInt32(next["price"]);
+				// a level's price is what the next level costs
+				if (SupporterLevelRow(id, Convert.ToInt32(owned["lv"]) + 1) == null) return Failed(Api.FailedCode.GachaMedalMinus);
+				price = Convert.ToInt32(SupporterLevelRow(id, Convert.ToInt32(owned["lv"]))["price"]);
 			}
 			if (player.Int(Api.Key.Medal) < price) return Failed(Api.FailedCode.GachaMedalMinus);
 			player.Data[Api.Key.Medal] = player.Int(Api.Key.Medal) - price;
