@@ -56,12 +56,6 @@ namespace GameServer
 			return ((List<object>)state.MasterData[name]).Cast<Dictionary<string, object>>();
 		}
 
-		// sent before every spending call: nothing to answer but success
-		Dictionary<string, object> MasterServer()
-		{
-			return Reply();
-		}
-
 		// per supporter not yet owned: whether it may be unlocked with medals (the player's level has
 		// reached the one the data file names), else only with gold
 		Dictionary<string, object> GetSupporterCondition()
@@ -157,7 +151,8 @@ namespace GameServer
 			return true;
 		}
 
-		// opens the yell seat whose release condition is sent, for that condition's gold
+		// opens the yell seat whose release condition is sent, for that condition's gold; the menu then
+		// shows that a seat was added
 		Dictionary<string, object> YellSeatRelease()
 		{
 			var info = (Dictionary<string, object>)player.Data[Api.Key.YellSeatReleaseInfo];
@@ -170,7 +165,7 @@ namespace GameServer
 			condition["condition_status"] = 1;
 			((Dictionary<string, object>)((Dictionary<string, object>)player.Data[Api.Key.YellSeat])[release.Key])["released"] = 1;
 			return Reply("coin_give", player.Data[Api.Key.CoinGive], "coin_purchase", player.Data[Api.Key.CoinPurchase], "coin_sum", player.Data[Api.Key.CoinSum],
-				Api.Key.YellSeat, player.Data[Api.Key.YellSeat], Api.Key.YellSeatReleaseInfo, info, "yell_seat_release_list", new List<object> { release.Key });
+				Api.Key.YellSeat, player.Data[Api.Key.YellSeat], Api.Key.YellSeatReleaseInfo, info, "yell_seat_release_list", new List<object> { release.Key }, Api.Key.YellSeatOpenDialog, 1);
 		}
 
 		// LoginCheck's part for these screens: the adult switch, the running mission (the player's own
