@@ -31,6 +31,7 @@ public class Player : IDisposable
 	static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]> {
 		{ "Prefabs/Dialog/Option/Option", new[] { typeof(Option) } },
 		{ "Prefabs/Dialog/Option/LanguageSelect", new[] { typeof(LanguageOptionSelect) } },
+		{ "Prefabs/Dialog/Option/SelectTutorial", new[] { typeof(SelectTutorial) } },
 	};
 
 	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";
