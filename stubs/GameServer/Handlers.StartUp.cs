@@ -70,6 +70,7 @@ namespace GameServer
 			var reply = new Dictionary<string, object>(player.Data);
 			VideoAdState(reply);
 			CollectionLoginCheck(reply);
+			if (Convert.ToInt32(((Dictionary<string, object>)Content("galaxy"))["enable"]) == 1) reply["is_galaxy_enable"] = 1;
 			return reply;
 		}
 
