@@ -161,9 +161,11 @@ public class UserData
 		Copy(result, Api.Key.Ranking, Api.Key.RankingResult, Api.Key.RankingStatus);
 	}
 
+	// 締め切ったランキングの結果(RankingResult)は順位の一覧(ranking)とごほうび(prize)を持つ
 	public List<Dictionary<string, object>> GetRankingList(string key)
 	{
-		return ListOf(additionalStore, key);
+		var result = additionalStore.ContainsKey(key) ? additionalStore[key] as Dictionary<string, object> : null;
+		return result != null ? ListOf(result, Api.Key.Ranking) : ListOf(additionalStore, key);
 	}
 
 	/// <summary>

@@ -32,6 +32,12 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/Option/Option", new[] { typeof(Option) } },
 		{ "Prefabs/Dialog/Option/LanguageSelect", new[] { typeof(LanguageOptionSelect) } },
 		{ "Prefabs/Dialog/Option/SelectTutorial", new[] { typeof(SelectTutorial) } },
+		{ "Prefabs/Dialog/Yell/ReleaseResult", new[] { typeof(YellReleaseResult) } },
+		{ "Prefabs/Dialog/Mission/Mission", new[] { typeof(Mission) } },
+		{ "Prefabs/Dialog/Mission/NextMission", new[] { typeof(NextMission) } },
+		{ "Prefabs/Dialog/EventMission/EventMissionTop2", new[] { typeof(EventMissionTop2) } },
+		{ "Prefabs/Dialog/Ranking/RankingReward", new[] { typeof(RankingReward) } },
+		{ "Prefabs/Dialog/Ranking/RankingClass", new[] { typeof(RankingClass) } },
 	};
 
 	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";

@@ -226,7 +226,11 @@ namespace UnityEngine
 				for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(All))
 					{
-						if (!Serialized(f) || f.GetValue(c) != null) continue;
+						if (!Serialized(f)) continue;
+						IList list = f.GetValue(c) as IList;	// an inspector list of components (atlases) left empty: one blank one
+						if (list != null && list.Count == 0 && f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+							list.Add(Blank(f.FieldType.GetGenericArguments()[0], c.transform, f.Name));
+						if (f.GetValue(c) != null) continue;
 						object v = Blank(f.FieldType, c.transform, f.Name);
 						if (v != null) f.SetValue(c, v);
 					}
