@@ -71,6 +71,7 @@ namespace GameServer
 			VideoAdState(reply);
 			CollectionLoginCheck(reply);
 			if (Convert.ToInt32(((Dictionary<string, object>)Content("galaxy"))["enable"]) == 1) reply["is_galaxy_enable"] = 1;
+			MenuLoginCheck(reply);
 			return reply;
 		}
 

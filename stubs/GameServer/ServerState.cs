@@ -19,6 +19,7 @@ namespace GameServer
 		// Error replies come from here only: null / false / today by default.
 		public string Maintenance;          // a message: every request gets ServerMaintenacne
 		public string RequiredVersion;      // an app version older than this gets AppVersionUp
+		public string PurchaseMaintenance;  // a message: gold ball purchases are stopped (MaintenanceStatus, LoginCheck)
 		public DateTime Today = DateTime.UtcNow.Date;   // players who logged in before it get AppOverDate
 
 		public readonly List<Player> Players = new List<Player>();
