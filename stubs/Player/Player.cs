@@ -161,7 +161,10 @@ public class Player : IDisposable
 			player.Start(args.Count > 0 ? args[0] : "Title");
 			string line;
 			while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
-				if (player.Command(line) == null) break;
+			{
+				try { if (player.Command(line) == null) break; }
+				catch (Exception e) { Console.WriteLine(e.Message + " (" + Help + ")"); }	// a mistyped command
+			}
 		}
 		return 0;
 	}
