@@ -195,7 +195,7 @@ namespace GameServer
 					.Select(r => Reply("item_id", r["item_id"], "kind", r["kind"], "item_num", r["item_num"])).ToList();
 				foreach (var item in prize)
 				{
-					player.Presents.Add(Reply("id", player.Presents.Select(p => Convert.ToInt32(p["id"])).DefaultIfEmpty(0).Max() + 1, "item_id", item["item_id"], "item_num", item["item_num"], "mes", "League reward"));
+					state.Give(player, Convert.ToInt32(item["item_id"]), Convert.ToInt32(item["item_num"]), "League reward");
 				}
 				player.Data["league"] = Table(state, "league_base").Where(l => Convert.ToInt64(l["hi_point"]) <= Convert.ToInt64(player.Data[Api.Key.HiPoint]))
 					.Select(l => Convert.ToInt32(l["id"])).Concat(new[] { player.Int("league") }).Max();
