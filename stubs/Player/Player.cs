@@ -20,7 +20,7 @@ public class Player : IDisposable
 		{ "Tutorial", new[] { typeof(TutorialRunSceneController), typeof(TutorialController), typeof(GoToMenu), typeof(SkipController), typeof(PoolContainer) } },
 		{ "Menu", new[] { typeof(MenuSceneController), typeof(MenuController) } },
 		{ "Game", new[] { typeof(RunSceneController), typeof(PoolContainer) } },
-		{ "EventUfo", new[] { typeof(GalaxySceneController), typeof(GalaxyPanelMain) } },
+		{ "EventUfo", new[] { typeof(GalaxySceneController) } },
 		{ "Session", new[] { typeof(SessionSceneController), typeof(SessionController) } },
 		{ "PreBattle", new[] { typeof(PreBattleSceneController) } },
 		{ "Battle", new[] { typeof(BattleSceneController) } },
@@ -29,6 +29,18 @@ public class Player : IDisposable
 
 	// prefab path → the scripts the absent prefab holds that no caller adds
 	static readonly Dictionary<string, Type[]> prefabs = new Dictionary<string, Type[]> {
+		{ "Prefabs/Dialog/RunDialog/Result", new[] { typeof(ResultController) } },
+		{ "Prefabs/Dialog/RunDialog/ResultShare", new[] { typeof(ResultShareController) } },
+		{ "Prefabs/Dialog/RunDialog/RankUp", new[] { typeof(RankUpController) } },
+		{ "Prefabs/Dialog/RunDialog/RankingUp", new[] { typeof(RankingUpController) } },
+		{ "Prefabs/Dialog/RunDialog/MissionClear", new[] { typeof(MissionClearController) } },
+		{ "Prefabs/Dialog/RunDialog/EventMissionClear", new[] { typeof(EventMissionClearController) } },
+		{ "Prefabs/Dialog/RunDialog/EventMissionScore", new[] { typeof(EventMissionScoreController) } },
+		{ "Prefabs/Dialog/RunDialog/DailyMissionClear", new[] { typeof(DailyMissionClearController) } },
+		{ "Prefabs/Dialog/RunDialog/ResultUfoPoint1", new[] { typeof(GalaxyRunResult) } },
+		{ "Prefabs/Dialog/RunDialog/ResultUfoPointOne", new[] { typeof(GalaxyRewardSelfClear) } },
+		{ "Prefabs/Dialog/RunDialog/VideoAds", new[] { typeof(RunVideoAds) } },
+		{ "Prefabs/Dialog/RunDialog/VideoAdsResult", new[] { typeof(RunVideoAdsResult) } },
 		{ "Prefabs/Dialog/Option/Option", new[] { typeof(Option) } },
 		{ "Prefabs/Dialog/Option/LanguageSelect", new[] { typeof(LanguageOptionSelect) } },
 		{ "Prefabs/Dialog/Gacha/LocalizeGacha", new[] { typeof(Gacha) } },
