@@ -119,11 +119,13 @@ namespace UnityEngine
 		}
 
 		// A component that GetComponent adds to blank content stands in for one the absent scene or prefab held from
-		// the start: within a frame it has started already, as in Unity, unless its prefab was instantiated this frame.
+		// the start: within a frame it has started already, as in Unity, unless its prefab was instantiated this frame;
+		// then it woke on Instantiate, even where the copy has since been put under an inactive parent.
 		internal static Component Started(Component c)
 		{
 			MonoBehaviour b = c as MonoBehaviour;
-			for (Transform t = c.transform; t != null; t = t.parentT) if (t.go.clonedFrame == Time.frameCount) return c;
+			for (Transform t = c.transform; t != null; t = t.parentT)
+				if (t.go.clonedFrame == Time.frameCount) { if (b != null && !b.awoken) { b.awoken = true; Call(b, "Awake", null); } return c; }
 			if (inFrame && b != null && b.live && !b.started) { b.started = true; Call(b, "Start", null); }
 			return c;
 		}
@@ -256,6 +258,7 @@ namespace UnityEngine
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
 			if (typeof(Object).IsAssignableFrom(type)) { Object o = (Object)Activator.CreateInstance(type, true); o.name = name; return o; }
+			if (type.IsClass && type.IsSerializable) return Activator.CreateInstance(type, true);	// a [Serializable] class: Unity's serializer makes one
 			return null;
 		}
 

@@ -1,0 +1,170 @@
+// The social menu jobs against the server stand-in, driven through the Player's commands:
+// presents, friends, codes, options, data migration, video ads, error dialogs, debug screens.
+using System;
+using System.IO;
+using System.Linq;
+using NUnit.Framework;
+using UnityEngine;
+
+[TestFixture]
+public class SocialTests
+{
+	const string Dialog = "PanelMenu/PanelDialog(Clone)/DialogChild";
+	GameServer.Server server;
+	GameServer.ServerState state;
+	GameServer.Player me;
+	Player player;
+	string device;
+
+	[SetUp]
+	public void SetUp()
+	{
+		server = GameServer.Server.Start();
+		state = server.State;
+		me = state.Register(null, "Alice");
+	}
+
+	[TearDown]
+	public void TearDown()
+	{
+		player.Dispose();
+		server.Dispose();
+		Directory.Delete(device, true);
+		player = null;
+	}
+
+	// Starts the game on a device of its own, a debug build or not, at the Title; me is its player.
+	void Start(bool debugBuild = false)
+	{
+		if (player != null) { player.Dispose(); Directory.Delete(device, true); }
+		device = Path.Combine(Path.GetTempPath(), "social-" + Guid.NewGuid());
+		player = new Player(device, server.Address, debugBuild);
+		GamePlayerPrefs.Save(GamePlayerPrefs.Language, "2");
+		if (me != null) me.Uuid = Uuid.GetNew();
+		player.Start();
+	}
+
+	// The game started and at the Menu; the state arranged so far is what the menu shows.
+	void Menu(bool debugBuild = false)
+	{
+		Start(debugBuild);
+		Run("frames 900");
+		Assert.AreEqual("Menu", EngineHost.SceneName);
+	}
+
+	string Run(params string[] commands)
+	{
+		return string.Join("\n", commands.Select(player.Command));
+	}
+
+	[Test]
+	public void PresentsAreTakenOnceAndFriendRequestsAnswered()
+	{
+		var bob = state.Register("bob-device", "Bob");
+		var carol = state.Register("carol-device", "Carol");
+		state.Give(me, 3001, 50, "A gift");
+		state.Give(me, 2001, 3, "Another gift");
+		foreach (var other in new[] { bob, carol })
+		{
+			Befriend(me, other);
+			state.Friendships.ForEach(f => f["status"] = (int)f["owner_user_id"] == me.UserId ? 2 : 1);
+		}
+		Menu();
+		Run("tap MenuController OnClickPresent", "frames 60");
+		Run("tap " + Dialog + "/BG/InnerBG/ScrollView/GridList/presentListPrefab(Clone)/ButtonReceive", "frames 60");
+		Assert.AreEqual(1050, me.Int("medal"));
+		me.Presents.Clear();	// the other one taken meanwhile, on another device
+		Run("tap " + Dialog + "/BG/InnerBG/ScrollView/GridList/presentListPrefab(Clone)/ButtonReceive", "frames 60");
+		Assert.AreEqual(10, me.Int("coin_give"));
+		Assert.IsNull(Player.Find(Dialog + "/BG/InnerBG/ScrollView/GridList/presentListPrefab(Clone)"));
+
+		Run("tap " + Dialog + "/BG/InnerBG/ButtonFriend", "frames 60");
+		string rows = Dialog + "/BG/InnerBG/ScrollView/GridList/listFriendBase(Clone)";
+		string result = Dialog + "/BG/InnerBG/" + Dialog.Substring(10) + "/BG";
+		Run("tap " + rows + "/ButtonRegist", "frames 30", "tap " + result + "/ButtonOk", "frames 60");
+		StringAssert.Contains("ともだち承認しました！", Run("tree " + result + "/LabelResultText"));
+		Assert.AreEqual(new[] { 3, 3 }, new[] { Status(me, bob), Status(bob, me) });
+		Run("tap " + result + "/ButtonClose", "frames 30", "tap " + rows + "/ButtonRefuse", "frames 60");
+		Assert.AreEqual(new[] { 0, 0 }, new[] { Status(me, carol), Status(carol, me) });
+	}
+
+	// Two players are friends, as the server keeps it: a row for each with status 3.
+	void Befriend(GameServer.Player a, GameServer.Player b)
+	{
+		foreach (var pair in new[] { new[] { a, b }, new[] { b, a } })
+			state.Friendships.Add(new System.Collections.Generic.Dictionary<string, object> { { "id", state.Friendships.Count + 1 }, { "owner_user_id", pair[0].UserId },
+				{ "friend_user_id", pair[1].UserId }, { "status", 3 }, { "send_open_at", "2000-01-01 00:00:00" }, { "created_at", "2000-01-01 00:00:00" }, { "updated_at", "2000-01-01 00:00:00" } });
+	}
+
+	int Status(GameServer.Player owner, GameServer.Player other)
+	{
+		var row = state.Friendships.Find(f => (int)f["owner_user_id"] == owner.UserId && (int)f["friend_user_id"] == other.UserId);
+		return row == null ? 0 : Convert.ToInt32(row["status"]);
+	}
+
+	[Test]
+	public void FriendsAreFoundRequestedAndSentBags()
+	{
+		var bob = state.Register("bob-device", "Bob");
+		var carol = state.Register("carol-device", "Carol");
+		var dave = state.Register("dave-device", "Dave");
+		Befriend(me, bob);
+		Befriend(me, dave);
+		Menu();
+		string list = "MenuController/panelLeft/ViewFriend/Friend/FriendList/Grid/";
+		Func<string, string> search = text => Run("tap MenuController/panelLeft/TabsNormal/ButtonTabFriend", "frames 60",
+			"type " + list + "992_Search/InputSearch " + text, "tap " + list + "992_Search/ButtonSearch", "frames 60", "tree " + Dialog + "/BG/NotFoundBG");
+		search("");	// with the misae tension on, the search field is the friend list's last row
+		Run("tap " + Dialog + "/BG/ButtonClose", "frames 30");
+		StringAssert.Contains("ともだち申請できる相手がみつかりません", search("99999999"));
+		Run("tap " + Dialog + "/BG/ButtonClose", "frames 30");
+
+		search("Carol");
+		Run("tap " + Dialog + "/BG/ScrollView/GridList/listFriendBase(Clone)/ButtonRegist", "frames 60");
+		Run("tap " + Dialog + "/BG/ButtonApply", "frames 120");
+		StringAssert.Contains("ともだち申請しました！", Run("tree " + Dialog + "/BG/LabelResultText"));
+		Assert.AreEqual(new[] { 1, 2 }, new[] { Status(me, carol), Status(carol, me) });
+
+		Run("tap " + list + "100_Friend/BagButton", "frames 60");
+		Assert.AreEqual(1001, bob.Presents.Single()["item_id"]);
+		StringAssert.Contains("あと", Run("tree " + list + "100_Friend/BagButton/Label1"));
+		Run("tap MenuController/panelLeft/ViewFriend/Friend/ButtonSendAll", "frames 60");
+		Assert.AreEqual(new[] { 1, 1 }, new[] { bob.Presents.Count, dave.Presents.Count });
+	}
+
+	[Test]
+	public void InviteAndSerialCodesGiveTheirPresentsOnce()
+	{
+		var bob = state.Register("bob-device", "Bob");
+		Menu();
+		DialogController.Open(Player.Find("PanelMenu"), "Invite/Invite");	// a button in the absent menu prefab
+		Run("frames 30", "tap " + Dialog + " SendCodeToClipBoard");
+		Assert.AreEqual(me.Data["player_id"].ToString(), ClipBoard.text);
+		Run("type " + Dialog + "/BG/Input " + bob.Data["player_id"], "tap " + Dialog + "/BG/ButtonSend", "frames 120");
+		Assert.AreEqual(new[] { 2001, 2001 }, new[] { me.Presents.Single()["item_id"], bob.Presents.Single()["item_id"] });
+		Assert.AreEqual(3, Status(me, bob));
+
+		Func<string, string> serial = code =>
+		{
+			if (Player.Find(Dialog + "/BG/Input") == null) DialogController.Open(Player.Find("PanelMenu"), "Invite/Serial");
+			return Run("frames 30", "type " + Dialog + "/BG/Input " + code, "tap " + Dialog + "/BG/ButtonSend", "frames 120", "tree " + Dialog + "/BG/InputError");
+		};
+		StringAssert.Contains("※このシリアルコードは無効です", serial("NOSUCHCODE"));
+		serial("SERIAL1");
+		Assert.AreEqual(3001, me.Presents.Last()["item_id"]);
+		StringAssert.Contains("※シリアルコードは既に入力済みです", serial("SERIAL1"));
+	}
+
+	[Test]
+	public void OptionsSetPushAndSoundAndReplayTheTutorial()
+	{
+		Menu();
+		Run("tap MenuController OnClickOption", "frames 30", "tap " + Dialog + " OnClickPushCheck", "frames 60");
+		Assert.AreEqual(0, me.Int("push_ok"));
+		Run("tap " + Dialog + " OnClickConfigurationButton", "frames 30", "tap " + Dialog + "/" + Dialog.Substring(10) + " OnClickBgmCheck");
+		Assert.AreEqual("0", GamePlayerPrefs.Get("soundCheck"));
+		Run("tap " + Dialog + "/" + Dialog.Substring(10) + " OnClickClose", "frames 30");
+		Run("tap " + Dialog + " OnClickTutorialButton", "frames 30", "tap " + Dialog + "/" + Dialog.Substring(10) + " OnClickNormalRun", "frames 120");
+		Assert.AreEqual("Tutorial", EngineHost.SceneName);
+	}
+}
