@@ -186,7 +186,7 @@ namespace GameServer
 		// league reached by the player's best score.
 		void LeagueLoginCheck(Dictionary<string, object> reply)
 		{
-			int week = (state.Today - new DateTime(2000, 1, 3)).Days / 7;
+			int week = LeagueWeek();
 			if (player.Data.ContainsKey("ranking_week") && player.Int("ranking_week") < week)
 			{
 				var result = LeagueRanking(player.Int("league"), week - 1);
@@ -205,6 +205,12 @@ namespace GameServer
 			player.Data["ranking_week"] = week;
 			reply[Api.Key.Ranking] = LeagueRanking(player.Int("league"), week);
 			reply[Api.Key.UserLeague] = player.Data["league"];
+		}
+
+		// the ranking weeks, counted from a Monday
+		int LeagueWeek()
+		{
+			return (state.Today - new DateTime(2000, 1, 3)).Days / 7;
 		}
 
 		// the players of a league by their best score, the player's own row with the week's start and end

@@ -140,6 +140,7 @@ namespace GameServer
 					reply[Key.MissionNextDate] = MissionRun()["mission_end_at"];
 				}
 			}
+			reply[Key.Ranking] = LeagueRanking(player.Int("league"), LeagueWeek());
 			return reply;
 		}
 
