@@ -37,6 +37,7 @@ namespace GameServer
 			}
 			long key = runKeys[player.UserId] = (long)(runRandom.NextDouble() * int.MaxValue);
 			var reply = Reply("onetime_key", key, Key.HP, player.Data[Key.HP], Key.LastHealTime, player.Data[Key.LastHealTime], "run_ads_list", new List<object>());
+			ContinueOffer(reply);
 			var overwrite = (Dictionary<string, object>)Content("run_setting_overwrite");
 			reply["run_setting_type"] = overwrite["run_setting_type"];
 			reply["run_setting_version"] = overwrite["run_setting_version"];

@@ -275,6 +275,18 @@ namespace GameServer
 
 		// ---- the paid continue of a run (mutate_price gold balls, or mutate_kinds' price in bags)
 
+		// what UserRunStart carries for it once transform mode is open: the prices, and the chance per
+		// stage level (in ten-thousandths) that a fall is offered one while the score is below the best
+		void ContinueOffer(Dictionary<string, object> reply)
+		{
+			if (player.Int(Key.Mutated) == 0) return;
+			foreach (string key in new[] { "mutate_price", "mutate_kinds", "stage_ratio_list" }) reply[key] = Content(key);
+			reply["mutate_enable"] = 1;
+			reply["score_max"] = player.Data[Key.HiPoint];
+			reply["score_range_min"] = 0;
+			reply["score_range_max"] = player.Data[Key.HiPoint];
+		}
+
 		Dictionary<string, object> ConsumeCoinMutate()
 		{
 			if (!SpendCoin(Convert.ToInt32(Content("mutate_price")))) return Failed(Api.FailedCode.GachaCoinMinus);
