@@ -96,6 +96,7 @@ public class Player : IDisposable
 	public Player(string dataDir, string serverAddress = null, bool debugBuild = false)
 	{
 		EngineHost.Reset();	// an earlier run in this process
+		ResetStatics();
 		EngineHost.Scenes.Clear();
 		foreach (var s in scenes) EngineHost.Scenes.Add(s.Key, s.Value);
 		EngineHost.Prefabs.Clear();
@@ -104,6 +105,18 @@ public class Player : IDisposable
 		Debug.isDebugBuild = debugBuild;
 		if (serverAddress == null) { server = GameServer.Server.Start(); server.State.Load(ServerFile); }
 		WWW.serverAddress = serverAddress ?? server.Address;
+	}
+
+	/// <summary>A new start of the app in this process: the game's static fields as a fresh process has them.</summary>
+	public static void ResetStatics()
+	{
+		foreach (Type t in typeof(GameData).Assembly.GetTypes())
+		{
+			if (t.ContainsGenericParameters) continue;
+			foreach (var f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+		}
 	}
 
 	public GameServer.ServerState ServerState { get { return server == null ? null : server.State; } }

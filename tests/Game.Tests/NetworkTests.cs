@@ -13,6 +13,7 @@ public class NetworkTests
 	public void SetUp()
 	{
 		EngineHost.Reset();
+		Player.ResetStatics();
 		server = GameServer.Server.Start();
 		WWW.serverAddress = server.Address;
 	}
@@ -56,18 +57,17 @@ public class NetworkTests
 	[Test]
 	public void AFailedReplyOpensTheErrorDialogAndRetrySendsAgain()
 	{
-		server.State.Maintenance = "maintenance";
 		var parent = new GameObject("Parent");
-		var caller = Send(Api.RequestApi.LoadingAnnounceList, parent);
+		var caller = Send(Api.RequestApi.LoginCheck, parent);	// nobody registered on this device
 		Assert.IsNull(caller.reply);
-		Assert.AreEqual(Api.FailedCode.ServerMaintenacne, caller.req.apiFailedCode);
+		Assert.AreEqual(Api.FailedCode.UndefinedUuId, caller.req.apiFailedCode);
 		ErrorBase dialog = parent.GetComponentInChildren<ErrorBase>();
 		Assert.IsNotNull(dialog);
 
-		server.State.Maintenance = null;
+		server.State.Register(Uuid.Get(), "Retry");
 		UICamera.Tap(dialog.transform.FindChild("ButtonRetry").gameObject);
 		for (int i = 0; i < 300 && caller.reply == null; i++) EngineHost.Frame();
 		Assert.IsFalse(caller.error);
-		Assert.IsNotEmpty((List<object>)caller.reply["tips_list"]);
+		Assert.AreEqual("Retry", caller.reply[Api.Key.Nickname]);
 	}
 }
