@@ -128,7 +128,7 @@ public class Player : IDisposable
 	{
 		var args = Regex.Matches(line.Trim(), "\"[^\"]*\"|\\S+").Cast<Match>().Select(m => m.Value.Trim('"')).ToArray();
 		if (args.Length == 0) return "";
-		GameObject go = args.Length > 1 ? Find(args[1]) : null;
+		GameObject go = args.Length > 1 ? Find(args[1]) ?? (args[0] == "type" ? Field(args[1]) : null) : null;
 		switch (args[0])
 		{
 			case "frames": EngineHost.RunFrames(args.Length > 1 ? int.Parse(args[1]) : 60); return "";
@@ -155,6 +155,17 @@ public class Player : IDisposable
 	}
 
 	static string Print(string text) { Console.WriteLine(text); return text; }
+
+	/// <summary>A field of blank content that the code has not looked up yet: the deepest object on the path finds the rest, as in the absent prefab.</summary>
+	static GameObject Field(string path)
+	{
+		for (int i = path.LastIndexOf('/'); i > 0; i = path.LastIndexOf('/', i - 1))
+		{
+			GameObject at = Find(path.Substring(0, i));
+			if (at != null) { Transform t = at.transform.Find(path.Substring(i + 1)); return t == null ? null : t.gameObject; }
+		}
+		return null;
+	}
 
 	/// <summary>An active object by its path from a root: Root/Child/...; where names repeat, the first that has the whole path.</summary>
 	public static GameObject Find(string path)

@@ -33,14 +33,14 @@ public class SocialTests
 		player = null;
 	}
 
-	// Starts the game on a device of its own, a debug build or not, at the Title; me is its player.
-	void Start(bool debugBuild = false)
+	// Starts the game on a device of its own, a debug build or not, at the Title; me is its player, or nobody.
+	void Start(bool debugBuild = false, bool mine = true)
 	{
 		if (player != null) { player.Dispose(); Directory.Delete(device, true); }
 		device = Path.Combine(Path.GetTempPath(), "social-" + Guid.NewGuid());
 		player = new Player(device, server.Address, debugBuild);
 		GamePlayerPrefs.Save(GamePlayerPrefs.Language, "2");
-		if (me != null) me.Uuid = Uuid.GetNew();
+		if (mine) me.Uuid = Uuid.GetNew();
 		player.Start();
 	}
 
@@ -111,11 +111,9 @@ public class SocialTests
 		Befriend(me, bob);
 		Befriend(me, dave);
 		Menu();
-		string list = "MenuController/panelLeft/ViewFriend/Friend/FriendList/Grid/";
+		string list = "MenuController/panelLeft/ViewFriend/Friend/FriendList/Grid/";	// with the misae tension on, search is its last row
 		Func<string, string> search = text => Run("tap MenuController/panelLeft/TabsNormal/ButtonTabFriend", "frames 60",
 			"type " + list + "992_Search/InputSearch " + text, "tap " + list + "992_Search/ButtonSearch", "frames 60", "tree " + Dialog + "/BG/NotFoundBG");
-		search("");	// with the misae tension on, the search field is the friend list's last row
-		Run("tap " + Dialog + "/BG/ButtonClose", "frames 30");
 		StringAssert.Contains("ともだち申請できる相手がみつかりません", search("99999999"));
 		Run("tap " + Dialog + "/BG/ButtonClose", "frames 30");
 
@@ -166,5 +164,82 @@ public class SocialTests
 		Run("tap " + Dialog + "/" + Dialog.Substring(10) + " OnClickClose", "frames 30");
 		Run("tap " + Dialog + " OnClickTutorialButton", "frames 30", "tap " + Dialog + "/" + Dialog.Substring(10) + " OnClickNormalRun", "frames 120");
 		Assert.AreEqual("Tutorial", EngineHost.SceneName);
+	}
+
+	[Test]
+	public void DataMovesToAnotherDeviceByItsCodeOrTheRalbenorId()
+	{
+		Menu();
+		Run("tap MenuController OnClickOption", "frames 30", "tap " + Dialog + "/ButtonL10n/migraButton", "frames 30");
+		string top = Dialog + "/" + Dialog.Substring(10);
+		Run("tap " + top + "/BG/inner/Btn/OutputButton", "frames 60");
+		string code = Player.Find(top + "/" + Dialog.Substring(10) + "/BG/inner/Code/LabelCode").GetComponent<UILabel>().text;
+
+		Start(mine: false);
+		Run("frames 600");
+		Assert.AreEqual("UserRegist", EngineHost.SceneName);
+		string input = "\"UI Root/Camera/Anchor/PanelMain/PanelDialog(Clone)/DialogChild/BG/", result = "\"UI Root/Camera/Anchor/PanelDialog(Clone)/DialogChild/BG";
+		foreach (string typed in new[] { "00000000", code })
+			Run("tap UserRegistController OnClickRalbenorLoginButton", "frames 30", "type " + input + "inner/Code/Input\" " + typed, "tap " + input + "Btn/BtnOK\"", "frames 60");
+		StringAssert.Contains("そのひきつぎコードは存在しないか", Run("tree " + result + "/inner/Label1\""));
+		Run("tap " + result + "/BtnOK\"", "frames 30", "tap " + result + "/Btn/BtnOK\"", "frames 600");
+		Assert.AreEqual("Menu", EngineHost.SceneName);
+		Assert.AreEqual(Uuid.Get(), me.Uuid);
+
+		var bob = state.Register("bob-device", "Bob");
+		bob.Data[Api.Key.RalbenorID] = "R-1";
+		state.RalbenorSignIns[Uuid.Get()] = "R-1";
+		GameObject.Find("GameData").SendMessage("UpdateRalbenorId", "R-1");	// the Ralbenor pages' way back into the app
+		Run("frames 600");
+		Assert.AreEqual(new[] { null, Uuid.Get() }, new[] { me.Uuid, bob.Uuid });
+		StringAssert.Contains("Bob", Run("tree ViewCharacter/LabelUserName"));
+	}
+
+	[Test]
+	public void AWatchedVideoPutsItsRewardInThePresentBoxUpToTheDaysLimit()
+	{
+		state.Data["video_ad_limit"] = 1;
+		Menu();
+		Run("frames 400", "tap MenuController OnClickInvite", "frames 60");
+		StringAssert.Contains("1", Run("tree " + Dialog + "/BG/innerBG/Label2"));
+		Run("tap " + Dialog + "/BG/ButtonOk", "frames 120");
+		Assert.AreEqual(new[] { 3001, 100 }, new[] { me.Presents.Single()["item_id"], me.Presents.Single()["item_num"] });
+		StringAssert.Contains("プレゼントをゲットしたゾ！", Run("tree " + Dialog + "/BG/innerBG/Label1"));
+		Run("tap " + Dialog + "/BG/ButtonOk", "frames 400", "tap MenuController OnClickInvite", "frames 60");
+		StringAssert.Contains("今日はもう見れるどうががないゾ！", Run("tree " + Dialog + "/BG/innerBG/Label1"));
+	}
+
+	[Test]
+	public void TheServersStateOpensTheErrorDialogs()
+	{
+		Menu();
+		Func<string> push = () => Run("tap MenuController OnClickOption", "frames 30", "tap " + Dialog + " OnClickPushCheck", "frames 60", "tree PanelMenu");
+		string error = Dialog + "/" + Dialog.Substring(10);	// on the options dialog that sent the request
+		state.Maintenance = "Back at noon";
+		StringAssert.Contains("Back at noon", push());
+		state.Maintenance = null;
+		Run("tap " + error + "/BG/ButtonRetry", "frames 600");
+		Assert.AreEqual("Menu", EngineHost.SceneName);
+
+		me.Banned = true;
+		StringAssert.Contains("DialogChild [AccountBanned]", push());
+		me.Banned = false;
+		Run("tap " + error + "/ButtonRetry", "frames 60");
+		Assert.AreEqual(1, me.Int("push_ok"));	// sent again (switched off during the maintenance, on again now)
+
+		state.Today = state.Today.AddDays(1);
+		StringAssert.Contains("日付が変わりました", push());
+		Run("tap " + error + "/ButtonClose", "frames 600");
+		Assert.AreEqual(new object[] { "Menu", state.Today }, new object[] { EngineHost.SceneName, me.LoginDay });
+	}
+
+	[Test]
+	public void TheDebugScreensChangeThePlayersDataInADebugBuild()
+	{
+		Menu(debugBuild: true);
+		Run("tap MenuController OnClickDebug", "frames 30", "tap " + Dialog + "/BG/Page2", "frames 30");
+		TestContext.Progress.WriteLine(Run("type " + Dialog + "/UserRank/Input 7", "tap " + Dialog + "/UserRank/Update", "frames 600"));
+		Assert.AreEqual(7, me.Int("level"));
+		Assert.AreEqual("Menu", EngineHost.SceneName);
 	}
 }
