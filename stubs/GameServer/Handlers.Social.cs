@@ -69,6 +69,7 @@ namespace GameServer
 			int itemId = Convert.ToInt32(present["item_id"]), num = Convert.ToInt32(present["item_num"]);
 			if (itemId == 8001)
 			{
+				BargainState(new Dictionary<string, object>());	// a new day's total starts at 0
 				int room = state.MasterInt("bargain_setting", "daily_max_total_point") - Int(player.Data, Key.BargainTotalPoint);
 				if (room <= 0) return Failed(Api.FailedCode.PresentTensionDaliyLimit);
 				num = Math.Min(num, room);

@@ -64,6 +64,10 @@ public class SocialTests
 		var carol = state.Register("carol-device", "Carol");
 		state.Give(me, 3001, 50, "A gift");
 		state.Give(me, 2001, 3, "Another gift");
+		state.Give(me, 8001, 10, "Misae tension");
+		me.Data[Api.Key.BargainTotalPoint] = 100;	// the day's maximum, reached today
+		me.Data[Api.Key.BargainDailySwitchUnixTime] = GameServer.ServerState.Now + 3600;
+		me.Data["bargain_point_count"] = new System.Collections.Generic.Dictionary<string, object>();
 		foreach (var other in new[] { bob, carol })
 		{
 			Befriend(me, other);
@@ -73,10 +77,14 @@ public class SocialTests
 		Run("tap MenuController OnClickPresent", "frames 60");
 		Run("tap " + Dialog + "/BG/InnerBG/ScrollView/GridList/presentListPrefab(Clone)/ButtonReceive", "frames 60");
 		Assert.AreEqual(1050, me.Int("medal"));
-		me.Presents.Clear();	// the other one taken meanwhile, on another device
+		me.Presents.RemoveAt(0);	// the gold taken meanwhile, on another device: its row goes
 		Run("tap " + Dialog + "/BG/InnerBG/ScrollView/GridList/presentListPrefab(Clone)/ButtonReceive", "frames 60");
 		Assert.AreEqual(10, me.Int("coin_give"));
-		Assert.IsNull(Player.Find(Dialog + "/BG/InnerBG/ScrollView/GridList/presentListPrefab(Clone)"));
+		StringAssert.Contains("Misae tension", Run("tree " + Dialog + "/BG/InnerBG/ScrollView/GridList/presentListPrefab(Clone)/Label1"));
+		Run("tap " + Dialog + "/BG/InnerBG/ScrollView/GridList/presentListPrefab(Clone)/ButtonReceive", "frames 60");
+		StringAssert.Contains("今日はこれ以上みさえテンションを", Run("tree " + Dialog + "/" + Dialog.Substring(10) + "/BG/Label11"));
+		Assert.AreEqual(1, me.Presents.Count);
+		Run("tap " + Dialog + "/" + Dialog.Substring(10) + "/button", "frames 30");
 
 		Run("tap " + Dialog + "/BG/InnerBG/ButtonFriend", "frames 60");
 		string rows = Dialog + "/BG/InnerBG/ScrollView/GridList/listFriendBase(Clone)";
@@ -136,6 +144,7 @@ public class SocialTests
 		var bob = state.Register("bob-device", "Bob");
 		Menu();
 		DialogController.Open(Player.Find("PanelMenu"), "Invite/Invite");	// a button in the absent menu prefab
+		ClipBoard.text = null;
 		Run("frames 30", "tap " + Dialog + " SendCodeToClipBoard");
 		Assert.AreEqual(me.Data["player_id"].ToString(), ClipBoard.text);
 		Run("type " + Dialog + "/BG/Input " + bob.Data["player_id"], "tap " + Dialog + "/BG/ButtonSend", "frames 120");
@@ -162,6 +171,9 @@ public class SocialTests
 		Run("tap " + Dialog + " OnClickConfigurationButton", "frames 30", "tap " + Dialog + "/" + Dialog.Substring(10) + " OnClickBgmCheck");
 		Assert.AreEqual("0", GamePlayerPrefs.Get("soundCheck"));
 		Run("tap " + Dialog + "/" + Dialog.Substring(10) + " OnClickClose", "frames 30");
+		ClipBoard.text = null;
+		Run("tap " + Dialog + " OnClickLogButton", "frames 30", "tap " + Dialog + "/ButtonCopy", "tap " + Dialog + " OnClickOptionButton", "frames 30");
+		Assert.AreEqual(me.Data["player_id"].ToString(), ClipBoard.text);
 		Run("tap " + Dialog + " OnClickTutorialButton", "frames 30", "tap " + Dialog + "/" + Dialog.Substring(10) + " OnClickNormalRun", "frames 120");
 		Assert.AreEqual("Tutorial", EngineHost.SceneName);
 	}
