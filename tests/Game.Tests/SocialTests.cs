@@ -239,6 +239,12 @@ public class SocialTests
 		Run("tap " + error + "/ButtonRetry", "frames 60");
 		Assert.AreEqual(1, me.Int("push_ok"));	// sent again (switched off during the maintenance, on again now)
 
+		WWW.serverAddress = "http://127.0.0.1:9";	// no answer: the time-out dialog, code 500
+		StringAssert.Contains("ErrorCode [UILabel \"500\"]", push());
+		WWW.serverAddress = server.Address;
+		Run("tap " + error + "/ButtonRetry", "frames 60");
+		Assert.AreEqual(0, me.Int("push_ok"));
+
 		state.Today = state.Today.AddDays(1);
 		StringAssert.Contains("日付が変わりました", push());
 		Run("tap " + error + "/ButtonClose", "frames 600");
