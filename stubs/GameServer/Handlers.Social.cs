@@ -9,20 +9,24 @@ namespace GameServer
 {
 	public partial class Handlers
 	{
-		readonly Dictionary<string, Player> authCodes = new Dictionary<string, Player>();   // migration code -> its player
-		readonly Dictionary<string, int> authCodeEnds = new Dictionary<string, int>();      // migration code -> unix time it ends
+		readonly Dictionary<string, Tuple<Player, int>> authCodes = new Dictionary<string, Tuple<Player, int>>();   // migration code -> its player, the unix time it ends
+		readonly Dictionary<string, List<int>> serialUses = new Dictionary<string, List<int>>();   // serial code -> the user ids that used it
 		readonly Dictionary<string, int> videoViews = new Dictionary<string, int>();       // "user_id/day" -> ads watched that day
 		readonly Random codeRandom = new Random();
 
 		// ---- presents
 
-		// Adds num of an item to what the player holds (item ids as in the present box).
+		// Adds num of an item to what the player (the sender) holds (item ids as in the present box).
 		void Grant(Player p, int itemId, int num)
 		{
 			var d = p.Data;
 			if (itemId > 300000) AddTo(p, Key.AdultCharacter, Reply("adult_id", (itemId - 300000) / 1000 * 1000, "item_id", (itemId - 300000) % 1000), num);
-			else if (itemId > 200000) AddTo(p, Key.Character, Reply("id", itemId - 200000), num);
-			else if (itemId > 100000) AddTo(p, Key.Card, Reply("id", itemId - 100000), num);
+			else if (itemId > 200000) GainSupporter((itemId - 200000).ToString());
+			else if (itemId > 100000)
+			{
+				var card = AddTo(p, Key.Card, Reply("id", itemId - 100000), num);
+				if (card["id"].ToString() == d[Key.EquipCardID].ToString()) d[Key.EquipCardLevel] = card["lv"];	// the equipped costume's level follows
+			}
 			else if (itemId == 1001) SetHp(p, Hp(p) + num);
 			else if (itemId == 2001 || itemId == 2002) { string coin = itemId == 2001 ? Key.CoinGive : Key.CoinPurchase; d[coin] = p.Int(coin) + num; d[Key.CoinSum] = p.Int(Key.CoinSum) + num; }
 			else if (itemId == 3001) d[Key.Medal] = p.Int(Key.Medal) + num;
@@ -30,8 +34,8 @@ namespace GameServer
 			else AddTo(p, Key.Item, Reply("id", itemId), num);
 		}
 
-		// one more of a costume, supporter or adult levels it up; a new one starts at level 1
-		static void AddTo(Player p, string list, Dictionary<string, object> ids, int num)
+		// one more of a costume or adult levels it up; a new one starts at level 1
+		static Dictionary<string, object> AddTo(Player p, string list, Dictionary<string, object> ids, int num)
 		{
 			if (!p.Data.ContainsKey(list)) p.Data[list] = new List<object>();
 			var rows = (List<object>)p.Data[list];
@@ -39,6 +43,7 @@ namespace GameServer
 			if (row == null) { rows.Add(row = ids); row["lv"] = list == Key.Item ? 1 : 0; row["num"] = 0; }
 			if (list != Key.Item) row["lv"] = Convert.ToInt32(row["lv"]) + 1;
 			row["num"] = Convert.ToInt32(row["num"]) + num;
+			return row;
 		}
 
 		static int Int(Dictionary<string, object> d, string key)
@@ -212,7 +217,8 @@ namespace GameServer
 			var serial = ((List<object>)Content("serial_codes")).Cast<Dictionary<string, object>>().FirstOrDefault(s => s["code"].ToString() == code);
 			if (serial != null)
 			{
-				var used = serial.ContainsKey("used_by") ? (List<object>)serial["used_by"] : (List<object>)(serial["used_by"] = new List<object>());
+				List<int> used;
+				if (!serialUses.TryGetValue(code, out used)) serialUses[code] = used = new List<int>();
 				if (used.Contains(player.UserId)) return Failed(Api.FailedCode.InviteCodeSerialAlwaysReceive);
 				if (Convert.ToInt32(serial["limit"]) > 0 && used.Count >= Convert.ToInt32(serial["limit"])) return Failed(Api.FailedCode.InviteCodeSerialAlwaysUse);
 				used.Add(player.UserId);
@@ -246,22 +252,21 @@ namespace GameServer
 		// a new 8-digit code for this player's data, in place of an earlier one, and when it ends
 		Dictionary<string, object> GetAuthorizationCode()
 		{
-			foreach (var old in authCodes.Where(c => c.Value == player).Select(c => c.Key).ToList()) authCodes.Remove(old);
+			foreach (var old in authCodes.Where(c => c.Value.Item1 == player).Select(c => c.Key).ToList()) authCodes.Remove(old);
 			string code;
 			do code = codeRandom.Next(100000000).ToString("D8"); while (authCodes.ContainsKey(code));
-			authCodes[code] = player;
-			authCodeEnds[code] = ServerState.Now + Convert.ToInt32(Content("auth_code_life"));
-			return Reply("auth_code", code, "life_time", authCodeEnds[code]);
+			authCodes[code] = Tuple.Create(player, ServerState.Now + Convert.ToInt32(Content("auth_code_life")));
+			return Reply("auth_code", code, "life_time", authCodes[code].Item2);
 		}
 
 		// the player whose data auth_code moves, or why not
 		Player CodeOwner(out Dictionary<string, object> refusal)
 		{
-			Player owner;
+			Tuple<Player, int> owner;
 			refusal = null;
-			if (!authCodes.TryGetValue(Param("auth_code") ?? "", out owner) || authCodeEnds[Param("auth_code")] < ServerState.Now) refusal = Failed(Api.FailedCode.AuthCodeNotFound);
-			else if (owner == player) refusal = Failed(Api.FailedCode.AuthCodeSamePlayer);
-			return owner;
+			if (!authCodes.TryGetValue(Param("auth_code") ?? "", out owner) || owner.Item2 < ServerState.Now) refusal = Failed(Api.FailedCode.AuthCodeNotFound);
+			else if (owner.Item1 == player) refusal = Failed(Api.FailedCode.AuthCodeSamePlayer);
+			return owner == null ? null : owner.Item1;
 		}
 
 		// auth_code: the details of the player whose data it moves
