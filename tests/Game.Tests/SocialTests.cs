@@ -68,11 +68,9 @@ public class SocialTests
 		me.Data[Api.Key.BargainTotalPoint] = 100;	// the day's maximum, reached today
 		me.Data[Api.Key.BargainDailySwitchUnixTime] = GameServer.ServerState.Now + 3600;
 		me.Data["bargain_point_count"] = new System.Collections.Generic.Dictionary<string, object>();
-		foreach (var other in new[] { bob, carol })
-		{
-			Befriend(me, other);
-			state.Friendships.ForEach(f => f["status"] = (int)f["owner_user_id"] == me.UserId ? 2 : 1);
-		}
+		Befriend(me, bob);
+		Befriend(me, carol);
+		state.Friendships.ForEach(f => f["status"] = (int)f["owner_user_id"] == me.UserId ? 2 : 1);	// their requests, not answered yet
 		Menu();
 		Run("tap MenuController OnClickPresent", "frames 60");
 		Run("tap " + Dialog + "/BG/InnerBG/ScrollView/GridList/presentListPrefab(Clone)/ButtonReceive", "frames 60");
@@ -136,6 +134,8 @@ public class SocialTests
 		StringAssert.Contains("あと", Run("tree " + list + "100_Friend/BagButton/Label1"));
 		Run("tap MenuController/panelLeft/ViewFriend/Friend/ButtonSendAll", "frames 60");
 		Assert.AreEqual(new[] { 1, 1 }, new[] { bob.Presents.Count, dave.Presents.Count });
+		Run("tap " + list + "100_Friend", "frames 60", "tap " + Dialog + "/BG/ButtonDelete", "frames 60");
+		Assert.AreEqual(new[] { 0, 0 }, new[] { Status(me, bob), Status(bob, me) });
 	}
 
 	[Test]
