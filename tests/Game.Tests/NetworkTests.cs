@@ -57,17 +57,18 @@ public class NetworkTests
 	[Test]
 	public void AFailedReplyOpensTheErrorDialogAndRetrySendsAgain()
 	{
+		server.State.RequiredVersion = "99.0";
 		var parent = new GameObject("Parent");
-		var caller = Send(Api.RequestApi.LoginCheck, parent);	// nobody registered on this device
+		var caller = Send(Api.RequestApi.LoadingAnnounceList, parent);
 		Assert.IsNull(caller.reply);
-		Assert.AreEqual(Api.FailedCode.UndefinedUuId, caller.req.apiFailedCode);
+		Assert.AreEqual(Api.FailedCode.AppVersionUp, caller.req.apiFailedCode);
 		ErrorBase dialog = parent.GetComponentInChildren<ErrorBase>();
 		Assert.IsNotNull(dialog);
 
-		server.State.Register(Uuid.Get(), "Retry");
+		server.State.RequiredVersion = null;
 		UICamera.Tap(dialog.transform.FindChild("ButtonRetry").gameObject);
 		for (int i = 0; i < 300 && caller.reply == null; i++) EngineHost.Frame();
 		Assert.IsFalse(caller.error);
-		Assert.AreEqual("Retry", caller.reply[Api.Key.Nickname]);
+		Assert.IsNotEmpty((List<object>)caller.reply["tips_list"]);
 	}
 }
