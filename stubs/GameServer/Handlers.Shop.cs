@@ -95,7 +95,6 @@ namespace GameServer
 				var prize = box.First(p => (roll -= Convert.ToInt32(p["rate"])) < 0);
 				int itemId = Convert.ToInt32(prize["item_id"]), before = Held(itemId);
 				Grant(player, itemId, Convert.ToInt32(prize["item_num"]));
-				if (itemId - 100000 == player.Int(Key.EquipCardID)) player.Data[Key.EquipCardLevel] = Held(itemId);
 				var drawn = new Dictionary<string, object>(prize);
 				drawn["before"] = before;
 				drawn["after"] = Held(itemId);
@@ -264,7 +263,6 @@ namespace GameServer
 				var rare = Table(state, "cosplay_base").First(r => r["card_id"].ToString() == cosplay.Key)["rare"];
 				int levels = Math.Min(Convert.ToInt32(cosplay.Value), MaxLevel(rare) - Held(100000 + int.Parse(cosplay.Key)));
 				for (int i = 0; i < levels; i++) Grant(player, 100000 + int.Parse(cosplay.Key), 1);
-				if (cosplay.Key == player.Data[Key.EquipCardID].ToString()) player.Data[Key.EquipCardLevel] = Held(100000 + int.Parse(cosplay.Key));
 			}
 			foreach (Dictionary<string, object> item in (List<object>)deal["items"])
 			{
