@@ -11,6 +11,7 @@ namespace GameServer
 	{
 		readonly Dictionary<int, long> runKeys = new Dictionary<int, long>();    // user_id -> the one-time key of the player's run
 		readonly Random runRandom = new Random();
+		long galaxyPointAdded;     // everybody's UFO points beyond the players' own (the debug screen's)
 
 		// the menu's start button: refused (by Refusal) on a new day, else nothing to answer
 		Dictionary<string, object> CheckOverDate()
@@ -203,7 +204,7 @@ namespace GameServer
 		Dictionary<string, object> GalaxyData()
 		{
 			var galaxy = (Dictionary<string, object>)Content("galaxy");
-			long all = state.Players.Sum(p => p.Data.ContainsKey("galaxy_point") ? Convert.ToInt64(p.Data["galaxy_point"]) : 0), self = GalaxyPoint();
+			long all = galaxyPointAdded + state.Players.Sum(p => p.Data.ContainsKey("galaxy_point") ? Convert.ToInt64(p.Data["galaxy_point"]) : 0), self = GalaxyPoint();
 			int reachedAll = GoalReached("galaxy_achieve_all", all), lastAll = Table(state, "galaxy_achieve_all").Max(r => Convert.ToInt32(r["no"]));
 			return Reply("galaxy_event_no", galaxy["galaxy_event_no"], "galaxy_start_at", galaxy["start_at"], "galaxy_end_at", galaxy["end_at"],
 				"galaxy_aggregate_end_at", galaxy["aggregate_end_at"], "galaxy_result_end_at", galaxy["result_end_at"], "galaxy_logs", new List<object>(),

@@ -351,6 +351,9 @@ namespace GameServer
 			switch (Param("ptn"))
 			{
 				case "update_level_plus_1": player.Data[Key.Level] = player.Int(Key.Level) + 1; break;
+				// up to the next level at which something opens: transform mode, a supporter's medal unlock
+				case "update_level_next_eve": player.Data[Key.Level] = ((Dictionary<string, object>)Content("supporter_condition")).Values.Concat(new[] { Content("mutate_open_level") })
+					.Select(l => Convert.ToInt32(l)).Where(l => l > player.Int(Key.Level)).DefaultIfEmpty(player.Int(Key.Level) + 1).Min(); break;
 				case "update_user_rank": player.Data[Key.Level] = value("level"); break;
 				case "recover_hp_full": SetHp(player, state.MaxHp); break;
 				case "hp_plus_1": Grant(player, 1001, 1); break;
@@ -360,13 +363,71 @@ namespace GameServer
 				case "update_league": player.Data["league"] = value("league"); break;
 				case "update_user_score": player.Data[Key.HiPoint] = value("score"); break;
 				case "update_bargain_point": player.Data[Key.BargainPoint] = value("point"); break;
-				case "set_login_yesterday": player.LoginDay = state.Today.AddDays(-1); break;
+				// the login rewards start again from the first; today's comes again (the menu's day goes back one)
+				case "reset_login_bonus": player.Data.Remove("login_bonus_number"); break;
+				case "reset_today_login": player.Data["login_bonus_number"] = Math.Max(0, Int(player.Data, "login_bonus_number") - 1); goto case "set_login_yesterday";
+				case "set_login_yesterday": player.LoginDay = state.Today.AddDays(-1); player.Data["menu_day"] = state.Today.AddDays(-1).ToString("yyyy-MM-dd"); break;
+				// the running mission's progress: a rank cleared, or back to the data file's start
+				case "set_mission_rank": case "set_daily_mission_rank": player.Data[Key.UserMission] = Reply("mission_rank", value("mission_rank")); break;
+				case "reset_daily_mission": player.Data.Remove(Key.UserMission); break;
+				case "reset_event_mission_clear": EventMissions(false, int.MaxValue); break;
+				case "event_mission_mc1": EventMissions(true, 1); break;
+				case "update_cosplay_level": SetLevel(Key.Card, Reply("id", value("id")), value("lv")); break;
+				case "update_supporter_level": SetLevel(Key.Character, Reply("id", value("id")), value("lv")); break;
+				case "update_adult_level": SetLevel(Key.AdultCharacter, Reply("adult_id", value("adult_id"), "item_id", value("item_id")), value("lv")); break;
+				case "cosplay_all": foreach (var r in Table(state, "cosplay_base")) SetLevel(Key.Card, Reply("id", r["card_id"]), value("lv")); break;
+				case "supporter_all": foreach (var r in Table(state, "supporter_base")) SetLevel(Key.Character, Reply("id", r["character_id"]), value("lv")); break;
+				case "adult_all": foreach (var r in Table(state, "adult_effect")) SetLevel(Key.AdultCharacter, Reply("adult_id", r["adult_id"], "item_id", r["item_id"]), value("lv")); break;
+				// the yell seat opens without its gold
+				case "release_adult_seat":
+					((Dictionary<string, object>)((Dictionary<string, object>)player.Data[Key.YellSeat])[p["seat_num"].ToString()])["released"] = 1;
+					((Dictionary<string, object>)((Dictionary<string, object>)player.Data[Key.YellSeatReleaseInfo])[p["seat_num"].ToString()])["condition_status"] = 1; break;
+				case "update_galaxy_point_self": player.Data["galaxy_point"] = Convert.ToInt64(p["point"]); break;
+				case "update_galaxy_point_all": galaxyPointAdded += Convert.ToInt64(p["point"]) - (long)GalaxyData()["galaxy_point_all"]; break;
 				case "video_ad_reset": videoViews.Remove(ViewsKey); break;
 				case "rename_uuid": player.Uuid = p["rename_uuid"].ToString(); break;
 				case "update_initialization": state.Players.Remove(player); break;
 				default: throw new NotSupportedException("DebugUpdate " + Param("ptn"));
 			}
 			return Reply();
+		}
+
+		// an owned costume, supporter or adult (a new one if not owned) put at level lv; the equipped ones' levels follow
+		void SetLevel(string list, Dictionary<string, object> ids, int lv)
+		{
+			var row = AddTo(player, list, ids, 0);
+			row["lv"] = lv;
+			var equips = list == Key.Card ? new[] { Key.EquipCardID, Key.MutateCardID } : list == Key.Character ? new[] { Key.EquipCharacterID } : new string[0];
+			foreach (string equip in equips.Where(e => player.Data[e].ToString() == row["id"].ToString())) player.Data[equip.Replace("_id", "_lv")] = lv;
+		}
+
+		// The player's event missions (kind 2; at first a copy of the data file's): up to most missions
+		// move from noclear to cleared, or back; the categories' cleared counts, the bingos and their
+		// count follow (a "comp" bingo is every category's).
+		void EventMissions(bool clear, int most)
+		{
+			if (!player.Data.ContainsKey(Key.MissionData)) player.Data[Key.MissionData] = ServerState.Copy(((Dictionary<string, object>)((Dictionary<string, object>)Content("missions"))["2"])[Key.MissionData]);
+			var data = (Dictionary<string, object>)player.Data[Key.MissionData];
+			var categories = (Dictionary<string, object>)data["category"];
+			Func<string, string, Dictionary<string, object>> missions = (part, category) =>
+			{
+				var all = (Dictionary<string, object>)data[part];
+				if (!all.ContainsKey(category)) all[category] = new Dictionary<string, object>();
+				return (Dictionary<string, object>)all[category];
+			};
+			string from = clear ? "noclear" : "cleared", to = clear ? "cleared" : "noclear";
+			foreach (var m in categories.Keys.SelectMany(c => missions(from, c).Keys.Select(slot => Tuple.Create(c, slot))).Take(most).ToList())
+			{
+				var mission = (Dictionary<string, object>)missions(from, m.Item1)[m.Item2];
+				missions(from, m.Item1).Remove(m.Item2);
+				missions(to, m.Item1)[m.Item2] = mission;
+				mission[Key.IsCleared] = clear ? 1 : 0;
+			}
+			foreach (var c in categories) ((Dictionary<string, object>)c.Value)["cleared_count"] = missions("cleared", c.Key).Count;
+			Func<object, bool> bingo = c => Int((Dictionary<string, object>)c, "cleared_count") >= Int((Dictionary<string, object>)c, "setting_count");
+			player.Data[Key.MissionBingoCount] = categories.Values.Count(bingo);
+			foreach (var b in (Dictionary<string, object>)data["bingo"])
+				((Dictionary<string, object>)b.Value)[Key.IsCleared] = (categories.ContainsKey(b.Key) ? bingo(categories[b.Key]) : categories.Values.All(bingo)) ? 1 : 0;
 		}
 	}
 }

@@ -259,5 +259,7 @@ public class SocialTests
 		TestContext.Progress.WriteLine(Run("type " + Dialog + "/UserRank/Input 7", "tap " + Dialog + "/UserRank/Update", "frames 600"));
 		Assert.AreEqual(7, me.Int("level"));
 		Assert.AreEqual("Menu", EngineHost.SceneName);
+		Run("tap MenuController OnClickDebug", "frames 30", "tap " + Dialog + "/BG/Page2", "frames 30", "tap " + Dialog + "/EventMission/MC1", "frames 600");
+		Assert.AreEqual(1, me.Int("bingo_count"));	// the first rival's second mission: all of its missions cleared
 	}
 }
