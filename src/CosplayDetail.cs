@@ -83,19 +83,7 @@ public class CosplayDetail : DialogBase
 	/// </summary>
 	public void OnClickSet(GameObject go)
 	{
-		List<Dictionary<string, object>> cards = GameData.userData.GetList(Api.Key.Card);
-		Dictionary<string, object> card = cards.Find(d => d["id"].ToInt() == cosplayId);
-		Dictionary<string, object> oldCard = cards.Find(d => d["id"].ToInt() == GameData.userData.GetInt(Api.Key.EquipCardID));
-		if (cosplayId == GameData.userData.GetInt(Api.Key.MutateCardID) && oldCard != null)
-		{
-			GameData.userData.Set(Api.Key.MutateCardID, oldCard["id"]);
-			GameData.userData.Set(Api.Key.MutateCardLevel, oldCard["lv"]);
-		}
-		GameData.userData.Set(Api.Key.EquipCardID, card["id"]);
-		GameData.userData.Set(Api.Key.EquipCardLevel, card["lv"]);
-
-		AudioUtil.RandomPlayVoice(AudioUtil.Words.CosplayChange);
-		CloseDetail(go);
+		Equip(Api.Key.EquipCardID, Api.Key.EquipCardLevel, Api.Key.MutateCardID, Api.Key.MutateCardLevel, go);
 	}
 
 	/// <summary>
@@ -103,16 +91,25 @@ public class CosplayDetail : DialogBase
 	/// </summary>
 	public void OnClickMutate(GameObject go)
 	{
+		Equip(Api.Key.MutateCardID, Api.Key.MutateCardLevel, Api.Key.EquipCardID, Api.Key.EquipCardLevel, go);
+	}
+
+	/// <summary>
+	/// Puts this costume in the place idKey names; when it filled the other place, the card it
+	/// replaces there moves to that one.
+	/// </summary>
+	private void Equip(string idKey, string levelKey, string otherIdKey, string otherLevelKey, GameObject go)
+	{
 		List<Dictionary<string, object>> cards = GameData.userData.GetList(Api.Key.Card);
 		Dictionary<string, object> card = cards.Find(d => d["id"].ToInt() == cosplayId);
-		Dictionary<string, object> oldCard = cards.Find(d => d["id"].ToInt() == GameData.userData.GetInt(Api.Key.MutateCardID));
-		if (cosplayId == GameData.userData.GetInt(Api.Key.EquipCardID) && oldCard != null)
+		Dictionary<string, object> oldCard = cards.Find(d => d["id"].ToInt() == GameData.userData.GetInt(idKey));
+		if (cosplayId == GameData.userData.GetInt(otherIdKey) && oldCard != null)
 		{
-			GameData.userData.Set(Api.Key.EquipCardID, oldCard["id"]);
-			GameData.userData.Set(Api.Key.EquipCardLevel, oldCard["lv"]);
+			GameData.userData.Set(otherIdKey, oldCard["id"]);
+			GameData.userData.Set(otherLevelKey, oldCard["lv"]);
 		}
-		GameData.userData.Set(Api.Key.MutateCardID, card["id"]);
-		GameData.userData.Set(Api.Key.MutateCardLevel, card["lv"]);
+		GameData.userData.Set(idKey, card["id"]);
+		GameData.userData.Set(levelKey, card["lv"]);
 
 		AudioUtil.RandomPlayVoice(AudioUtil.Words.CosplayChange);
 		CloseDetail(go);
