@@ -3,9 +3,5 @@
 /// </summary>
 public enum GachaResultRare
 {
-	N = 1,
 	R = 2,
-	SR = 3,
-	SSR = 4,
-	SP = 9,
 }
