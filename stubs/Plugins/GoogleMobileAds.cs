@@ -16,24 +16,17 @@ namespace GoogleMobileAds.Api
 
 	public class AdSize
 	{
-		public static readonly AdSize Banner = new AdSize(320, 50);
-		public int Width { get; private set; }
-		public int Height { get; private set; }
-		public AdSize(int width, int height) { Width = width; Height = height; }
+		public static readonly AdSize Banner = new AdSize();
 	}
 
-	public class AdFailedToLoadEventArgs : EventArgs
-	{
-		public string Message { get; set; }
-	}
+	public class AdFailedToLoadEventArgs : EventArgs { }
 
 	public class InterstitialAd
 	{
 		public event EventHandler<EventArgs> OnAdClosed;
-		public string AdUnitId { get; private set; }
 		bool loaded;
 
-		public InterstitialAd(string adUnitId) { AdUnitId = adUnitId; }
+		public InterstitialAd(string adUnitId) { }
 		public void LoadAd(AdRequest request) { loaded = true; }
 		public bool IsLoaded() { return loaded; }
 		public void Destroy() { loaded = false; }
@@ -47,17 +40,13 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
+	/// <summary>A banner draws nothing.</summary>
 	public class BannerView
 	{
-		public string AdUnitId { get; private set; }
-		public Enum Position { get; private set; }
-		public bool Loaded { get; private set; }
-		public bool Visible { get; private set; }
-
-		public BannerView(string adUnitId, AdSize adSize, Enum position) { AdUnitId = adUnitId; Position = position; }
-		public void LoadAd(AdRequest request) { Loaded = true; }
-		public void Show() { Visible = true; }
-		public void Hide() { Visible = false; }
-		public void Destroy() { Loaded = Visible = false; }
+		public BannerView(string adUnitId, AdSize adSize, Enum position) { }
+		public void LoadAd(AdRequest request) { }
+		public void Show() { }
+		public void Hide() { }
+		public void Destroy() { }
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-ins for the game's native-plugin bridges (Android/iOS code that is not in the project):
 // permissions are granted, SIM info comes from this machine, the device id is made once and kept in a
-// file, and the clipboard, alert and share bridges keep what they were given so that a run can read it.
+// file, the clipboard keeps what it was given so that a run can read it, and an alert is logged.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -56,12 +56,9 @@ public static class ClipBoard
 
 public static class Binding
 {
-	public static string lastAlert;
-
 	public static void AlertView(string title, string message)
 	{
-		lastAlert = title + "\n" + message;
-		Debug.Log("AlertView: " + lastAlert);
+		Debug.Log("AlertView: " + title + "\n" + message);
 	}
 }
 
@@ -72,12 +69,10 @@ public static class BundleVersion
 
 public static class TwitterPlugin
 {
-	public static string lastText;
-	public static bool TwitterStart(string message) { lastText = message; return true; }
+	public static bool TwitterStart(string message) { return true; }
 }
 
 public static class LinePlugin
 {
-	public static string lastText;
-	public static bool LineStart(string message) { lastText = message; return true; }
+	public static bool LineStart(string message) { return true; }
 }
