@@ -51,8 +51,10 @@ public class UIEventTrigger : MonoBehaviour
 	void OnPress(bool pressed) { if (enabled) EventDelegate.Execute(pressed ? onPress : onRelease); }
 }
 
-public class UIButtonColor : MonoBehaviour
+public class UIButton : MonoBehaviour
 {
+	public static UIButton current;
+	public List<EventDelegate> onClick = new List<EventDelegate>();
 	GameObject mTweenTarget;	// not serialized: a blank button is not given a blank target child
 	/// <summary>The object whose sprite shows the state; the button's own object unless set.</summary>
 	public GameObject tweenTarget
@@ -63,14 +65,6 @@ public class UIButtonColor : MonoBehaviour
 	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
 	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
 	public Color disabledColor = Color.gray;
-
-	public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
-}
-
-public class UIButton : UIButtonColor
-{
-	public static UIButton current;
-	public List<EventDelegate> onClick = new List<EventDelegate>();
 	[SerializeField] string mNormalSprite;
 	public string hoverSprite, pressedSprite, disabledSprite;
 
@@ -81,7 +75,7 @@ public class UIButton : UIButtonColor
 		set { mNormalSprite = value; if (isEnabled) SetSprite(value); }
 	}
 
-	public override bool isEnabled
+	public bool isEnabled
 	{
 		get { return enabled; }
 		set { enabled = value; SetSprite(value ? mNormalSprite : disabledSprite); }
@@ -123,10 +117,8 @@ public class UIPopupList : MonoBehaviour
 	public string value { get { return mValue; } set { mValue = value; } }
 }
 
-public class UIProgressBar : MonoBehaviour
+public class UISlider : MonoBehaviour
 {
 	[SerializeField] float mValue = 1f;
 	public float value { get { return mValue; } set { mValue = Mathf.Clamp01(value); } }
 }
-
-public class UISlider : UIProgressBar { }

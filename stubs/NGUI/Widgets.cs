@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class NGUIText
 {
-	public enum Alignment { Automatic, Left, Center, Right, Justified }
+	public enum Alignment { Automatic, Left, Center }
 }
 
 public abstract class UIRect : MonoBehaviour
@@ -118,7 +118,7 @@ public class UIAtlas : MonoBehaviour
 	{
 		get
 		{
-			if (mMaterial == null) mMaterial = new Material(Shader.Find("Unlit/Transparent Colored")) { mainTexture = new Texture2D(2, 2) };
+			if (mMaterial == null) mMaterial = new Material { mainTexture = new Texture2D() };
 			return mMaterial;
 		}
 	}
@@ -167,7 +167,7 @@ public class UIPanel : UIRect
 
 public class UIRoot : MonoBehaviour
 {
-	public enum Scaling { PixelPerfect, FixedSize, FixedSizeOnMobiles }
+	public enum Scaling { PixelPerfect, FixedSize }
 	public Scaling scalingStyle = Scaling.PixelPerfect;
 	public int manualHeight = 720;
 }

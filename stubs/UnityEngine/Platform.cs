@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log, Exception }
 
 	public static class Debug
 	{
@@ -21,9 +21,7 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Write(LogType.Exception, "[exception] ", exception); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
 		public static void Break() { }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0, bool depthTest = true) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0, bool depthTest = true) { }
 
 		static void Write(LogType type, string prefix, object message)
@@ -34,8 +32,8 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { Japanese = 22, English = 10, Spanish = 34, Chinese = 6, Korean = 23, French = 14, German = 15, Unknown = 42 }
+	public enum RuntimePlatform { Android = 11 }
+	public enum SystemLanguage { Japanese = 22, English = 10, Spanish = 34 }
 
 	public static class Application
 	{
@@ -66,7 +64,7 @@ namespace UnityEngine
 	/// <summary>Kept in a JSON file under Application.persistentDataPath.</summary>
 	public static class PlayerPrefs
 	{
-		class Store { public Dictionary<string, int> i = new Dictionary<string, int>(); public Dictionary<string, float> f = new Dictionary<string, float>(); public Dictionary<string, string> s = new Dictionary<string, string>(); }
+		class Store { public Dictionary<string, int> i = new Dictionary<string, int>(); public Dictionary<string, string> s = new Dictionary<string, string>(); }
 		internal static object store;
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
 		static Store S
@@ -78,17 +76,15 @@ namespace UnityEngine
 			}
 		}
 		public static void SetInt(string key, int value) { DeleteKey(key); S.i[key] = value; Save(); }
-		public static void SetFloat(string key, float value) { DeleteKey(key); S.f[key] = value; Save(); }
 		public static void SetString(string key, string value) { DeleteKey(key); S.s[key] = value; Save(); }
 		public static int GetInt(string key, int defaultValue = 0) { int v; return S.i.TryGetValue(key, out v) ? v : defaultValue; }
-		public static float GetFloat(string key, float defaultValue = 0) { float v; return S.f.TryGetValue(key, out v) ? v : defaultValue; }
 		public static string GetString(string key, string defaultValue = "") { string v; return S.s.TryGetValue(key, out v) ? v : defaultValue; }
-		public static bool HasKey(string key) { return S.i.ContainsKey(key) || S.f.ContainsKey(key) || S.s.ContainsKey(key); }
-		public static void DeleteKey(string key) { S.i.Remove(key); S.f.Remove(key); S.s.Remove(key); }
+		public static bool HasKey(string key) { return S.i.ContainsKey(key) || S.s.ContainsKey(key); }
+		public static void DeleteKey(string key) { S.i.Remove(key); S.s.Remove(key); }
 		public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(S)); }
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+	public enum KeyCode { Escape = 27 }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
@@ -118,7 +114,7 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public enum ScreenOrientation { LandscapeLeft = 3, AutoRotation = 5 }
 	public static class Screen
 	{
 		public static int width { get; set; } = 1280;
@@ -139,7 +135,7 @@ namespace UnityEngine
 
 	public static class QualitySettings { public static int vSyncCount { get; set; } }
 
-	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+	public enum AndroidActivityIndicatorStyle { Small = 2 }
 	public static class Handheld
 	{
 		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }

@@ -5,27 +5,19 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextureWrapMode { Repeat, Clamp }
+	public enum TextureWrapMode { Repeat }
 
 	public class Texture : Object
 	{
 		public int width = 2, height = 2;
 		public TextureWrapMode wrapMode;
 	}
-	public class Texture2D : Texture
-	{
-		public Texture2D() { }
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public class Texture2D : Texture { }
 	public class RuntimeAnimatorController : Object { }
-	public class Shader : Object { public static Shader Find(string name) { return new Shader { name = name }; } }
 
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
-		public Shader shader;
-		public Material() { }
-		public Material(Shader shader) { this.shader = shader; }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public void SetTexture(string name, Texture value) { props[name] = value; }
 		public Texture GetTexture(string name) { object v; return props.TryGetValue(name, out v) ? v as Texture : null; }
@@ -35,12 +27,9 @@ namespace UnityEngine
 	public class Sprite : Object
 	{
 		public Texture2D texture = new Texture2D();	// a blank sprite has a blank texture
-		public Rect rect;
-		public Vector2 pivot;
-		public float pixelsPerUnit = 100;
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture == null ? "" : texture.name };
+			return new Sprite { texture = texture, name = texture == null ? "" : texture.name };
 		}
 	}
 
@@ -89,7 +78,7 @@ namespace UnityEngine
 	public class BoxCollider2D : Collider2D { public Vector2 size = new Vector2(1, 1); }
 	public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
 
-	public enum CollisionDetectionMode2D { None = 0, Discrete = 0, Continuous = 1 }
+	public enum CollisionDetectionMode2D { Continuous = 1 }
 	public class Rigidbody2D : Component
 	{
 		public Vector2 velocity;
