@@ -20,8 +20,8 @@ public class BattleBonus : DialogBase
 
 	public void SetBonusInfo(int battleCount, int battleNext, int goldNum, int medalNum, int itemId, int kind, int itemNum)
 	{
-		transform.FindChild("Label1").GetComponent<UILabel>().text = L10n.Format("みんなでランを{0}回あそんだゾ！", battleCount);
-		transform.FindChild("Label2").GetComponent<UILabel>().text = L10n.Format("つぎは{0}回でボーナスがもらえるゾ！", battleNext);
+		transform.FindChild("Label1").GetComponent<UILabel>().text = battleCount.ToString();
+		transform.FindChild("Label2").GetComponent<UILabel>().text = battleNext.ToString();
 
 		// 0こなら出さない
 		GameObject gold = transform.FindChild("BonusList/Gold").gameObject;
