@@ -262,14 +262,7 @@ public static class Api
 			this.api = api;
 		}
 
-		public void SetHash(Dictionary<string, string> data)
-		{
-			foreach (var pair in data) {
-				hash[pair.Key] = pair.Value;
-			}
-		}
-
-		public void SetHash(Dictionary<string, object> data)
+		public void SetHash<T>(Dictionary<string, T> data)
 		{
 			foreach (var pair in data) {
 				hash[pair.Key] = pair.Value;
