@@ -1,6 +1,6 @@
 // Stand-ins for the game's native-plugin bridges (Android/iOS code that is not in the project):
 // permissions are granted, SIM info comes from this machine, the device id is made once and kept in a
-// file, the clipboard keeps what it was given so that a run can read it, and an alert is logged.
+// file, and the clipboard and alert keep what they were given so that a run can read it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -56,9 +56,12 @@ public static class ClipBoard
 
 public static class Binding
 {
+	public static string lastAlert;
+
 	public static void AlertView(string title, string message)
 	{
-		Debug.Log("AlertView: " + title + "\n" + message);
+		lastAlert = title + "\n" + message;
+		Debug.Log("AlertView: " + lastAlert);
 	}
 }
 
