@@ -291,11 +291,12 @@ namespace GameServer
 			return Reply();
 		}
 
-		// the device's earlier player, if any, is left behind
+		// owner becomes the device's player; the earlier one, if any, is left behind
 		void MoveTo(Player owner)
 		{
 			if (player != null) player.Uuid = null;
 			owner.Uuid = Param("uuid");
+			player = owner;
 		}
 
 		// This device takes the data of the player registered to the Ralbenor ID it signed in with.

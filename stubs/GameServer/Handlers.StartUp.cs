@@ -55,9 +55,12 @@ namespace GameServer
 			return Reply();
 		}
 
-		// the device's player: its whole data; an unknown device gets UndefinedUuId
+		// the device's player: its whole data; an unknown device that signed in with the Ralbenor ID it
+		// sends takes that ID's player (as TakeoverRalbenor), else gets UndefinedUuId
 		Dictionary<string, object> Login()
 		{
+			string ralbenorId;
+			if (player == null && state.RalbenorSignIns.TryGetValue(Param("uuid"), out ralbenorId) && ralbenorId == Param("ralbenor_id")) TakeoverRalbenor();
 			if (player == null) return Failed(Api.FailedCode.UndefinedUuId);
 			player.LoginDay = state.Today;
 			player.Data["last_login_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");

@@ -208,6 +208,17 @@ public class SocialTests
 	}
 
 	[Test]
+	public void AFreshInstallOpenedFromTheRalbenorPagesTakesThePlayerOfItsRalbenorId()
+	{
+		me.Data[Api.Key.RalbenorID] = "R-1";
+		Start(mine: false);
+		state.RalbenorSignIns[Uuid.Get()] = "R-1";
+		GameObject.Find("GameData").SendMessage("SetRalbenorId", "R-1");	// the app opened by the Ralbenor pages
+		Run("frames 900");
+		Assert.AreEqual(new object[] { "Menu", Uuid.Get() }, new object[] { EngineHost.SceneName, me.Uuid });
+	}
+
+	[Test]
 	public void AWatchedVideoPutsItsRewardInThePresentBoxUpToTheDaysLimit()
 	{
 		state.Data["video_ad_limit"] = 1;
