@@ -235,14 +235,6 @@ public static class Api
 		public const string LastSpartMoney = "use_last_spart_money";
 	}
 
-	// ミッションの種類
-	public enum MissionKind
-	{
-		Normal = 1,
-		Event = 2,
-		Daily = 3,
-	}
-
 	// additionalStoreのキー
 	public static class AdditionalStoreKey
 	{

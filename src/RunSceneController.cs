@@ -722,7 +722,7 @@ public class RunSceneController : MonoBehaviour
 		adultReleased = response.ContainsKey("adult_released") ? true : false;
 
 		availableMissionKind = response.ContainsKey("mission_kind") ? ((object)response["mission_kind"]).ToInt() : 0;
-		if (availableMissionKind == (int)Api.MissionKind.Daily)
+		if (availableMissionKind == (int)MissionController.MissionKind.Daily)
 		{
 			if (response.ContainsKey(Api.Key.CurrentMission))
 			{
@@ -734,7 +734,7 @@ public class RunSceneController : MonoBehaviour
 				currentMissionThreshold = ((object)currentDailyMission[Api.Key.DailyMissionThreshold]).ToInt();
 			}
 		}
-		else if (availableMissionKind == (int)Api.MissionKind.Event)
+		else if (availableMissionKind == (int)MissionController.MissionKind.Event)
 		{
 			availableEventMissionId = ((object)response[Api.Key.MissionId]).ToInt();
 			currentMissionType = MissionType.Event;
@@ -746,7 +746,7 @@ public class RunSceneController : MonoBehaviour
 				currentMissionThreshold = ((object)response[Api.Key.ExtraMissionTheshold]).ToInt();
 			}
 		}
-		else if(availableMissionKind == (int)Api.MissionKind.Normal)
+		else if(availableMissionKind == (int)MissionController.MissionKind.Weekly)
 		{
 			if (response.ContainsKey(Api.Key.UserMission) && response.ContainsKey(Api.Key.CurrentMission))
 			{
@@ -1063,7 +1063,7 @@ public class RunSceneController : MonoBehaviour
 		}
 		string startAt = "0";
 		string endAt = "0";
-		if (currentMissionType != MissionType.None && availableMissionKind == (int)Api.MissionKind.Normal)
+		if (currentMissionType != MissionType.None && availableMissionKind == (int)MissionController.MissionKind.Weekly)
 		{
 			// Start and end dates exist only for normal missions; a null value is sent as "0".
 			startAt = userMission["start_at"] != null ? userMission["start_at"].ToString() : "0";
@@ -3644,7 +3644,7 @@ public class RunSceneController : MonoBehaviour
 
 		// Event missions send the event_mission_* field set; daily and normal missions share the
 		// mission_* set and differ only in their identity fields.
-		if(availableMissionKind == (int)Api.MissionKind.Event)
+		if(availableMissionKind == (int)MissionController.MissionKind.Event)
 		{
 			form.Add("mission_id", availableEventMissionId.ToString());
 			form.Add("event_mission_score", form["point"]);
@@ -3702,7 +3702,7 @@ public class RunSceneController : MonoBehaviour
 		}
 		else
 		{
-			if(availableMissionKind == (int)Api.MissionKind.Daily)
+			if(availableMissionKind == (int)MissionController.MissionKind.Daily)
 			{
 				form.Add("mission_rank", missionCounter.rank.ToString());
 				form.Add("mission_series_id", availableDailyMissionSeriesId.ToString());

@@ -52,7 +52,7 @@ namespace GameServer
 			if (mission != null)
 			{
 				var run = MissionRun();
-				reply[Key.MissionKind] = (int)Api.MissionKind.Normal;
+				reply[Key.MissionKind] = (int)MissionController.MissionKind.Weekly;
 				reply[Key.UserMission] = Reply("start_at", run["mission_start_at"], "end_at", run["mission_end_at"]);
 				reply[Key.CurrentMission] = Reply(Key.MissionTypeId, mission[Key.MissionTypeId], Key.Rank, mission.ContainsKey(Key.Rank) ? mission[Key.Rank] : mission["mission_rank"], Key.Threshold, mission[Key.Threshold]);
 			}
@@ -127,7 +127,7 @@ namespace GameServer
 				reply["user_rank_new_record"] = rank;
 			}
 			var mission = CurrentMission();
-			if (IntParam("mission_kind") == (int)Api.MissionKind.Normal && mission != null && !GalaxyOpen())
+			if (IntParam("mission_kind") == (int)MissionController.MissionKind.Weekly && mission != null && !GalaxyOpen())
 			{
 				long count = MissionCount(Convert.ToInt32(mission[Key.MissionTypeId]));
 				reply[Key.MissionClear] = count >= Convert.ToInt64(mission[Key.Threshold]) ? 1 : 0;
@@ -158,12 +158,12 @@ namespace GameServer
 		// the data file's normal missions (kind 1): the mission after the player's last cleared rank, or null when all are cleared
 		Dictionary<string, object> MissionRun()
 		{
-			return (Dictionary<string, object>)((Dictionary<string, object>)Content("missions"))[((int)Api.MissionKind.Normal).ToString()];
+			return (Dictionary<string, object>)((Dictionary<string, object>)Content("missions"))[((int)MissionController.MissionKind.Weekly).ToString()];
 		}
 
 		Dictionary<string, object> CurrentMission()
 		{
-			if (Convert.ToInt32(Content("mission_kind")) != (int)Api.MissionKind.Normal) return null;
+			if (Convert.ToInt32(Content("mission_kind")) != (int)MissionController.MissionKind.Weekly) return null;
 			var done = (Dictionary<string, object>)(player.Data.ContainsKey(Key.UserMission) ? player.Data[Key.UserMission] : MissionRun()[Key.UserMission]);
 			object next;
 			((Dictionary<string, object>)MissionRun()[Key.MissionList]).TryGetValue((Convert.ToInt32(done["mission_rank"]) + 1).ToString(), out next);
