@@ -204,7 +204,7 @@ namespace GameServer
 		Dictionary<string, object> GalaxyData()
 		{
 			var galaxy = (Dictionary<string, object>)Content("galaxy");
-			long all = galaxyPointAdded + state.Players.Sum(p => p.Data.ContainsKey("galaxy_point") ? Convert.ToInt64(p.Data["galaxy_point"]) : 0), self = GalaxyPoint();
+			long all = galaxyPointAdded + state.Players.Sum(GalaxyPoint), self = GalaxyPoint(player);
 			int reachedAll = GoalReached("galaxy_achieve_all", all), lastAll = Table(state, "galaxy_achieve_all").Max(r => Convert.ToInt32(r["no"]));
 			return Reply("galaxy_event_no", galaxy["galaxy_event_no"], "galaxy_start_at", galaxy["start_at"], "galaxy_end_at", galaxy["end_at"],
 				"galaxy_aggregate_end_at", galaxy["aggregate_end_at"], "galaxy_result_end_at", galaxy["result_end_at"], "galaxy_logs", new List<object>(),
@@ -213,9 +213,9 @@ namespace GameServer
 				"galaxy_achieve_no_all", reachedAll, "galaxy_achieve_no_self", GoalReached("galaxy_achieve_self", self), "galaxy_last_result", 0);
 		}
 
-		long GalaxyPoint()
+		static long GalaxyPoint(Player p)
 		{
-			return player.Data.ContainsKey("galaxy_point") ? Convert.ToInt64(player.Data["galaxy_point"]) : 0;
+			return p.Data.ContainsKey("galaxy_point") ? Convert.ToInt64(p.Data["galaxy_point"]) : 0;
 		}
 
 		// the last goal of a goal table that the points reach (0: none)
@@ -234,7 +234,7 @@ namespace GameServer
 			int[] counts = Enumerable.Range(1, 4).Select(lv => IntParam("run_lv" + lv) + IntParam("mutate_lv" + lv)).ToArray();
 			long cap = Convert.ToInt64(galaxy["ufo_point_cap"]), ufo = Math.Min(cap, Enumerable.Range(0, 4).Sum(i => counts[i] * Convert.ToInt64(points[i])));
 			long friend = state.Friendships.Count(f => Convert.ToInt32(f["owner_user_id"]) == player.UserId && Convert.ToInt32(f["status"]) == 3) * Convert.ToInt64(galaxy["friend_plus_point"]);
-			long before = GalaxyPoint();
+			long before = GalaxyPoint(player);
 			player.Data["galaxy_point"] = before + ufo + friend;
 			int from = GoalReached("galaxy_achieve_self", before), to = GoalReached("galaxy_achieve_self", before + ufo + friend);
 			foreach (var reward in Table(state, "galaxy_achieve_rewards_self").Where(r => Convert.ToInt32(r["achieve_no"]) > from && Convert.ToInt32(r["achieve_no"]) <= to))
