@@ -222,8 +222,8 @@ namespace GameServer
 				rows[i][Api.Key.Rank] = i + 1;
 				rows[i]["league"] = league;
 				if (rows[i][Api.Key.PlayerID].ToString() != player.Data[Api.Key.PlayerID].ToString()) continue;
-				rows[i]["start_at"] = new DateTime(2000, 1, 3).AddDays(week * 7).ToString("yyyy-MM-dd HH:mm:ss");
-				rows[i]["end_at"] = new DateTime(2000, 1, 3).AddDays(week * 7 + 7).ToString("yyyy-MM-dd HH:mm:ss");
+				rows[i]["start_at"] = Date(new DateTime(2000, 1, 3).AddDays(week * 7));
+				rows[i]["end_at"] = Date(new DateTime(2000, 1, 3).AddDays(week * 7 + 7));
 			}
 			return rows;
 		}

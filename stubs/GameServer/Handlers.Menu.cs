@@ -59,7 +59,7 @@ namespace GameServer
 			{
 				player.Data["newcomer_nth"] = nth;
 				Present(items.First(i => Convert.ToInt32(i["nth_time"]) == nth), "Newcomer bonus");
-				reply["newcomer_reward"] = Reply("nth_time", nth, "item", newcomer["item"], "limit", limit.ToString("yyyy-MM-dd HH:mm:ss"));
+				reply["newcomer_reward"] = Reply("nth_time", nth, "item", newcomer["item"], "limit", Date(limit));
 			}
 
 			int number = Int(player.Data, "login_bonus_number") % 7 + 1;

@@ -233,7 +233,7 @@ namespace GameServer
 			var points = (List<object>)galaxy["ufo_points"];
 			int[] counts = Enumerable.Range(1, 4).Select(lv => IntParam("run_lv" + lv) + IntParam("mutate_lv" + lv)).ToArray();
 			long cap = Convert.ToInt64(galaxy["ufo_point_cap"]), ufo = Math.Min(cap, Enumerable.Range(0, 4).Sum(i => counts[i] * Convert.ToInt64(points[i])));
-			long friend = state.Friendships.Count(f => Convert.ToInt32(f["owner_user_id"]) == player.UserId && Convert.ToInt32(f["status"]) == 3) * Convert.ToInt64(galaxy["friend_plus_point"]);
+			long friend = FriendCount(player.UserId) * Convert.ToInt64(galaxy["friend_plus_point"]);
 			long before = GalaxyPoint(player);
 			player.Data["galaxy_point"] = before + ufo + friend;
 			int from = GoalReached("galaxy_achieve_self", before), to = GoalReached("galaxy_achieve_self", before + ufo + friend);

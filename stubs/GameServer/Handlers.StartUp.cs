@@ -63,7 +63,7 @@ namespace GameServer
 			if (player == null && state.RalbenorSignIns.TryGetValue(Param("uuid"), out ralbenorId) && ralbenorId == Param("ralbenor_id")) TakeoverRalbenor();
 			if (player == null) return Failed(Api.FailedCode.UndefinedUuId);
 			player.LoginDay = state.Today;
-			player.Data["last_login_date"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
+			player.Data["last_login_date"] = Date(DateTime.UtcNow);
 			return new Dictionary<string, object>(player.Data);
 		}
 
