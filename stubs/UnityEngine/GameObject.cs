@@ -79,11 +79,9 @@ namespace UnityEngine
 			foreach (Component c in components.ToArray()) if (c is MonoBehaviour) found |= EngineHost.Send((MonoBehaviour)c, methodName, value);
 			if (!found && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		public void BroadcastMessage(string methodName)
 		{
-			foreach (MonoBehaviour b in GetComponentsInChildren<MonoBehaviour>()) EngineHost.Send(b, methodName, parameter);
+			foreach (MonoBehaviour b in GetComponentsInChildren<MonoBehaviour>()) EngineHost.Send(b, methodName, null);
 		}
 
 		// A path or name among the active objects; a miss gives a blank object at that path.
