@@ -54,7 +54,6 @@ namespace UnityEngine
 			return art;
 		}
 		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
-		public static Object[] LoadAll(string path) { return new Object[0]; }
 		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() { GC.Collect(); return new AsyncOperation(); }
 	}
