@@ -19,7 +19,7 @@ public class CollectionTests
 	public void SetUp()
 	{
 		player = new Player(Path.Combine(Path.GetTempPath(), "collection-" + Guid.NewGuid()));
-		me = player.ServerState.Register(Uuid.Get(), "Nene");
+		me = player.ServerState.Register(Uuid.Get(), "Nora");
 		GamePlayerPrefs.Save(GamePlayerPrefs.Language, "2");
 	}
 

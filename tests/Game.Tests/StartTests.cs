@@ -59,14 +59,14 @@ public class StartTests
 	[Test]
 	public void ANewPlayerRegistersAndReachesTheMenuThenStartsThere()
 	{
-		RegisterUpToConfirm("Shin");
-		Assert.AreEqual("Shin", Label("LabelInputName"));
+		RegisterUpToConfirm("Tester");
+		Assert.AreEqual("Tester", Label("LabelInputName"));
 		Do("tap \"UI Root/Camera/Anchor/PanelMain/" + Dialog + "/ButtonOk\"");
 		RunTo("Tutorial");
 		Do("tap SkipController OnClickSkipToMenu");
 		RunTo("Menu");
 		CollectionAssert.AreEqual(new[] { "Title", "UserRegist", "LanguageSelect", "UserRegist", "Tutorial", "Download", "Menu" }, Scenes());
-		Assert.AreEqual("Shin", server.State.Players.Single().Data[Api.Key.Nickname]);
+		Assert.AreEqual("Tester", server.State.Players.Single().Data[Api.Key.Nickname]);
 
 		Start();
 		RunTo("Menu");
