@@ -128,14 +128,15 @@ namespace GameServer
 			return Table(state, "supporter_level").FirstOrDefault(r => r["character_id"].ToString() == id && Convert.ToInt32(r["lv"]) == level);
 		}
 
-		// a new supporter at level 1, or one level more for an owned one (and the equipped level)
-		Dictionary<string, object> GainSupporter(string id)
+		// a new supporter at level 1, or one level more for an owned one (and the equipped level), for the given player or the sender
+		Dictionary<string, object> GainSupporter(string id, Player p = null)
 		{
-			var list = (List<object>)player.Data[Api.Key.Character];
-			var row = Rows(Api.Key.Character).Find(r => r["id"].ToString() == id);
+			p = p ?? player;
+			var list = (List<object>)p.Data[Api.Key.Character];
+			var row = list.Cast<Dictionary<string, object>>().FirstOrDefault(r => r["id"].ToString() == id);
 			if (row == null) list.Add(row = Reply("id", int.Parse(id), "lv", 1, "num", 1));
 			else row["lv"] = Convert.ToInt32(row["lv"]) + 1;
-			if (player.Data[Api.Key.EquipCharacterID].ToString() == id) player.Data[Api.Key.EquipCharacterLevel] = row["lv"];
+			if (p.Data[Api.Key.EquipCharacterID].ToString() == id) p.Data[Api.Key.EquipCharacterLevel] = row["lv"];
 			return row;
 		}
 

@@ -21,7 +21,7 @@ namespace GameServer
 		{
 			var d = p.Data;
 			if (itemId > 300000) AddTo(p, Key.AdultCharacter, Reply("adult_id", (itemId - 300000) / 1000 * 1000, "item_id", (itemId - 300000) % 1000), num);
-			else if (itemId > 200000) GainSupporter((itemId - 200000).ToString());
+			else if (itemId > 200000) GainSupporter((itemId - 200000).ToString(), p);
 			else if (itemId > 100000)
 			{
 				var card = AddTo(p, Key.Card, Reply("id", itemId - 100000), num);
