@@ -236,7 +236,13 @@ public class BluetoothTransport
 						string hostID, hostName;
 						ReadCard(body, out hostID, out hostName);
 						found[hostID] = port;
-						if (!hosts.ContainsKey(hostID)) Post(EventType.PeerFound, hostID, hostName, null);
+						bool added;
+						// known before it is reported, so that a Connect right after finds its port
+						lock (events) {
+							added = !hosts.ContainsKey(hostID);
+							hosts[hostID] = port;
+						}
+						if (added) Post(EventType.PeerFound, hostID, hostName, null);
 					}
 				} catch (Exception) {
 					// No host on this port.
