@@ -258,7 +258,7 @@ namespace UnityEngine
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
 			if (typeof(Object).IsAssignableFrom(type)) { Object o = (Object)Activator.CreateInstance(type, true); o.name = name; return o; }
-			if (type.IsClass && type.IsSerializable && !type.IsGenericType && !typeof(Delegate).IsAssignableFrom(type)) return Activator.CreateInstance(type, true);	// a [Serializable] class: Unity's serializer makes one (not a Dictionary)
+			if (type.IsClass && type.IsSerializable && type != typeof(object) && !type.IsGenericType && !typeof(Delegate).IsAssignableFrom(type)) return Activator.CreateInstance(type, true);	// a [Serializable] class: Unity's serializer makes one (not an object or a Dictionary)
 			return null;
 		}
 
