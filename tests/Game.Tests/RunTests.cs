@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
@@ -8,43 +6,9 @@ using UnityEngine;
 // The solo run, the run tutorial and the galaxy/UFO event (jobs 6, 25, 28), driven through the Player's typed commands
 // against the server stand-in, and the rules the run rests on.
 [TestFixture]
-public class RunTests
+public class RunTests : PlayerFixture
 {
-	const string Dialog = "PanelDialog(Clone)/DialogChild";
-	GameServer.Server server;
-	Player player;
-	string device;
-	StringWriter output;
-	TextWriter console;
-
-	[SetUp]
-	public void SetUp()
-	{
-		server = GameServer.Server.Start();
-		device = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid());
-		console = Console.Out;
-		Console.SetOut(output = new StringWriter());
-	}
-
-	[TearDown]
-	public void TearDown()
-	{
-		if (player != null) player.Dispose();
-		server.Dispose();
-		Console.SetOut(console);
-		if (Directory.Exists(device)) Directory.Delete(device, true);
-	}
-
 	GameServer.Player Me { get { return server.State.Players.Single(); } }
-	string[] Scenes() { return output.ToString().Split('\n').Where(l => l.StartsWith("[scene] ")).Select(l => l.Substring(8).Trim()).ToArray(); }
-	void Do(params string[] commands) { foreach (string c in commands) player.Command(c); }
-	void RunTo(string scene)
-	{
-		for (int i = 0; i < 200 && EngineHost.SceneName != scene; i++) Do("frames 10");
-		Do("frames 300");
-		Assert.AreEqual(scene, EngineHost.SceneName, output.ToString());
-	}
-	string Label(string path) { return Player.Find(path).GetComponent<UILabel>().text; }
 
 	// a registered player of this device (the first time), in the Menu
 	void ToMenu()

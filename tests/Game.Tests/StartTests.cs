@@ -1,49 +1,12 @@
-using System;
-using System.IO;
 using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
 
 // The start of the game (jobs 1-6), driven through the Player's typed commands against the server stand-in.
 [TestFixture]
-public class StartTests
+public class StartTests : PlayerFixture
 {
-	const string Dialog = "PanelDialog(Clone)/DialogChild";
-	GameServer.Server server;
-	Player player;
-	string device;
-	StringWriter output;
-	TextWriter console;
-
-	[SetUp]
-	public void SetUp()
-	{
-		server = GameServer.Server.Start();
-		device = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid());
-		console = Console.Out;
-		Console.SetOut(output = new StringWriter());
-	}
-
-	[TearDown]
-	public void TearDown()
-	{
-		player.Dispose();
-		server.Dispose();
-		Console.SetOut(console);
-		Directory.Delete(device, true);
-	}
-
-	// A start of the Player on the same device; the scenes it loaded so far.
 	void Start() { if (player != null) player.Dispose(); output.GetStringBuilder().Clear(); player = new Player(device, server.Address); player.Start(); }
-	string[] Scenes() { return output.ToString().Split('\n').Where(l => l.StartsWith("[scene] ")).Select(l => l.Substring(8).Trim()).ToArray(); }
-	void Do(params string[] commands) { foreach (string c in commands) player.Command(c); }
-	void RunTo(string scene)
-	{
-		for (int i = 0; i < 200 && EngineHost.SceneName != scene; i++) Do("frames 10");
-		Do("frames 300");
-		Assert.AreEqual(scene, EngineHost.SceneName, output.ToString());
-	}
-	string Label(string path) { return Player.Find(path).GetComponent<UILabel>().text; }
 
 	// Language, terms and nickname, up to the confirmation dialog.
 	void RegisterUpToConfirm(string name)
