@@ -89,6 +89,19 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/Ranking/RankingClass", new[] { typeof(RankingClass) } },
 	};
 
+	// class → the inspector values that a job cannot run without, which only the absent scene or prefab sets (see ../../../shared/DESIGN.md)
+	static readonly Dictionary<Type, Action<Component>> inspector = new Dictionary<Type, Action<Component>> {
+		// GroundController.cs:177 makes the ring of maxGroups slots and AppendGroup indexes it (:953); SetFirstGroup places two groups and ClearGroups expects every slot filled
+		{ typeof(GroundController), c => ((GroundController)c).maxGroups = 2 },
+		// CameraController.cs:128-151 gives the camera the runner's x velocity and keeps it level itself: its body has no gravity
+		{ typeof(CameraController), c => c.GetComponent<Rigidbody2D>().gravityScale = 0 },
+		// the scene's PauseButton sits under the run's UI camera (RunSceneController.cs:2338), beside Board and CountRenderer (PauseButtonController.cs:73-83)
+		{ typeof(PauseButtonController), c => c.transform.SetParent(GameObject.Find("RunUICamera").transform, false) },
+		// SpriteCountNumber.cs:85/149/191 and SpriteNumber.cs:83 index the digit sprites with a digit
+		{ typeof(SpriteCountNumber), c => ((SpriteCountNumber)c).numberSprite = EngineHost.Blanks<Sprite>(c, "numberSprite", 10) },
+		{ typeof(SpriteNumber), c => ((SpriteNumber)c).numberSprite = EngineHost.Blanks<Sprite>(c, "numberSprite", 10) },
+	};
+
 	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";
 	readonly GameServer.Server server;
 
@@ -101,6 +114,8 @@ public class Player : IDisposable
 		foreach (var s in scenes) EngineHost.Scenes.Add(s.Key, s.Value);
 		EngineHost.Prefabs.Clear();
 		foreach (var p in prefabs) EngineHost.Prefabs.Add(p.Key, p.Value);
+		EngineHost.Inspector.Clear();
+		foreach (var i in inspector) EngineHost.Inspector.Add(i.Key, i.Value);
 		Application.persistentDataPath = Path.GetFullPath(dataDir);
 		Debug.isDebugBuild = debugBuild;
 		if (serverAddress == null) { server = GameServer.Server.Start(); server.State.Load(ServerFile); }

@@ -13,6 +13,8 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
 		/// <summary>Resources path of a prefab → the classes it holds that no caller adds (the absent prefab's scripts).</summary>
 		public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
+		/// <summary>Class → the inspector values that the absent scene or prefab gives a component of it, set as blank content gets it, before its blank fields are filled.</summary>
+		public static readonly Dictionary<Type, Action<Component>> Inspector = new Dictionary<Type, Action<Component>>();
 		public static string SceneName { get; internal set; }
 		/// <summary>Set by Application.Quit.</summary>
 		public static bool QuitRequested { get; internal set; }
@@ -225,6 +227,8 @@ namespace UnityEngine
 			filling.Add(c);
 			try
 			{
+				Action<Component> set;
+				if (Inspector.TryGetValue(c.GetType(), out set)) set(c);
 				for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(All))
 					{
@@ -242,6 +246,13 @@ namespace UnityEngine
 		internal static bool Serialized(FieldInfo f)
 		{
 			return !f.IsStatic && !f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+		}
+		/// <summary>An inspector array of n blank elements, as the absent scene data holds it (for the Player's inspector table).</summary>
+		public static T[] Blanks<T>(Component owner, string field, int n)
+		{
+			T[] a = new T[n];
+			for (int i = 0; i < n; i++) a[i] = (T)Blank(typeof(T), owner.transform, field + i);
+			return a;
 		}
 		static object Blank(Type type, Transform parent, string name)
 		{
