@@ -43,7 +43,7 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/RunDialog/VideoAdsResult", new[] { typeof(RunVideoAdsResult) } },
 		{ "Prefabs/Dialog/Option/Option", new[] { typeof(Option) } },
 		{ "Prefabs/Dialog/Option/LanguageSelect", new[] { typeof(LanguageOptionSelect) } },
-		{ "Prefabs/Dialog/Gacha/LocalizeGacha", new[] { typeof(Gacha) } },
+		{ "Prefabs/Dialog/Gacha/LocalizeGacha", new[] { typeof(Gacha), typeof(GachaLocalize) } },
 		{ "Prefabs/Dialog/Gacha/GachaNormalConfirm", new[] { typeof(GachaConfirmNormal) } },
 		{ "Prefabs/Dialog/Gacha/GachaPremiumConfirm", new[] { typeof(GachaConfirmPremium) } },
 		{ "Prefabs/Dialog/Gacha/GachaManyNormalConfirm", new[] { typeof(GachaConfirmManyNormal) } },
@@ -89,6 +89,10 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/Ranking/RankingClass", new[] { typeof(RankingClass) } },
 	};
 
+	// an object that the code finds by name → the object it sits under in the absent scene
+	// (GachaDialog.cs:85 and DialogController.cs:40 look for the menu's dialogs under "UI Root")
+	static readonly Dictionary<string, string> parents = new Dictionary<string, string> { { "PanelMenu", "UI Root" } };
+
 	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";
 	readonly GameServer.Server server;
 
@@ -101,6 +105,8 @@ public class Player : IDisposable
 		foreach (var s in scenes) EngineHost.Scenes.Add(s.Key, s.Value);
 		EngineHost.Prefabs.Clear();
 		foreach (var p in prefabs) EngineHost.Prefabs.Add(p.Key, p.Value);
+		EngineHost.Parents.Clear();
+		foreach (var p in parents) EngineHost.Parents.Add(p.Key, p.Value);
 		Application.persistentDataPath = Path.GetFullPath(dataDir);
 		Debug.isDebugBuild = debugBuild;
 		if (serverAddress == null) { server = GameServer.Server.Start(); server.State.Load(ServerFile); }
@@ -167,10 +173,11 @@ public class Player : IDisposable
 		return null;
 	}
 
-	/// <summary>An active object by its path from a root: Root/Child/...; where names repeat, the first that has the whole path.</summary>
+	/// <summary>An active object by its path from a root, or else from any object (as GameObject.Find finds a name): Root/Child/...; where names repeat, the first that has the whole path.</summary>
 	public static GameObject Find(string path)
 	{
-		Transform t = Walk(EngineHost.Roots.Where(r => r.activeInHierarchy).Select(r => r.transform), path.Split('/'), 0);
+		var roots = EngineHost.Roots.Where(r => r.activeInHierarchy).Select(r => r.transform);
+		Transform t = Walk(roots, path.Split('/'), 0) ?? Walk(roots.SelectMany(r => r.GetComponentsInChildren<Transform>()), path.Split('/'), 0);
 		return t == null ? null : t.gameObject;
 	}
 

@@ -13,6 +13,8 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
 		/// <summary>Resources path of a prefab → the classes it holds that no caller adds (the absent prefab's scripts).</summary>
 		public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
+		/// <summary>The name of an object that the code finds by name → the path of the object it sits under in the absent scene.</summary>
+		public static readonly Dictionary<string, string> Parents = new Dictionary<string, string>();
 		public static string SceneName { get; internal set; }
 		/// <summary>Set by Application.Quit.</summary>
 		public static bool QuitRequested { get; internal set; }

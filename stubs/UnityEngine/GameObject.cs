@@ -84,7 +84,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in GetComponentsInChildren<MonoBehaviour>()) EngineHost.Send(b, methodName, null);
 		}
 
-		// A path or name among the active objects; a miss gives a blank object at that path.
+		// A path or name among the active objects; a miss gives a blank object at that path (a name in EngineHost.Parents: under its parent).
 		public static GameObject Find(string name)
 		{
 			string[] parts = name.TrimStart('/').Split('/');
@@ -92,7 +92,8 @@ namespace UnityEngine
 			foreach (GameObject r in EngineHost.roots.ToArray()) if (r.name == parts[0] && r.activeInHierarchy) { at = r.t; break; }
 			if (at == null && parts.Length == 1 && !name.StartsWith("/"))
 				foreach (GameObject r in EngineHost.roots.ToArray()) if (r.activeInHierarchy && (at = r.t.FindDeep(parts[0])) != null) break;
-			if (at == null) at = new GameObject(parts[0], true, false).t;
+			string up;
+			if (at == null) at = parts.Length == 1 && EngineHost.Parents.TryGetValue(name, out up) ? Find(up).t.BlankChild(name) : new GameObject(parts[0], true, false).t;
 			for (int i = 1; i < parts.Length; i++)
 			{
 				Transform next = at.Child(parts[i]);

@@ -96,6 +96,7 @@ public class ShopTests
 		Animate();
 		Assert.AreEqual("GachaResult", Opened(Dialog + Inner));
 		Do("tap " + Dialog + Inner + "/BG/ButtonClose2", "frames 60");
+		Assert.AreEqual("400", Label(Dialog + "/BG/BGNormal/NGacha5/Price"), "the screen offers the four draws left of the pack");
 
 		Do("tap " + Dialog + "/BG/BGPremium/PGacha5", "frames 30", "tap " + Dialog + Inner + "/BG/ButtonOk", "frames 200");
 		Assert.AreEqual(1, Coins, "three draws of 3 gold balls");
