@@ -110,6 +110,12 @@ public class CosplayDetail : DialogBase
 		}
 		GameData.userData.Set(idKey, card["id"]);
 		GameData.userData.Set(levelKey, card["lv"]);
+		// the Menu shows the costume now on, as the supporter screen shows its supporter
+		MenuController menuController = FindObjectOfType<MenuController>();
+		if (menuController != null)
+		{
+			menuController.SetCosplay();
+		}
 
 		AudioUtil.RandomPlayVoice(AudioUtil.Words.CosplayChange);
 		CloseDetail(go);

@@ -53,6 +53,7 @@ public class CollectionTests
 		Run("tap " + detail + "/CosplayBoxEffect/EffectTab/BodyAlone/ButtonCaution", "frames 10");
 		Assert.IsNotNull(Player.Find(Dialog + Inner + Inner).GetComponent<SkillCaution>());
 		Run("tap " + detail + "/ButtonSet", "frames 30", "tap " + Dialog + "/BG/ButtonClose", "frames 30");
+		Assert.AreEqual("Cosplay 2", Label("ViewCharacter/LabelCharaName"), "the Menu shows the costume put on");
 		Assert.AreEqual(1, me.Int(Api.Key.EquipCardID));
 
 		Run("tap MenuController OnClickToBattle", "frames 60");
