@@ -157,6 +157,7 @@ public class MissionController
 
         public override GameObject OpenMissionNotice(GameObject parent)
         {
+            missionNotice = false;
             return DialogController.Open(parent, "Mission/NextMission", true);
         }
 
@@ -258,6 +259,7 @@ public class MissionController
 
         public override GameObject OpenMissionNotice(GameObject parent)
         {
+            missionNotice = false;
             return DialogController.Open(parent, "DailyMission/DailyNextMission", true);
         }
 
