@@ -170,13 +170,21 @@ namespace GameServer
 		}
 
 		// LoginCheck's part for these screens: the adult switch, the running mission (the player's own
-		// progress, where the player's data has it, before the data file's) and the league
+		// progress, where the player's data has it, before the data file's; mission_notice on the first
+		// LoginCheck of a mission set, by its kind and start, that the player has not been told of) and the league
 		void CollectionLoginCheck(Dictionary<string, object> reply)
 		{
 			if (Convert.ToInt32(Content("adult_enable")) == 1) reply[Api.Key.AdultEnable] = 1;
-			foreach (var pair in (Dictionary<string, object>)((Dictionary<string, object>)Content("missions"))[Content("mission_kind").ToString()])
+			var run = (Dictionary<string, object>)((Dictionary<string, object>)Content("missions"))[Content("mission_kind").ToString()];
+			foreach (var pair in run)
 			{
 				if (!player.Data.ContainsKey(pair.Key)) reply[pair.Key] = pair.Value;
+			}
+			string set = Content("mission_kind") + " " + run[Api.Key.MissionStartDate];
+			if (!player.Data.ContainsKey("mission_noticed") || (string)player.Data["mission_noticed"] != set)
+			{
+				reply[Api.Key.MissionNotice] = 1;
+				player.Data["mission_noticed"] = set;
 			}
 			reply[Api.Key.MissionKind] = Content("mission_kind");
 			LeagueLoginCheck(reply);

@@ -48,7 +48,7 @@ public class BattleTests
 		player.Start();
 		server.State.Register(Uuid.Get(), name);
 		GamePlayerPrefs.Save(GamePlayerPrefs.Language, "2");
-		Do("frames 900");
+		Do("frames 900", "tap PanelMenu/PanelDialog(Clone)/DialogChild OnClickOK", "frames 120");	// the mission set's notice at its first Menu, closed
 		Assert.AreEqual("Menu", EngineHost.SceneName);
 	}
 

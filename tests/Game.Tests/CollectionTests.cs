@@ -30,7 +30,7 @@ public class CollectionTests
 	void Menu()
 	{
 		player.Start();
-		Run("frames 900");
+		Run("frames 900", "tap " + Dialog + " OnClickOK", "frames 120");	// the mission set's notice at its first Menu, closed
 		Assert.AreEqual("Menu", EngineHost.SceneName);
 	}
 
@@ -103,6 +103,17 @@ public class CollectionTests
 		Run("tap MenuController OnClickToBattle", "frames 60");
 		Assert.AreEqual(new object[] { 1000, 2, 2 }, new[] { Seat("1")["adult_id"], Seat("1")["item_id"], Seat("1")["level"] });
 		Assert.AreEqual("0,1", string.Join(",", ((List<object>)me.Data[Api.Key.AdultCharacter]).Select(a => ((Dictionary<string, object>)a)["equip"])));
+	}
+
+	[Test]
+	public void TheFirstMenuOfAMissionSetShowsItsNextMissionOnce()
+	{
+		player.Start();
+		Run("frames 900");
+		Assert.AreEqual(new[] { "1人目 Rival 1", "Run 500 m" }, new[] { Label(Dialog + "/sheet/missionRival"), Label(Dialog + "/sheet/missionDetail") });
+		Run("tap " + Dialog + " OnClickOK", "frames 120");
+		Menu();
+		Assert.IsNull(Player.Find(Dialog), "told once");
 	}
 
 	[Test]

@@ -40,5 +40,6 @@ public abstract class PlayerFixture
 		Do("frames 300");
 		Assert.AreEqual(scene, EngineHost.SceneName, output.ToString());
 	}
+	protected void Told() { Do("tap PanelMenu/" + Dialog + " OnClickOK", "frames 120"); }	// the mission set's notice at its first Menu, closed
 	protected string Label(string path) { return Player.Find(path).GetComponent<UILabel>().text; }
 }

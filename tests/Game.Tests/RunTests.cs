@@ -19,6 +19,7 @@ public class RunTests : PlayerFixture
 		if (server.State.Players.Count == 0) server.State.Register(Uuid.Get(), "Kaza");
 		GamePlayerPrefs.Save(GamePlayerPrefs.Language, "2");
 		RunTo("Menu");
+		Told();
 	}
 
 	[Test]

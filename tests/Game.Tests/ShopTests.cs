@@ -40,7 +40,7 @@ public class ShopTests
 	}
 
 	void Do(params string[] commands) { foreach (string c in commands) player.Command(c); }
-	void Menu() { Do("frames 900"); Assert.AreEqual("Menu", EngineHost.SceneName); }
+	void Menu() { Do("frames 900", "tap " + Dialog + " OnClickOK", "frames 120"); Assert.AreEqual("Menu", EngineHost.SceneName); }	// the mission set's notice at its first Menu, closed
 	string Label(string path) { return Player.Find(path).GetComponent<UILabel>().text; }
 	string Opened(string path = Dialog) { var d = Player.Find(path); return d == null ? null : d.GetComponent<DialogBase>().GetType().Name; }
 	int Coins { get { return me.Int(Api.Key.CoinSum); } }
@@ -67,14 +67,14 @@ public class ShopTests
 		me.Data["first_day"] = server.State.Today.ToString("yyyy-MM-dd");
 		me.Data[Api.Key.Level] = 2;
 		me.Data[Api.Key.TotalBattle] = 5;
-		Menu();
+		Do("frames 900");
 		var shown = new List<string>();
 		for (int i = 0; i < 8 && Opened() != null; i++)
 		{
 			shown.Add(Opened());
-			Do("tap " + Dialog + (shown.Last() == "InfoCutin" ? "/BG/Button" : shown.Last() == "InfoMutate" ? "/BG/ButtonClose" : "/ButtonClose"), "frames 90");
+			Do("tap " + Dialog + (shown.Last() == "InfoCutin" ? "/BG/Button" : shown.Last() == "InfoMutate" ? "/BG/ButtonClose" : shown.Last() == "NextMission" ? " OnClickOK" : "/ButtonClose"), "frames 90");
 		}
-		CollectionAssert.AreEqual(new[] { "ComebackReward", "InfoCutin", "NewcomerBonus", "BattleBonus", "LoginBonus", "InfoMutate" }, shown);
+		CollectionAssert.AreEqual(new[] { "ComebackReward", "InfoCutin", "NewcomerBonus", "BattleBonus", "LoginBonus", "NextMission", "InfoMutate" }, shown);
 		Assert.AreEqual(6, me.Presents.Count, "two comeback rewards, a newcomer's, gold balls and medals for the battles, a login reward");
 		Assert.AreEqual(3, me.Int(Api.Key.MutateCardID), "transform mode opened with the costume of its draw");
 	}

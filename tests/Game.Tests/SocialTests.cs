@@ -48,7 +48,7 @@ public class SocialTests
 	void Menu(bool debugBuild = false)
 	{
 		Start(debugBuild);
-		Run("frames 900");
+		Run("frames 900", "tap " + Dialog + " OnClickOK", "frames 120");	// the mission set's notice at its first Menu, closed
 		Assert.AreEqual("Menu", EngineHost.SceneName);
 	}
 

@@ -77,6 +77,7 @@ public class StartTests : PlayerFixture
 	{
 		Returning();
 		RunTo("Menu");
+		Told();
 		Do("tap MenuController OnClickOption", "frames 5", "tap PanelMenu/" + Dialog + "/ButtonL10n/langButton", "frames 5");
 		Do("tap PanelMenu/" + Dialog + "/" + Dialog + "/BG/LanguageButton/EspanolBtn", "frames 5", "tap PanelMenu/" + Dialog + "/BG/ButtonOk");
 		RunTo("Menu");
@@ -89,6 +90,7 @@ public class StartTests : PlayerFixture
 	{
 		Returning();
 		RunTo("Menu");
+		Told();
 		Do("tap MenuController OnClickOption", "frames 5", "tap PanelMenu/" + Dialog + " OnClickTutorialButton", "frames 5");
 		Do("tap PanelMenu/" + Dialog + "/" + Dialog + " OnClickNormalRun");
 		RunTo("Tutorial");
