@@ -40,7 +40,7 @@ namespace GameServer
 			if (!p.Data.ContainsKey(list)) p.Data[list] = new List<object>();
 			var rows = (List<object>)p.Data[list];
 			var row = rows.Cast<Dictionary<string, object>>().FirstOrDefault(r => ids.All(id => r[id.Key].ToString() == id.Value.ToString()));
-			if (row == null) { rows.Add(row = ids); row["lv"] = list == Key.Item ? 1 : 0; row["num"] = 0; }
+			if (row == null) { rows.Add(row = ids); row["lv"] = list == Key.Item ? 1 : 0; row["num"] = 0; if (list == Key.AdultCharacter) row["equip"] = 0; }
 			if (list != Key.Item) row["lv"] = Convert.ToInt32(row["lv"]) + 1;
 			row["num"] = Convert.ToInt32(row["num"]) + num;
 			return row;

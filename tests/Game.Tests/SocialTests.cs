@@ -2,6 +2,7 @@
 // presents, friends, codes, options, data migration, video ads, error dialogs, debug screens.
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
@@ -272,5 +273,20 @@ public class SocialTests
 		Assert.AreEqual("Menu", EngineHost.SceneName);
 		Run("tap MenuController OnClickDebug", "frames 30", "tap " + Dialog + "/BG/Page2", "frames 30", "tap " + Dialog + "/EventMission/MC1", "frames 600");
 		Assert.AreEqual(1, me.Int("bingo_count"));	// the first rival's second mission: all of its missions cleared
+	}
+
+	[Test]
+	public void TheAdultsThatTheDebugScreenGivesTakeASkillAndASeatAndGoToTheBattle()
+	{
+		state.Data["adult_enable"] = 1;	// the Player's --adults
+		Menu(debugBuild: true);
+		Run("tap MenuController OnClickDebug", "frames 30", "tap " + Dialog + "/BG/Page3", "frames 30", "type " + Dialog + "/AddAllAdult/Input 1", "tap " + Dialog + "/AddAllAdult/Update", "frames 600");
+		string adult = Dialog + "/BG/ScrollView/Grid/otonaStatusPrefab(Clone)", skills = Dialog + "/" + Dialog.Substring(10);
+		Run("tap PanelMenu/PanelRight/ViewYell/ButtonSeatList", "frames 30", "tap " + adult + "/ButtonSkillList", "frames 30", "tap " + skills + "/BG/ScrollView/GridN/skillBasePrefab(Clone)", "frames 30");
+		StringAssert.Contains("Sweets score up", Run("tree " + skills + "/" + Dialog.Substring(10) + "/BG/EffectTab"));
+		Run("tap " + skills + "/" + Dialog.Substring(10) + "/BG/ButtonClose", "frames 10", "tap " + skills + "/BG/ButtonClose", "frames 10", "tap " + adult + "/ButtonSitDown", "frames 10", "tap " + Dialog + "/BG/ButtonClose", "frames 30");
+		Run("tap MenuController OnClickToBattle", "frames 60");
+		var seat = (Dictionary<string, object>)((Dictionary<string, object>)me.Data[Api.Key.YellSeat])["1"];
+		Assert.AreEqual(new object[] { "Session", 1000, 1 }, new object[] { EngineHost.SceneName, seat["adult_id"], seat["item_id"] });
 	}
 }
