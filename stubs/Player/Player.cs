@@ -219,9 +219,10 @@ public class Player : IDisposable
 		Func<string, string> option = name => { int i = args.IndexOf(name); if (i < 0 || i + 1 >= args.Count) return null; string v = args[i + 1]; args.RemoveRange(i, 2); return v; };
 		string server = option("--server");
 		string data = option("--data") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-player");
-		bool debug = args.Remove("--debug");
+		bool debug = args.Remove("--debug"), adults = args.Remove("--adults");
 		using (var player = new Player(data, server, debug))
 		{
+			if (adults && player.ServerState != null) player.ServerState.Data["adult_enable"] = 1;	// the started server's switch for the yell seats and adults
 			Console.WriteLine("data " + Application.persistentDataPath + ", server " + WWW.serverAddress + "; commands: " + Help);
 			player.Start(args.Count > 0 ? args[0] : "Title");
 			string line;
