@@ -158,5 +158,6 @@ public class CollectionTests
 		Assert.AreEqual("5こ", Label(Dialog + "/BG/ScrollView/Grid/1001_Reward/RewardGrid/rewardPrefab(Clone)/RewardNum"));
 		Run("tap " + Dialog + "/BG/ButtonClass", "frames 10");
 		Assert.AreEqual(new[] { "Silver", "Gold" }, new[] { Label(Dialog + "/BG/ScrollView/ClassBGBefore/Name"), Label(Dialog + "/BG/ScrollView/ClassBGAfter/Name") });
+		Assert.AreEqual("Your class", Label(Dialog + "/BG/ScrollView/ClassBGBefore/Title"), "the title's text from the dictionary of the language chosen");
 	}
 }
