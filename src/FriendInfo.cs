@@ -159,7 +159,7 @@ public class FriendInfo : MonoBehaviour {
         listView.transform.localRotation = qi;
         listView.transform.localScale = sca;
         // Grid children are found by name, and the numeric prefix is assumed to set their order:
-        // 001 banner, 010 self, 100 and up friends, 992 search.
+        // 001 banner, 010 self, 100 and up friends, 991 invite, 992 search.
         listView.name = "001_Galaxy";
 
         var labelPoint = listView.transform.FindChild("BG/LabelPlusPt").GetComponent<UILabel>();
@@ -332,7 +332,7 @@ public class FriendInfo : MonoBehaviour {
 	}
 
     /// <summary>
-    /// プレイヤー情報検索の表示
+    /// プレイヤー情報検索と友達紹介の表示
     /// </summary>
     IEnumerator ViewListSearch()
     {
@@ -345,7 +345,7 @@ public class FriendInfo : MonoBehaviour {
             {
                 for (int i = 0; i < gridCnt; i++)
                 {
-                    if (gridList.transform.GetChild(i).gameObject.name == "992_Search")
+                    if (gridList.transform.GetChild(i).gameObject.name == "992_Search" || gridList.transform.GetChild(i).gameObject.name == "991_Invite")
                     {
                         Destroy(gridList.transform.GetChild(i).gameObject);
                     }
@@ -356,21 +356,34 @@ public class FriendInfo : MonoBehaviour {
             // either way, so the row is not re-checked until Reset.
             if( listSearch.ContainsKey("bargain_id") )
             {
-                var listSearchView = Instantiate(prefabSearch) as GameObject;
-                listSearchView.transform.parent = gridList.transform;
-                listSearchView.transform.localPosition = pos;
-                listSearchView.transform.localRotation = qi;
-                listSearchView.transform.localScale = sca;
-                listSearchView.name = "992_Search";
+                var listSearchView = AddRow(prefabSearch, "992_Search");
                 var buttonSearch = listSearchView.transform.FindChild("ButtonSearch").gameObject;
                 UIEventListener.Get(buttonSearch).onClick = OnSubmitFriendSearch;
             }
+
+            // 友達紹介ボタン
+            var listInviteView = AddRow(prefabInvite, "991_Invite");
+            UIEventListener.Get(listInviteView.transform.FindChild("ButtonInvite").gameObject).onClick = OnClickInvite;
 
             isInitializeSearch = true;
 
         }
 
         yield break;
+    }
+
+    /// <summary>
+    /// A row made from the prefab under the grid, with the shared local transform and the name that orders it
+    /// </summary>
+    GameObject AddRow(GameObject prefab, string name)
+    {
+        var row = Instantiate(prefab) as GameObject;
+        row.transform.parent = gridList.transform;
+        row.transform.localPosition = pos;
+        row.transform.localRotation = qi;
+        row.transform.localScale = sca;
+        row.name = name;
+        return row;
     }
 
 	/// <summary>
@@ -456,6 +469,15 @@ public class FriendInfo : MonoBehaviour {
 
 		isDialogOpen = false;
     }
+
+	/// <summary>
+	/// 友達紹介へ
+	/// </summary>
+	public void OnClickInvite(GameObject go)
+	{
+		AudioPlayer.PlaySingleSE("Select");
+		DialogController.Open(panelMain, "Invite/Invite", true);
+	}
 
 	/// <summary>
 	/// フレンド検索の情報へ

@@ -144,9 +144,10 @@ public class SocialTests
 	{
 		var bob = state.Register("bob-device", "Bob");
 		Menu();
-		DialogController.Open(Player.Find("PanelMenu"), "Invite/Invite");	// a button in the absent menu prefab
+		Func<string> invite = () => Run("tap MenuController/panelLeft/TabsNormal/ButtonTabFriend", "frames 60", "tap MenuController/panelLeft/ViewFriend/Friend/FriendList/Grid/991_Invite/ButtonInvite", "frames 30");
+		invite();
 		ClipBoard.text = null;
-		Run("frames 30", "tap " + Dialog + " SendCodeToClipBoard");
+		Run("tap " + Dialog + " SendCodeToClipBoard");
 		Assert.AreEqual(me.Data["player_id"].ToString(), ClipBoard.text);
 		Run("type " + Dialog + "/BG/Input " + bob.Data["player_id"], "tap " + Dialog + "/BG/ButtonSend", "frames 120");
 		Assert.AreEqual(new[] { 2001, 2001 }, new[] { me.Presents.Single()["item_id"], bob.Presents.Single()["item_id"] });
@@ -154,8 +155,13 @@ public class SocialTests
 
 		Func<string, string> serial = code =>
 		{
-			if (Player.Find(Dialog + "/BG/Input") == null) DialogController.Open(Player.Find("PanelMenu"), "Invite/Serial");
-			return Run("frames 30", "type " + Dialog + "/BG/Input " + code, "tap " + Dialog + "/BG/ButtonSend", "frames 120", "tree " + Dialog + "/BG/InputError");
+			if (Player.Find(Dialog + "/BG/Input") == null)	// the reward's notice closed, from the friend list
+			{
+				Run("tap " + Dialog + "/BG/ButtonOK", "frames 30");
+				invite();
+				Run("tap " + Dialog + "/BG/ButtonSerial", "frames 30");
+			}
+			return Run("type " + Dialog + "/BG/Input " + code, "tap " + Dialog + "/BG/ButtonSend", "frames 120", "tree " + Dialog + "/BG/InputError");
 		};
 		StringAssert.Contains("※このシリアルコードは無効です", serial("NOSUCHCODE"));
 		serial("SERIAL1");
