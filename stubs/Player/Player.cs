@@ -65,6 +65,7 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/Option/Configuration", new[] { typeof(Configuration) } },
 		{ "Prefabs/Dialog/Option/Help", new[] { typeof(Help) } },
 		{ "Prefabs/Dialog/Option/Info", new[] { typeof(Info) } },
+		{ "Prefabs/Dialog/Option/Info/WebView", new[] { typeof(WebViewController) } },	// Info.cs:39
 		{ "Prefabs/Dialog/Option/Log", new[] { typeof(Log) } },
 		{ "Prefabs/Dialog/Option/Buy", new[] { typeof(Buy) } },
 		{ "Prefabs/Dialog/Option/DataMigration/DataMigrationTop", new[] { typeof(DataMigrationTop) } },
@@ -93,6 +94,13 @@ public class Player : IDisposable
 	// (GachaDialog.cs:85 and DialogController.cs:40 look for the menu's dialogs under "UI Root")
 	static readonly Dictionary<string, string> parents = new Dictionary<string, string> { { "PanelMenu", "UI Root" } };
 
+	// inspector values that a job cannot run without: "Class.field" → its value
+	static readonly Dictionary<string, object> values = new Dictionary<string, object> {
+		// the page that a web view loads from the API server (WebViewController.cs:73 loads nothing while it is empty): the news
+		// (Info's title ttl_news_*), named as the code names its other pages (legal_funds.php, bargain.php)
+		{ "WebViewController.url", "news.php" },
+	};
+
 	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";
 	readonly GameServer.Server server;
 
@@ -107,6 +115,8 @@ public class Player : IDisposable
 		foreach (var p in prefabs) EngineHost.Prefabs.Add(p.Key, p.Value);
 		EngineHost.Parents.Clear();
 		foreach (var p in parents) EngineHost.Parents.Add(p.Key, p.Value);
+		EngineHost.Values.Clear();
+		foreach (var v in values) EngineHost.Values.Add(v.Key, v.Value);
 		Application.persistentDataPath = Path.GetFullPath(dataDir);
 		Debug.isDebugBuild = debugBuild;
 		if (serverAddress == null) { server = GameServer.Server.Start(); server.State.Load(ServerFile); }

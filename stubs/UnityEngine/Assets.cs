@@ -38,6 +38,7 @@ namespace UnityEngine
 				GameObject prefab = new GameObject(name, true, true);
 				Type[] scripts;
 				if (EngineHost.Prefabs.TryGetValue(path, out scripts)) foreach (Type s in scripts) prefab.AddComponent(s);
+				foreach (var child in EngineHost.Prefabs) if (child.Key.StartsWith(path + "/")) foreach (Type s in child.Value) prefab.transform.Find(child.Key.Substring(path.Length + 1)).gameObject.AddComponent(s);
 				return prefab;
 			}
 			if (typeof(Component).IsAssignableFrom(type)) return new GameObject(name, true, true).GetComponent(type);

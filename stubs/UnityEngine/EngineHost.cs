@@ -11,10 +11,12 @@ namespace UnityEngine
 	{
 		/// <summary>Scene name → its controller classes, each on a blank root named after the class; the build index is the order of adding (Title first).</summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
-		/// <summary>Resources path of a prefab → the classes it holds that no caller adds (the absent prefab's scripts).</summary>
+		/// <summary>Resources path of a prefab → the classes it holds that no caller adds (the absent prefab's scripts); a path below a prefab's: its child's.</summary>
 		public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
 		/// <summary>The name of an object that the code finds by name → the path of the object it sits under in the absent scene.</summary>
 		public static readonly Dictionary<string, string> Parents = new Dictionary<string, string>();
+		/// <summary>"Class.field" → the inspector value that a component on blank content gets for that field.</summary>
+		public static readonly Dictionary<string, object> Values = new Dictionary<string, object>();
 		public static string SceneName { get; internal set; }
 		/// <summary>Set by Application.Quit.</summary>
 		public static bool QuitRequested { get; internal set; }
@@ -231,6 +233,8 @@ namespace UnityEngine
 					foreach (FieldInfo f in t.GetFields(All))
 					{
 						if (!Serialized(f)) continue;
+						object value;
+						if (Values.TryGetValue(t.Name + "." + f.Name, out value)) { f.SetValue(c, value); continue; }
 						IList list = f.GetValue(c) as IList;	// an inspector list of components (atlases) left empty: one blank one
 						if (list != null && list.Count == 0 && f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
 							list.Add(Blank(f.FieldType.GetGenericArguments()[0], c.transform, f.Name));

@@ -181,6 +181,9 @@ public class SocialTests
 		ClipBoard.text = null;
 		Run("tap " + Dialog + " OnClickLogButton", "frames 30", "tap " + Dialog + "/ButtonCopy", "tap " + Dialog + " OnClickOptionButton", "frames 30");
 		Assert.AreEqual(me.Data["player_id"].ToString(), ClipBoard.text);
+		Run("tap " + Dialog + " OnClickInfoButton", "frames 30");
+		StringAssert.EndsWith("/news.php?lang=2", Player.Find(Dialog + "/" + Dialog.Substring(10) + "/WebViewObject").GetComponent<WebViewObject>().url, "the news page in its web view");
+		Run("tap " + Dialog + "/" + Dialog.Substring(10) + " OnClickClose", "frames 30");
 		Run("tap " + Dialog + " OnClickTutorialButton", "frames 30", "tap " + Dialog + "/" + Dialog.Substring(10) + " OnClickNormalRun", "frames 120");
 		Assert.AreEqual("Tutorial", EngineHost.SceneName);
 	}
