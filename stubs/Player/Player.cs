@@ -43,7 +43,7 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/RunDialog/VideoAdsResult", new[] { typeof(RunVideoAdsResult) } },
 		{ "Prefabs/Dialog/Option/Option", new[] { typeof(Option) } },
 		{ "Prefabs/Dialog/Option/LanguageSelect", new[] { typeof(LanguageOptionSelect) } },
-		{ "Prefabs/Dialog/Gacha/LocalizeGacha", new[] { typeof(Gacha) } },
+		{ "Prefabs/Dialog/Gacha/LocalizeGacha", new[] { typeof(Gacha), typeof(GachaLocalize) } },
 		{ "Prefabs/Dialog/Gacha/GachaNormalConfirm", new[] { typeof(GachaConfirmNormal) } },
 		{ "Prefabs/Dialog/Gacha/GachaPremiumConfirm", new[] { typeof(GachaConfirmPremium) } },
 		{ "Prefabs/Dialog/Gacha/GachaManyNormalConfirm", new[] { typeof(GachaConfirmManyNormal) } },
@@ -65,6 +65,7 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/Option/Configuration", new[] { typeof(Configuration) } },
 		{ "Prefabs/Dialog/Option/Help", new[] { typeof(Help) } },
 		{ "Prefabs/Dialog/Option/Info", new[] { typeof(Info) } },
+		{ "Prefabs/Dialog/Option/Info/WebView", new[] { typeof(WebViewController) } },	// Info.cs:39
 		{ "Prefabs/Dialog/Option/Log", new[] { typeof(Log) } },
 		{ "Prefabs/Dialog/Option/Buy", new[] { typeof(Buy) } },
 		{ "Prefabs/Dialog/Option/DataMigration/DataMigrationTop", new[] { typeof(DataMigrationTop) } },
@@ -89,17 +90,26 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/Ranking/RankingClass", new[] { typeof(RankingClass) } },
 	};
 
+	// an object that the code finds by name → the object it sits under in the absent scene
+	static readonly Dictionary<string, string> parents = new Dictionary<string, string> {
+		// GachaDialog.cs:85 and DialogController.cs:40 look for the menu's dialogs under "UI Root"
+		{ "PanelMenu", "UI Root" },
+		// the scene's PauseButton (RunSceneController.cs:2415) sits under the run's UI camera (:2338), beside Board and CountRenderer (PauseButtonController.cs:73-83)
+		{ "PauseButton", "RunUICamera" },
+	};
+
 	// class → the inspector values that a job cannot run without, which only the absent scene or prefab sets (see ../../../shared/DESIGN.md)
 	static readonly Dictionary<Type, Action<Component>> inspector = new Dictionary<Type, Action<Component>> {
 		// GroundController.cs:177 makes the ring of maxGroups slots and AppendGroup indexes it (:953); SetFirstGroup places two groups and ClearGroups expects every slot filled
 		{ typeof(GroundController), c => ((GroundController)c).maxGroups = 2 },
 		// CameraController.cs:128-151 gives the camera the runner's x velocity and keeps it level itself: its body has no gravity
 		{ typeof(CameraController), c => c.GetComponent<Rigidbody2D>().gravityScale = 0 },
-		// the scene's PauseButton sits under the run's UI camera (RunSceneController.cs:2338), beside Board and CountRenderer (PauseButtonController.cs:73-83)
-		{ typeof(PauseButtonController), c => c.transform.SetParent(GameObject.Find("RunUICamera").transform, false) },
 		// SpriteCountNumber.cs:85/149/191 and SpriteNumber.cs:83 index the digit sprites with a digit
 		{ typeof(SpriteCountNumber), c => ((SpriteCountNumber)c).numberSprite = EngineHost.Blanks<Sprite>(c, "numberSprite", 10) },
 		{ typeof(SpriteNumber), c => ((SpriteNumber)c).numberSprite = EngineHost.Blanks<Sprite>(c, "numberSprite", 10) },
+		// the page that a web view loads from the API server (WebViewController.cs:73 loads nothing while it is empty): the news
+		// (Info's title ttl_news_*), named as the code names its other pages (legal_funds.php, bargain.php)
+		{ typeof(WebViewController), c => ((WebViewController)c).url = "news.php" },
 	};
 
 	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";
@@ -114,6 +124,8 @@ public class Player : IDisposable
 		foreach (var s in scenes) EngineHost.Scenes.Add(s.Key, s.Value);
 		EngineHost.Prefabs.Clear();
 		foreach (var p in prefabs) EngineHost.Prefabs.Add(p.Key, p.Value);
+		EngineHost.Parents.Clear();
+		foreach (var p in parents) EngineHost.Parents.Add(p.Key, p.Value);
 		EngineHost.Inspector.Clear();
 		foreach (var i in inspector) EngineHost.Inspector.Add(i.Key, i.Value);
 		Application.persistentDataPath = Path.GetFullPath(dataDir);
@@ -182,10 +194,11 @@ public class Player : IDisposable
 		return null;
 	}
 
-	/// <summary>An active object by its path from a root: Root/Child/...; where names repeat, the first that has the whole path.</summary>
+	/// <summary>An active object by its path from a root, or else from any object (as GameObject.Find finds a name): Root/Child/...; where names repeat, the first that has the whole path.</summary>
 	public static GameObject Find(string path)
 	{
-		Transform t = Walk(EngineHost.Roots.Where(r => r.activeInHierarchy).Select(r => r.transform), path.Split('/'), 0);
+		var roots = EngineHost.Roots.Where(r => r.activeInHierarchy).Select(r => r.transform);
+		Transform t = Walk(roots, path.Split('/'), 0) ?? Walk(roots.SelectMany(r => r.GetComponentsInChildren<Transform>()), path.Split('/'), 0);
 		return t == null ? null : t.gameObject;
 	}
 
@@ -227,9 +240,10 @@ public class Player : IDisposable
 		Func<string, string> option = name => { int i = args.IndexOf(name); if (i < 0 || i + 1 >= args.Count) return null; string v = args[i + 1]; args.RemoveRange(i, 2); return v; };
 		string server = option("--server");
 		string data = option("--data") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-player");
-		bool debug = args.Remove("--debug");
+		bool debug = args.Remove("--debug"), adults = args.Remove("--adults");
 		using (var player = new Player(data, server, debug))
 		{
+			if (adults && player.ServerState != null) player.ServerState.Data["adult_enable"] = 1;	// the started server's switch for the yell seats and adults
 			Console.WriteLine("data " + Application.persistentDataPath + ", server " + WWW.serverAddress + "; commands: " + Help);
 			player.Start(args.Count > 0 ? args[0] : "Title");
 			string line;

@@ -11,8 +11,10 @@ namespace UnityEngine
 	{
 		/// <summary>Scene name → its controller classes, each on a blank root named after the class; the build index is the order of adding (Title first).</summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
-		/// <summary>Resources path of a prefab → the classes it holds that no caller adds (the absent prefab's scripts).</summary>
+		/// <summary>Resources path of a prefab → the classes it holds that no caller adds (the absent prefab's scripts); a path below a prefab's: its child's.</summary>
 		public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
+		/// <summary>The name of an object that the code finds by name → the path of the object it sits under in the absent scene.</summary>
+		public static readonly Dictionary<string, string> Parents = new Dictionary<string, string>();
 		/// <summary>Class → the inspector values that the absent scene or prefab gives a component of it, set as blank content gets it, before its blank fields are filled.</summary>
 		public static readonly Dictionary<Type, Action<Component>> Inspector = new Dictionary<Type, Action<Component>>();
 		public static string SceneName { get; internal set; }

@@ -30,7 +30,7 @@ public class CollectionTests
 	void Menu()
 	{
 		player.Start();
-		Run("frames 900");
+		Run("frames 900", "tap " + Dialog + " OnClickOK", "frames 120");	// the mission set's notice at its first Menu, closed
 		Assert.AreEqual("Menu", EngineHost.SceneName);
 	}
 
@@ -53,6 +53,7 @@ public class CollectionTests
 		Run("tap " + detail + "/CosplayBoxEffect/EffectTab/BodyAlone/ButtonCaution", "frames 10");
 		Assert.IsNotNull(Player.Find(Dialog + Inner + Inner).GetComponent<SkillCaution>());
 		Run("tap " + detail + "/ButtonSet", "frames 30", "tap " + Dialog + "/BG/ButtonClose", "frames 30");
+		Assert.AreEqual("Cosplay 2", Label("ViewCharacter/LabelCharaName"), "the Menu shows the costume put on");
 		Assert.AreEqual(1, me.Int(Api.Key.EquipCardID));
 
 		Run("tap MenuController OnClickToBattle", "frames 60");
@@ -105,6 +106,17 @@ public class CollectionTests
 	}
 
 	[Test]
+	public void TheFirstMenuOfAMissionSetShowsItsNextMissionOnce()
+	{
+		player.Start();
+		Run("frames 900");
+		Assert.AreEqual(new[] { "1人目 Rival 1", "Run 500 m" }, new[] { Label(Dialog + "/sheet/missionRival"), Label(Dialog + "/sheet/missionDetail") });
+		Run("tap " + Dialog + " OnClickOK", "frames 120");
+		Menu();
+		Assert.IsNull(Player.Find(Dialog), "told once");
+	}
+
+	[Test]
 	public void TheWeeklyEventAndDailyMissionsShowTheirMissionsAndRewards()
 	{
 		Menu();
@@ -146,5 +158,6 @@ public class CollectionTests
 		Assert.AreEqual("5こ", Label(Dialog + "/BG/ScrollView/Grid/1001_Reward/RewardGrid/rewardPrefab(Clone)/RewardNum"));
 		Run("tap " + Dialog + "/BG/ButtonClass", "frames 10");
 		Assert.AreEqual(new[] { "Silver", "Gold" }, new[] { Label(Dialog + "/BG/ScrollView/ClassBGBefore/Name"), Label(Dialog + "/BG/ScrollView/ClassBGAfter/Name") });
+		Assert.AreEqual("Your class", Label(Dialog + "/BG/ScrollView/ClassBGBefore/Title"), "the title's text from the dictionary of the language chosen");
 	}
 }

@@ -2,6 +2,7 @@
 // presents, friends, codes, options, data migration, video ads, error dialogs, debug screens.
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
@@ -48,7 +49,7 @@ public class SocialTests
 	void Menu(bool debugBuild = false)
 	{
 		Start(debugBuild);
-		Run("frames 900");
+		Run("frames 900", "tap " + Dialog + " OnClickOK", "frames 120");	// the mission set's notice at its first Menu, closed
 		Assert.AreEqual("Menu", EngineHost.SceneName);
 	}
 
@@ -143,9 +144,10 @@ public class SocialTests
 	{
 		var bob = state.Register("bob-device", "Bob");
 		Menu();
-		DialogController.Open(Player.Find("PanelMenu"), "Invite/Invite");	// a button in the absent menu prefab
+		Func<string> invite = () => Run("tap MenuController/panelLeft/TabsNormal/ButtonTabFriend", "frames 60", "tap MenuController/panelLeft/ViewFriend/Friend/FriendList/Grid/991_Invite/ButtonInvite", "frames 30");
+		invite();
 		ClipBoard.text = null;
-		Run("frames 30", "tap " + Dialog + " SendCodeToClipBoard");
+		Run("tap " + Dialog + " SendCodeToClipBoard");
 		Assert.AreEqual(me.Data["player_id"].ToString(), ClipBoard.text);
 		Run("type " + Dialog + "/BG/Input " + bob.Data["player_id"], "tap " + Dialog + "/BG/ButtonSend", "frames 120");
 		Assert.AreEqual(new[] { 2001, 2001 }, new[] { me.Presents.Single()["item_id"], bob.Presents.Single()["item_id"] });
@@ -153,8 +155,13 @@ public class SocialTests
 
 		Func<string, string> serial = code =>
 		{
-			if (Player.Find(Dialog + "/BG/Input") == null) DialogController.Open(Player.Find("PanelMenu"), "Invite/Serial");
-			return Run("frames 30", "type " + Dialog + "/BG/Input " + code, "tap " + Dialog + "/BG/ButtonSend", "frames 120", "tree " + Dialog + "/BG/InputError");
+			if (Player.Find(Dialog + "/BG/Input") == null)	// the reward's notice closed, from the friend list
+			{
+				Run("tap " + Dialog + "/BG/ButtonOK", "frames 30");
+				invite();
+				Run("tap " + Dialog + "/BG/ButtonSerial", "frames 30");
+			}
+			return Run("type " + Dialog + "/BG/Input " + code, "tap " + Dialog + "/BG/ButtonSend", "frames 120", "tree " + Dialog + "/BG/InputError");
 		};
 		StringAssert.Contains("※このシリアルコードは無効です", serial("NOSUCHCODE"));
 		serial("SERIAL1");
@@ -174,6 +181,9 @@ public class SocialTests
 		ClipBoard.text = null;
 		Run("tap " + Dialog + " OnClickLogButton", "frames 30", "tap " + Dialog + "/ButtonCopy", "tap " + Dialog + " OnClickOptionButton", "frames 30");
 		Assert.AreEqual(me.Data["player_id"].ToString(), ClipBoard.text);
+		Run("tap " + Dialog + " OnClickInfoButton", "frames 30");
+		StringAssert.EndsWith("/news.php?lang=2", Player.Find(Dialog + "/" + Dialog.Substring(10) + "/WebViewObject").GetComponent<WebViewObject>().url, "the news page in its web view");
+		Run("tap " + Dialog + "/" + Dialog.Substring(10) + " OnClickClose", "frames 30");
 		Run("tap " + Dialog + " OnClickTutorialButton", "frames 30", "tap " + Dialog + "/" + Dialog.Substring(10) + " OnClickNormalRun", "frames 120");
 		Assert.AreEqual("Tutorial", EngineHost.SceneName);
 	}
@@ -272,5 +282,20 @@ public class SocialTests
 		Assert.AreEqual("Menu", EngineHost.SceneName);
 		Run("tap MenuController OnClickDebug", "frames 30", "tap " + Dialog + "/BG/Page2", "frames 30", "tap " + Dialog + "/EventMission/MC1", "frames 600");
 		Assert.AreEqual(1, me.Int("bingo_count"));	// the first rival's second mission: all of its missions cleared
+	}
+
+	[Test]
+	public void TheAdultsThatTheDebugScreenGivesTakeASkillAndASeatAndGoToTheBattle()
+	{
+		state.Data["adult_enable"] = 1;	// the Player's --adults
+		Menu(debugBuild: true);
+		Run("tap MenuController OnClickDebug", "frames 30", "tap " + Dialog + "/BG/Page3", "frames 30", "type " + Dialog + "/AddAllAdult/Input 1", "tap " + Dialog + "/AddAllAdult/Update", "frames 600");
+		string adult = Dialog + "/BG/ScrollView/Grid/otonaStatusPrefab(Clone)", skills = Dialog + "/" + Dialog.Substring(10);
+		Run("tap PanelMenu/PanelRight/ViewYell/ButtonSeatList", "frames 30", "tap " + adult + "/ButtonSkillList", "frames 30", "tap " + skills + "/BG/ScrollView/GridN/skillBasePrefab(Clone)", "frames 30");
+		StringAssert.Contains("Sweets score up", Run("tree " + skills + "/" + Dialog.Substring(10) + "/BG/EffectTab"));
+		Run("tap " + skills + "/" + Dialog.Substring(10) + "/BG/ButtonClose", "frames 10", "tap " + skills + "/BG/ButtonClose", "frames 10", "tap " + adult + "/ButtonSitDown", "frames 10", "tap " + Dialog + "/BG/ButtonClose", "frames 30");
+		Run("tap MenuController OnClickToBattle", "frames 60");
+		var seat = (Dictionary<string, object>)((Dictionary<string, object>)me.Data[Api.Key.YellSeat])["1"];
+		Assert.AreEqual(new object[] { "Session", 1000, 1 }, new object[] { EngineHost.SceneName, seat["adult_id"], seat["item_id"] });
 	}
 }
