@@ -87,6 +87,7 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/EventMission/EventMissionTop2", new[] { typeof(EventMissionTop2) } },
 		{ "Prefabs/Dialog/Ranking/RankingReward", new[] { typeof(RankingReward) } },
 		{ "Prefabs/Dialog/Ranking/RankingClass", new[] { typeof(RankingClass) } },
+		{ "Prefabs/Dialog/Mutate/MutateMode", new[] { typeof(MutateModeController) } },
 	};
 
 	// class → the inspector values that a job cannot run without, which only the absent scene or prefab sets (see ../../../shared/DESIGN.md)
