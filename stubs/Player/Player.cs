@@ -102,6 +102,9 @@ public class Player : IDisposable
 		// SpriteCountNumber.cs:85/149/191 and SpriteNumber.cs:83 index the digit sprites with a digit
 		{ typeof(SpriteCountNumber), c => ((SpriteCountNumber)c).numberSprite = EngineHost.Blanks<Sprite>(c, "numberSprite", 10) },
 		{ typeof(SpriteNumber), c => ((SpriteNumber)c).numberSprite = EngineHost.Blanks<Sprite>(c, "numberSprite", 10) },
+		// only the run's Result dialog holds a ResultController (prefab table): a RecordPoint row's end looks for one on its parent
+		// (SpriteCountNumber.cs:107/158), and the UFO rows' parents hold none (GalaxyPanelMain.cs:41-42, GalaxyResult.cs:22, GalaxyRunResult.cs:29)
+		{ typeof(ResultController), null },
 	};
 
 	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";

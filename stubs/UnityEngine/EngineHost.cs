@@ -13,7 +13,8 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
 		/// <summary>Resources path of a prefab → the classes it holds that no caller adds (the absent prefab's scripts).</summary>
 		public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
-		/// <summary>Class → the inspector values that the absent scene or prefab gives a component of it, set as blank content gets it, before its blank fields are filled.</summary>
+		/// <summary>Class → the inspector values that the absent scene or prefab gives a component of it, set as blank content gets it, before its blank fields are filled;
+		/// null: a class that only its prefab holds, which a lookup on other blank content does not find.</summary>
 		public static readonly Dictionary<Type, Action<Component>> Inspector = new Dictionary<Type, Action<Component>>();
 		public static string SceneName { get; internal set; }
 		/// <summary>Set by Application.Quit.</summary>
@@ -228,7 +229,7 @@ namespace UnityEngine
 			try
 			{
 				Action<Component> set;
-				if (Inspector.TryGetValue(c.GetType(), out set)) set(c);
+				if (Inspector.TryGetValue(c.GetType(), out set) && set != null) set(c);
 				for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(All))
 					{

@@ -54,7 +54,9 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			foreach (Component c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-			if (blank && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform)) return EngineHost.Started(AddComponent(type));
+			Action<Component> set;
+			if (blank && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform) && !(EngineHost.Inspector.TryGetValue(type, out set) && set == null))
+				return EngineHost.Started(AddComponent(type));
 			Type named = blank && type.IsInterface ? EngineHost.TypeByName(createdAs) : null;	// an interface: the class its prefab is named after
 			if (named != null && type.IsAssignableFrom(named)) return GetComponent(named);
 			return null;
