@@ -105,6 +105,8 @@ public class Player : IDisposable
 		// only the run's Result dialog holds a ResultController (prefab table): a RecordPoint row's end looks for one on its parent
 		// (SpriteCountNumber.cs:107/158), and the UFO rows' parents hold none (GalaxyPanelMain.cs:41-42, GalaxyResult.cs:22, GalaxyRunResult.cs:29)
 		{ typeof(ResultController), null },
+		// EventUfo's PanelMain sits under the scene's "UI Root", beside LoadingView and BG (GalaxyPanelMain.cs:569-574), as the Menu's LoadingView does (MenuController.cs:896)
+		{ typeof(GalaxyPanelMain), c => c.transform.SetParent(GameObject.Find("UI Root").transform, false) },
 	};
 
 	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";

@@ -74,9 +74,9 @@ public class RunTests : PlayerFixture
 		Do("tap MenuController/panelLeft/ViewUfo/Event/ButtonEventUfo");
 		RunTo("EventUfo");
 		// nobody has points yet: the first goal of one's own is 100 points away, its reward 50 medals
-		Assert.AreEqual("100pt", Label("PanelMain/Left/One/NextReward/LabelPt"));
-		Assert.AreEqual("50枚", Label("PanelMain/Left/One/ImgIcon1/Label2"));
-		Assert.AreEqual("--- 集計中 ---", Label("PanelMain/Left/All/NextReward/LabelSpart"));
+		Assert.AreEqual("100pt", Label("UI Root/PanelMain/Left/One/NextReward/LabelPt"));
+		Assert.AreEqual("50枚", Label("UI Root/PanelMain/Left/One/ImgIcon1/Label2"));
+		Assert.AreEqual("--- 集計中 ---", Label("UI Root/PanelMain/Left/All/NextReward/LabelSpart"));
 	}
 
 	[Test]
