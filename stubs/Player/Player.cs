@@ -206,7 +206,7 @@ public class Player : IDisposable
 		return null;
 	}
 
-	/// <summary>The active objects with their components, label texts and input values.</summary>
+	/// <summary>The active objects with their components, label texts, input values and the sprites that the code gave a sprite renderer (a number's digits).</summary>
 	public static string Tree(IEnumerable<GameObject> from)
 	{
 		var text = new StringBuilder();
@@ -215,7 +215,8 @@ public class Player : IDisposable
 		{
 			text.Append(' ', depth * 2).Append(t.name);
 			var parts = t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c =>
-				c is UILabel ? "UILabel \"" + ((UILabel)c).text.Replace("\n", "\\n") + "\"" : c is UIInput ? "UIInput \"" + ((UIInput)c).value + "\"" : c.GetType().Name);
+				c is UILabel ? "UILabel \"" + ((UILabel)c).text.Replace("\n", "\\n") + "\"" : c is UIInput ? "UIInput \"" + ((UIInput)c).value + "\"" :
+				c is SpriteRenderer && ((SpriteRenderer)c).sprite != null ? "SpriteRenderer " + ((SpriteRenderer)c).sprite.name : c.GetType().Name);
 			text.Append(" [").Append(string.Join(", ", parts)).AppendLine("]");
 			foreach (Transform c in t) if (c.gameObject.activeSelf) write(c, depth + 1);
 		};
