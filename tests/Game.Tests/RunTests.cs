@@ -3,7 +3,7 @@ using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
 
-// The solo run, the run tutorial and the galaxy/UFO event (jobs 6, 25, 28), driven through the Player's typed commands
+// The solo run, its result screens and its paid continue, the run tutorial and the galaxy/UFO event (jobs 6, 25-28), driven through the Player's typed commands
 // against the server stand-in, and the rules the run rests on.
 [TestFixture]
 public class RunTests : PlayerFixture
@@ -36,6 +36,58 @@ public class RunTests : PlayerFixture
 		Assert.AreEqual(10020, score.CalculationScore(10000, SweetsBase.SweetsType.SweetsALv1, false, false));
 	}
 
+	const string Result = "RunSceneController/rootUI/Result(Clone)";
+	// frames until the object at path is there (a few at least: what a player's eye takes)
+	void Until(string path)
+	{
+		for (int i = 0; i < 300 && (i == 0 || Player.Find(path) == null); i++) Do("frames 10");
+		Assert.IsNotNull(Player.Find(path), path + "\n" + output);
+	}
+	// the last result dialogs (the video ad offer) closed: back to the Menu
+	void ToMenuFromResult()
+	{
+		Until("RunSceneController/rootUI/VideoAds(Clone)");
+		Do("tap RunSceneController/rootUI/VideoAds(Clone)/BG/ButtonClose");
+		RunTo("Menu");
+		StringAssert.DoesNotContain("[exception]", output.ToString());
+	}
+
+	[Test]
+	public void ASoloRunEndsByAFallRegistersItsScoreAndTheMenuShowsTheBest()
+	{
+		ToMenu();
+		Do("tap MenuController OnClickToStart");
+		RunTo("Game");
+		Until(Result);
+		long record = (long)RefCache.Get<object>("runResultResultRecord");
+		Assert.Greater(record, 0);
+		Assert.AreEqual(record, Me.Data[Api.Key.HiPoint]);
+		Assert.AreEqual(record, Player.Find(Result + "/RecordPoint").GetComponent<SpriteCountNumber>().number);
+		Do("tap " + Result + " OnClickButton1");
+		ToMenuFromResult();
+		string best = "MenuController/panelLeft/ViewFriend/Ranking/RankingList/Grid/1001_Friend/HighPoint";
+		Until(best);
+		Assert.AreEqual(record.ToString("#,0"), Label(best));
+	}
+
+	[Test]
+	public void AFallInTransformModeOffersThePaidContinueWhichSpendsGoldAndGoesOn()
+	{
+		server.State.Data["mutate_open_level"] = 1;
+		ToMenu();
+		Me.Data[Api.Key.HiPoint] = 100000;	// the continue is offered while the run's score is below the best
+		Do("tap PanelMenu/" + Dialog + "/BG/ButtonClose", "frames 120", "tap MenuController OnClickToStart");
+		RunTo("Game");
+		string offer = "RunSceneController/rootUI/mutateModeModalName";
+		Until(offer);
+		Do("tap " + offer + "/BG/Inner/ButtonMutateGold", "frames 5", "tap " + offer + "/mutateNeedModalName/DialogChild/BG/ButtonOk");
+		Until(Result);
+		Assert.AreEqual(10 - 5, Me.Int(Api.Key.CoinSum));
+		Assert.IsTrue(RefCache.Get<RunSceneController>("RunSceneController").runMutateMode);
+		Do("tap " + Result + " OnClickButton1");
+		ToMenuFromResult();
+	}
+
 	[Test]
 	public void ARunRefusedForWantOfHpGoesBackToTheMenu()
 	{
@@ -60,16 +112,13 @@ public class RunTests : PlayerFixture
 		Assert.AreEqual(server.State.MaxHp, Me.Int(Api.Key.HP));
 		Do("tap SkipController OnClickSkipToMenu");
 		RunTo("Menu");
+		StringAssert.DoesNotContain("[exception]", output.ToString());
 	}
 
 	[Test]
-	public void TheGalaxyEventShowsItsGoalsAndItsRunCountsUfos()
+	public void AUfoRunFromTheGalaxyEventRegistersItsPointsAndReturns()
 	{
 		((Dictionary<string, object>)server.State.Data["galaxy"])["enable"] = 1;
-		ToMenu();
-		Do("tap MenuController/panelRight/ButtonUfoStart/Start/Background");
-		RunTo("Game");
-		Assert.IsTrue(RefCache.Contains("UFOEvent"), "the run counts the UFOs met for the event");
 		ToMenu();
 		Do("tap MenuController/panelLeft/ViewUfo/Event/ButtonEventUfo");
 		RunTo("EventUfo");
@@ -77,6 +126,17 @@ public class RunTests : PlayerFixture
 		Assert.AreEqual("100pt", Label("UI Root/PanelMain/Left/One/NextReward/LabelPt"));
 		Assert.AreEqual("50枚", Label("UI Root/PanelMain/Left/One/ImgIcon1/Label2"));
 		Assert.AreEqual("--- 集計中 ---", Label("UI Root/PanelMain/Left/All/NextReward/LabelSpart"));
+		// the first tap finishes the counters, the second starts the run
+		Do("tap \"UI Root/PanelMain/Right/ButtonUfoStart/Start/Background\"", "frames 5", "tap \"UI Root/PanelMain/Right/ButtonUfoStart/Start/Background\"");
+		RunTo("Game");
+		Assert.IsTrue(RefCache.Contains("UFOEvent"), "the run counts the UFOs met for the event");
+		Until(Result);
+		Assert.AreEqual(0L, Me.Data["galaxy_point"], "GalaxyScoreRegister: no UFO met, no points");
+		Do("tap " + Result + " OnClickButton1");
+		Until("RunSceneController/rootUI/ResultUfoPoint1(Clone)");
+		Assert.AreEqual("0体", Label("RunSceneController/rootUI/ResultUfoPoint1(Clone)/list1/plus"));
+		Do("tap RunSceneController/rootUI/ResultUfoPoint1(Clone)/BtnClose", "frames 5", "tap RunSceneController/rootUI/ResultUfoPoint1(Clone)/BtnClose");
+		ToMenuFromResult();
 	}
 
 	[Test]
