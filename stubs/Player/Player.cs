@@ -88,6 +88,7 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/EventMission/EventMissionTop2", new[] { typeof(EventMissionTop2) } },
 		{ "Prefabs/Dialog/Ranking/RankingReward", new[] { typeof(RankingReward) } },
 		{ "Prefabs/Dialog/Ranking/RankingClass", new[] { typeof(RankingClass) } },
+		{ "Prefabs/Dialog/Mutate/MutateMode", new[] { typeof(MutateModeController) } },
 	};
 
 	// an object that the code finds by name → the object it sits under in the absent scene
@@ -101,7 +102,8 @@ public class Player : IDisposable
 	// class → the inspector values that a job cannot run without, which only the absent scene or prefab sets (see ../../../shared/DESIGN.md)
 	static readonly Dictionary<Type, Action<Component>> inspector = new Dictionary<Type, Action<Component>> {
 		// GroundController.cs:177 makes the ring of maxGroups slots and AppendGroup indexes it (:953); SetFirstGroup places two groups and ClearGroups expects every slot filled
-		{ typeof(GroundController), c => ((GroundController)c).maxGroups = 2 },
+		// and the Tutorial scene's generator reads the Tutorial-prefixed settings and groups (GroundController.cs:57-60, 167, 441-446)
+		{ typeof(GroundController), c => { ((GroundController)c).maxGroups = 2; if (EngineHost.SceneName == "Tutorial") ((GroundController)c).filePrefix = "Tutorial"; } },
 		// CameraController.cs:128-151 gives the camera the runner's x velocity and keeps it level itself: its body has no gravity
 		{ typeof(CameraController), c => c.GetComponent<Rigidbody2D>().gravityScale = 0 },
 		// SpriteCountNumber.cs:85/149/191 and SpriteNumber.cs:83 index the digit sprites with a digit
@@ -110,6 +112,11 @@ public class Player : IDisposable
 		// the page that a web view loads from the API server (WebViewController.cs:73 loads nothing while it is empty): the news
 		// (Info's title ttl_news_*), named as the code names its other pages (legal_funds.php, bargain.php)
 		{ typeof(WebViewController), c => ((WebViewController)c).url = "news.php" },
+		// only the run's Result dialog holds a ResultController (prefab table): a RecordPoint row's end looks for one on its parent
+		// (SpriteCountNumber.cs:107/158), and the UFO rows' parents hold none (GalaxyPanelMain.cs:41-42, GalaxyResult.cs:22, GalaxyRunResult.cs:29)
+		{ typeof(ResultController), null },
+		// EventUfo's PanelMain sits under the scene's "UI Root", beside LoadingView and BG (GalaxyPanelMain.cs:569-574), as the Menu's LoadingView does (MenuController.cs:896)
+		{ typeof(GalaxyPanelMain), c => c.transform.SetParent(GameObject.Find("UI Root").transform, false) },
 	};
 
 	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";
@@ -212,7 +219,7 @@ public class Player : IDisposable
 		return null;
 	}
 
-	/// <summary>The active objects with their components, label texts and input values.</summary>
+	/// <summary>The active objects with their components, label texts, input values and the sprites that the code gave a sprite renderer (a number's digits).</summary>
 	public static string Tree(IEnumerable<GameObject> from)
 	{
 		var text = new StringBuilder();
@@ -221,7 +228,8 @@ public class Player : IDisposable
 		{
 			text.Append(' ', depth * 2).Append(t.name);
 			var parts = t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c =>
-				c is UILabel ? "UILabel \"" + ((UILabel)c).text.Replace("\n", "\\n") + "\"" : c is UIInput ? "UIInput \"" + ((UIInput)c).value + "\"" : c.GetType().Name);
+				c is UILabel ? "UILabel \"" + ((UILabel)c).text.Replace("\n", "\\n") + "\"" : c is UIInput ? "UIInput \"" + ((UIInput)c).value + "\"" :
+				c is SpriteRenderer && ((SpriteRenderer)c).sprite != null ? "SpriteRenderer " + ((SpriteRenderer)c).sprite.name : c.GetType().Name);
 			text.Append(" [").Append(string.Join(", ", parts)).AppendLine("]");
 			foreach (Transform c in t) if (c.gameObject.activeSelf) write(c, depth + 1);
 		};
@@ -240,10 +248,19 @@ public class Player : IDisposable
 		Func<string, string> option = name => { int i = args.IndexOf(name); if (i < 0 || i + 1 >= args.Count) return null; string v = args[i + 1]; args.RemoveRange(i, 2); return v; };
 		string server = option("--server");
 		string data = option("--data") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".game-player");
-		bool debug = args.Remove("--debug"), adults = args.Remove("--adults");
+		bool debug = args.Remove("--debug");
+		var settings = new List<string>();
+		for (string set; (set = option("--set")) != null; ) settings.Add(set);
 		using (var player = new Player(data, server, debug))
 		{
-			if (adults && player.ServerState != null) player.ServerState.Data["adult_enable"] = 1;	// the started server's switch for the yell seats and adults
+			// a setting of the started server's data file, NAME or NAME.KEY=NUMBER (adult_enable=1, galaxy.enable=1, mutate_open_level=1)
+			foreach (string set in settings)
+			{
+				string[] name = set.Split('=')[0].Split('.');
+				var at = player.ServerState.Data;
+				for (int i = 0; i < name.Length - 1; i++) at = (Dictionary<string, object>)at[name[i]];
+				at[name[name.Length - 1]] = long.Parse(set.Split('=')[1]);
+			}
 			Console.WriteLine("data " + Application.persistentDataPath + ", server " + WWW.serverAddress + "; commands: " + Help);
 			player.Start(args.Count > 0 ? args[0] : "Title");
 			string line;

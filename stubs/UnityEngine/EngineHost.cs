@@ -15,7 +15,8 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
 		/// <summary>The name of an object that the code finds by name → the path of the object it sits under in the absent scene.</summary>
 		public static readonly Dictionary<string, string> Parents = new Dictionary<string, string>();
-		/// <summary>Class → the inspector values that the absent scene or prefab gives a component of it, set as blank content gets it, before its blank fields are filled.</summary>
+		/// <summary>Class → the inspector values that the absent scene or prefab gives a component of it, set as blank content gets it, before its blank fields are filled;
+		/// null: a class that only its prefab holds, which a lookup on other blank content does not find.</summary>
 		public static readonly Dictionary<Type, Action<Component>> Inspector = new Dictionary<Type, Action<Component>>();
 		public static string SceneName { get; internal set; }
 		/// <summary>Set by Application.Quit.</summary>
@@ -230,7 +231,7 @@ namespace UnityEngine
 			try
 			{
 				Action<Component> set;
-				if (Inspector.TryGetValue(c.GetType(), out set)) set(c);
+				if (Inspector.TryGetValue(c.GetType(), out set) && set != null) set(c);
 				for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(All))
 					{
