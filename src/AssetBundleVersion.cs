@@ -84,9 +84,9 @@ public class AssetBundleVersion : RecordBase<AssetBundleVersion>
 		if (type_id != TYPE.CosplayAnimation) {
 			return false;
 		}
-		// The match is an exact string comparison, e.g. card 105 matches only the bundle named
-		// Player105.
-		return string.Format("Player{0}", cardId) == bundle_name;
+		// Bundle names are lower case (MasterData.GetAssetBundleVersion), e.g. card 105 matches only
+		// the bundle named player105.
+		return string.Format("player{0}", cardId) == bundle_name;
 	}
 
 	// サポーターアニメーションアセットの判定
@@ -95,7 +95,7 @@ public class AssetBundleVersion : RecordBase<AssetBundleVersion>
 		if (type_id != TYPE.SupporterAnimation) {
 			return false;
 		}
-		return string.Format("Supporter{0}", characterId) == bundle_name;
+		return string.Format("supporter{0}", characterId) == bundle_name;
 	}
 
 	public static implicit operator AssetBundleVersion(Dictionary<string, string> record)

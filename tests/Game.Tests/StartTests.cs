@@ -66,10 +66,14 @@ public class StartTests : PlayerFixture
 
 		var bundles = (System.Collections.Generic.List<object>)server.State.MasterData["asset_bundle_version"];
 		bundles.Add(new System.Collections.Generic.Dictionary<string, object> { { "type_id", 10 }, { "no", 9 }, { "download_type", 1 }, { "bundle_name", "stg09" }, { "version", 1 }, { "priority", 1 }, { "checksum_android", 0 } });
+		bundles.Cast<System.Collections.Generic.Dictionary<string, object>>().Single(b => (string)b["bundle_name"] == "player1")["version"] = 2;	// the equipped costume's
+		string costume = System.IO.Path.Combine(Application.temporaryCachePath, "player1.ab");
+		System.IO.File.SetLastWriteTimeUtc(costume, new System.DateTime(2000, 1, 1));
 		Start();
 		RunTo("Menu");
 		CollectionAssert.AreEqual(new[] { "Title", "Menu" }, Scenes());
 		StringAssert.Contains("stg09", GamePlayerPrefs.Get(GamePlayerPrefs.AssetBundleDownloadType1));
+		Assert.Greater(System.IO.File.GetLastWriteTimeUtc(costume).Year, 2000);	// downloaded again, not read from the old file
 	}
 
 	[Test]
