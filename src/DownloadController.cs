@@ -62,13 +62,13 @@ public class DownloadController : DownloadBase
 
 	private void ErrorEnter()
 	{
-		// Clear also resets errorCount, so the dialog below receives 0.
-		Loader.Clear();
 		isDownloadError = true;
 		GameObject gameObject = DialogController.Open(downloadView, "Download/DownloadError");
 		GameObject gameObject2 = gameObject.transform.FindChild(DialogBase.childName).gameObject;
 		DownloadError component = gameObject2.GetComponent<DownloadError>();
 		component.errorCount = Loader.errorCount;
+		// Clear also resets errorCount, so it runs after the dialog has been given the count.
+		Loader.Clear();
 
 		Util.ChangeLayersRecursively(gameObject.transform, "NGUIPanel");
 	}
