@@ -9,9 +9,9 @@ namespace GameServer
 {
 	public partial class Handlers
 	{
-		readonly Dictionary<string, Tuple<Player, int>> authCodes = new Dictionary<string, Tuple<Player, int>>();   // migration code -> its player, the unix time it ends
-		readonly Dictionary<string, List<int>> serialUses = new Dictionary<string, List<int>>();   // serial code -> the user ids that used it
-		readonly Dictionary<string, int> videoViews = new Dictionary<string, int>();       // "user_id/day" -> ads watched that day
+		Dictionary<string, Tuple<Player, int>> authCodes { get { return state.AuthCodes; } }   // kept by the state, so that a restart keeps them
+		Dictionary<string, List<int>> serialUses { get { return state.SerialUses; } }
+		Dictionary<string, int> videoViews { get { return state.VideoViews; } }
 		readonly Random codeRandom = new Random();
 
 		// ---- presents

@@ -28,6 +28,9 @@ namespace GameServer
 		public int TipIndex;
 		// the Ralbenor ID each device signed in with on the Ralbenor web pages (absent here: a test sets it)
 		public readonly Dictionary<string, string> RalbenorSignIns = new Dictionary<string, string>();
+		public readonly Dictionary<string, Tuple<Player, int>> AuthCodes = new Dictionary<string, Tuple<Player, int>>();   // migration code -> its player, the unix time it ends
+		public readonly Dictionary<string, List<int>> SerialUses = new Dictionary<string, List<int>>();   // serial code -> the user ids that used it
+		public readonly Dictionary<string, int> VideoViews = new Dictionary<string, int>();       // "user_id/day" -> ads watched that day
 		int lastId, lastPresentId;
 
 		public ServerState(string dataFile)
@@ -46,10 +49,12 @@ namespace GameServer
 			return Players.Find(p => p.UserId == userId);
 		}
 
-		// The players and friendships, kept in a file between runs (the Player keeps them in its data folder).
+		// The players, friendships, codes and counts, kept in a file between runs (the Player keeps them beside its data folder).
 		public void Save(string file)
 		{
-			File.WriteAllText(file, Json.Encode(new object[] { lastId, Players, Friendships }));
+			var codes = new Dictionary<string, int[]>();
+			foreach (var c in AuthCodes) codes[c.Key] = new[] { c.Value.Item1.UserId, c.Value.Item2 };
+			File.WriteAllText(file, Json.Encode(new object[] { lastId, Players, Friendships, lastPresentId, codes, SerialUses, VideoViews, RalbenorSignIns }));
 		}
 
 		public void Load(string file)
@@ -64,6 +69,12 @@ namespace GameServer
 				Players.Add(player);
 			}
 			foreach (Dictionary<string, object> row in (List<object>)saved[2]) Friendships.Add(row);
+			if (saved.Count == 3) return;	// a file saved before the codes and counts were kept
+			lastPresentId = Convert.ToInt32(saved[3]);
+			foreach (var c in (Dictionary<string, object>)saved[4]) AuthCodes[c.Key] = Tuple.Create(PlayerByUserId(Convert.ToInt32(((List<object>)c.Value)[0])), Convert.ToInt32(((List<object>)c.Value)[1]));
+			foreach (var u in (Dictionary<string, object>)saved[5]) SerialUses[u.Key] = ((List<object>)u.Value).ConvertAll(Convert.ToInt32);
+			foreach (var v in (Dictionary<string, object>)saved[6]) VideoViews[v.Key] = Convert.ToInt32(v.Value);
+			foreach (var r in (Dictionary<string, object>)saved[7]) RalbenorSignIns[r.Key] = (string)r.Value;
 		}
 
 		// A new player from the new_player data, with full HP. The device's earlier player, if any, is left behind.
