@@ -229,7 +229,7 @@ namespace GameServer
 			if (inviter == null || inviter == player) return Failed(Api.FailedCode.AuthCodeNotFound);
 			var reward = (Dictionary<string, object>)Content("invite_reward");
 			if (player.Data.ContainsKey(Key.InvitedAt)
-				|| state.Players.Count(p => Int(p.Data, "invited_by") == inviter.UserId) >= Convert.ToInt32(reward["limit"])) return Failed(Api.FailedCode.InviteCodeLimitOrAlwaysRegist);
+				|| state.Players.Count(p => Int(p.Data, "invited_by") == inviter.UserId) >= Convert.ToInt32(((Dictionary<string, object>)Content("text_data"))["invite_limit"])) return Failed(Api.FailedCode.InviteCodeLimitOrAlwaysRegist);
 			player.Data[Key.InvitedAt] = Date(DateTime.UtcNow);
 			player.Data["invited_by"] = inviter.UserId;
 			foreach (var p in new[] { player, inviter }) state.Give(p, Convert.ToInt32(reward["item_id"]), Convert.ToInt32(reward["item_num"]), reward["mes"].ToString());
