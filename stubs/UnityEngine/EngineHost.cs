@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -51,6 +52,8 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			WWW.WaitAll();
+			WaitForWorkers();
+			fromGame.Value = marker;
 			Time.Advance();
 			keysUp = keysDown; keysDown = keysPressed; keysPressed = new HashSet<KeyCode>(); Input.Advance();
 			float fixedStep = Time.fixedDeltaTime;
@@ -65,6 +68,24 @@ namespace UnityEngine
 			destroyQueue.RemoveAll(d => d.Value <= Time.time);
 			foreach (var d in due) DestroyNow(d.Key);
 			if (pendingScene != null) DoSceneLoad();
+			fromGame.Value = null;
+		}
+
+		// The game's own work on the thread pool (asset bundle checks and writes) ends before the next frame, as
+		// the time of a frame on a device lets it, so runs repeat. Work queued during a frame carries fromGame's
+		// value, and a pool thread counts in working while it runs such work; marker items queued last have run
+		// once the work queued before them has started. 10 s at most.
+		static int working;
+		static readonly AsyncLocal<object> fromGame = new AsyncLocal<object>(change =>
+		{
+			if (change.ThreadContextChanged && Thread.CurrentThread.IsThreadPoolThread && (change.PreviousValue == null) != (change.CurrentValue == null))
+				Interlocked.Add(ref working, change.CurrentValue != null ? 1 : -1);
+		});
+		static readonly AutoResetEvent marker = new AutoResetEvent(false);
+		static void WaitForWorkers()
+		{
+			for (int i = 0; i < 2; i++) { ThreadPool.QueueUserWorkItem(_ => marker.Set()); marker.WaitOne(10000); }
+			for (int i = 0; i < 11000 && Volatile.Read(ref working) > 0; i++) if (i < 1000) Thread.Yield(); else Thread.Sleep(1);
 		}
 
 		static void Each(Predicate<MonoBehaviour> which, string message, Action<MonoBehaviour> before = null)
