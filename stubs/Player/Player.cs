@@ -89,7 +89,7 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/Ranking/RankingClass", new[] { typeof(RankingClass) } },
 	};
 
-	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";
+	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | pick PATH [ITEM] | drag PATH DY | tree [PATH] | scene | back | quit";
 	readonly GameServer.Server server;
 
 	/// <summary>dataDir: the device's folder (persistentDataPath). serverAddress: a running server stand-in, else one is started.</summary>
@@ -144,7 +144,13 @@ public class Player : IDisposable
 		{
 			// A button wired in the absent scene data: METHOD is its UIButton.onClick target on PATH.
 			case "tap": if (args.Length > 2) go.SendMessage(args[2]); else UICamera.Tap(go); return "";
-			case "type": go.GetComponent<UIInput>().value = Regex.Replace(line.Trim(), "^type\\s+(\"[^\"]*\"|\\S+)\\s*", ""); return "";
+			case "type": go.GetComponent<UIInput>().value = Rest(line); return "";
+			// A popup list: tapped, then its item ITEM tapped; without ITEM its items are printed.
+			case "pick":
+				UIPopupList list = go.GetComponent<UIPopupList>();
+				if (args.Length < 3 || !list.items.Contains(Rest(line))) return Print(string.Join("\n", list.items));
+				list.value = Rest(line);
+				return "";
 			case "drag":
 				UIScrollView view = go.GetComponent<UIScrollView>();
 				view.MoveRelative(new Vector3(0, float.Parse(args[2]), 0));
@@ -155,6 +161,9 @@ public class Player : IDisposable
 	}
 
 	static string Print(string text) { Console.WriteLine(text); return text; }
+
+	/// <summary>What a command line has after the command and its PATH.</summary>
+	static string Rest(string line) { return Regex.Replace(line.Trim(), "^\\S+\\s+(\"[^\"]*\"|\\S+)\\s*", ""); }
 
 	/// <summary>A field of blank content that the code has not looked up yet: the deepest object on the path finds the rest, as in the absent prefab.</summary>
 	static GameObject Field(string path)
