@@ -303,8 +303,7 @@ namespace GameServer
 		Dictionary<string, object> TakeoverRalbenor()
 		{
 			string ralbenorId;
-			var owner = state.RalbenorSignIns.TryGetValue(Param("uuid"), out ralbenorId)
-				? state.Players.Find(p => p.Data.ContainsKey(Key.RalbenorID) && p.Data[Key.RalbenorID].ToString() == ralbenorId) : null;
+			var owner = state.RalbenorSignIns.TryGetValue(Param("uuid"), out ralbenorId) ? state.PlayerByRalbenorId(ralbenorId) : null;
 			if (owner == null) return Failed(Api.FailedCode.AuthCodeNotFound);
 			MoveTo(owner);
 			return new Dictionary<string, object>(owner.Data);

@@ -1,7 +1,8 @@
 // Stands in for the game's web API server: an HTTP server on 127.0.0.1 that reads the client's
 // form (data0, data1, data2), decrypts data2 with the game's own CryptAES and key, answers the
 // request from the players' state in memory and sends {data1, data2} back the same way.
-// Any other request (the CDN: asset bundles, audio) gets a blank file, whose checksum is 0.
+// Any other request (the CDN: asset bundles, audio) gets a blank file, whose checksum is 0. A sign-in on the
+// Ralbenor pages (the sign-in service) comes as a plain form to ralbenor/signin.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -73,7 +74,9 @@ namespace GameServer
 				if (context.Request.HttpMethod == "POST")
 				{
 					string api = context.Request.Url.AbsolutePath.Trim('/');
-					body = Encoding.UTF8.GetBytes(Answer(api, ReadForm(context.Request)));
+					var form = ReadForm(context.Request);
+					if (api == "ralbenor/signin") lock (State) State.SignIn(form["uuid"], form["ralbenor_id"]);	// the Ralbenor pages, a plain form
+					else body = Encoding.UTF8.GetBytes(Answer(api, form));
 				}
 			}
 			catch (Exception e)

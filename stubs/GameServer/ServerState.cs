@@ -26,7 +26,7 @@ namespace GameServer
 		// friendship rows, one per owner: id, owner_user_id, friend_user_id, status (1 send, 2 receive, 3 friend), send_open_at, created_at, updated_at
 		public readonly List<Dictionary<string, object>> Friendships = new List<Dictionary<string, object>>();
 		public int TipIndex;
-		// the Ralbenor ID each device signed in with on the Ralbenor web pages (absent here: a test sets it)
+		// the Ralbenor ID each device's user signed in with on the Ralbenor web pages (SignIn)
 		public readonly Dictionary<string, string> RalbenorSignIns = new Dictionary<string, string>();
 		public readonly Dictionary<string, Tuple<Player, int>> AuthCodes = new Dictionary<string, Tuple<Player, int>>();   // migration code -> its player, the unix time it ends
 		public readonly Dictionary<string, List<int>> SerialUses = new Dictionary<string, List<int>>();   // serial code -> the user ids that used it
@@ -75,6 +75,20 @@ namespace GameServer
 			foreach (var u in (Dictionary<string, object>)saved[5]) SerialUses[u.Key] = ((List<object>)u.Value).ConvertAll(Convert.ToInt32);
 			foreach (var v in (Dictionary<string, object>)saved[6]) VideoViews[v.Key] = Convert.ToInt32(v.Value);
 			foreach (var r in (Dictionary<string, object>)saved[7]) RalbenorSignIns[r.Key] = (string)r.Value;
+		}
+
+		// A device's user signs in on the Ralbenor pages with an ID: the device may take the player who holds that ID
+		// (TakeoverRalbenor, Login); the device's own player, if it holds none and nobody holds this one, gets it.
+		public void SignIn(string uuid, string ralbenorId)
+		{
+			RalbenorSignIns[uuid] = ralbenorId;
+			var player = PlayerByUuid(uuid);
+			if (player != null && !player.Data.ContainsKey(Api.Key.RalbenorID) && PlayerByRalbenorId(ralbenorId) == null) player.Data[Api.Key.RalbenorID] = ralbenorId;
+		}
+
+		public Player PlayerByRalbenorId(string ralbenorId)
+		{
+			return Players.Find(p => p.Data.ContainsKey(Api.Key.RalbenorID) && p.Data[Api.Key.RalbenorID].ToString() == ralbenorId);
 		}
 
 		// A new player from the new_player data, with full HP. The device's earlier player, if any, is left behind.

@@ -89,7 +89,7 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/Ranking/RankingClass", new[] { typeof(RankingClass) } },
 	};
 
-	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | pick PATH [ITEM] | drag PATH DY | tree [PATH] | scene | back | quit";
+	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | pick PATH [ITEM] | drag PATH DY | tree [PATH] | send OBJECT METHOD [TEXT] | ralbenor ID | scene | back | quit";
 	readonly GameServer.Server server;
 
 	/// <summary>dataDir: the device's folder (persistentDataPath). serverAddress: a running server stand-in, else one is started.</summary>
@@ -137,6 +137,8 @@ public class Player : IDisposable
 			case "tap" when args.Length > 1 && args[1] == "screen": EngineHost.Touch(new Vector2(Screen.width / 2, Screen.height / 2), args.Length > 2 ? int.Parse(args[2]) : 1); return "";
 			case "back": EngineHost.PressKey(KeyCode.Escape); return "";
 			case "quit": return null;
+			// The Ralbenor pages (the sign-in service, on the server stand-in): this device's user signs in with ID.
+			case "ralbenor": using (var web = new System.Net.WebClient()) web.UploadValues(WWW.serverAddress + "/ralbenor/signin", new System.Collections.Specialized.NameValueCollection { { "uuid", Uuid.Get() }, { "ralbenor_id", args[1] } }); return "";
 			case "tree": return Print(Tree(args.Length > 1 ? (go == null ? new GameObject[0] : new[] { go }) : EngineHost.Roots.Where(r => r.activeInHierarchy)));
 		}
 		if (go == null) return Print(args.Length > 1 ? "no active object at " + args[1] : Help);
@@ -151,6 +153,8 @@ public class Player : IDisposable
 				if (args.Length < 3 || !list.items.Contains(Rest(line))) return Print(string.Join("\n", list.items));
 				list.value = Rest(line);
 				return "";
+			// A native plugin's UnitySendMessage, such as the URL scheme's call: METHOD of OBJECT with TEXT.
+			case "send": go.SendMessage(args[2], args.Length > 3 ? args[3] : ""); return "";
 			case "drag":
 				UIScrollView view = go.GetComponent<UIScrollView>();
 				view.MoveRelative(new Vector3(0, float.Parse(args[2]), 0));

@@ -200,21 +200,21 @@ public class SocialTests
 
 		var bob = state.Register("bob-device", "Bob");
 		bob.Data[Api.Key.RalbenorID] = "R-1";
-		state.RalbenorSignIns[Uuid.Get()] = "R-1";
-		GameObject.Find("GameData").SendMessage("UpdateRalbenorId", "R-1");	// the Ralbenor pages' way back into the app
-		Run("frames 600");
+		Run("ralbenor R-1", "send GameData UpdateRalbenorId R-1", "frames 600");	// signed in on the Ralbenor pages, which call back into the app
 		Assert.AreEqual(new[] { null, Uuid.Get() }, new[] { me.Uuid, bob.Uuid });
 		StringAssert.Contains("Bob", Run("tree ViewCharacter/LabelUserName"));
 	}
 
 	[Test]
-	public void AFreshInstallOpenedFromTheRalbenorPagesTakesThePlayerOfItsRalbenorId()
+	public void AFreshInstallOpenedFromTheRalbenorPagesTakesThePlayerOfTheIdItSignedInWith()
 	{
-		me.Data[Api.Key.RalbenorID] = "R-1";
+		Menu();
+		Run("ralbenor R-1");	// the first sign-in on the Ralbenor pages gives the player its Ralbenor ID
 		Start(mine: false);
-		state.RalbenorSignIns[Uuid.Get()] = "R-1";
-		GameObject.Find("GameData").SendMessage("SetRalbenorId", "R-1");	// the app opened by the Ralbenor pages
-		Run("frames 900");
+		Run("send GameData SetRalbenorId R-1", "frames 900");	// the app opened with the ID, but not signed in on this device
+		Assert.AreEqual("UserRegist", EngineHost.SceneName);
+		Start(mine: false);
+		Run("ralbenor R-1", "send GameData SetRalbenorId R-1", "frames 900");
 		Assert.AreEqual(new object[] { "Menu", Uuid.Get() }, new object[] { EngineHost.SceneName, me.Uuid });
 	}
 
