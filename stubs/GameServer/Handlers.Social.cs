@@ -9,9 +9,9 @@ namespace GameServer
 {
 	public partial class Handlers
 	{
-		readonly Dictionary<string, Tuple<Player, int>> authCodes = new Dictionary<string, Tuple<Player, int>>();   // migration code -> its player, the unix time it ends
-		readonly Dictionary<string, List<int>> serialUses = new Dictionary<string, List<int>>();   // serial code -> the user ids that used it
-		readonly Dictionary<string, int> videoViews = new Dictionary<string, int>();       // "user_id/day" -> ads watched that day
+		Dictionary<string, Tuple<Player, int>> authCodes { get { return state.AuthCodes; } }   // kept by the state, so that a restart keeps them
+		Dictionary<string, List<int>> serialUses { get { return state.SerialUses; } }
+		Dictionary<string, int> videoViews { get { return state.VideoViews; } }
 		readonly Random codeRandom = new Random();
 
 		// ---- presents
@@ -229,7 +229,7 @@ namespace GameServer
 			if (inviter == null || inviter == player) return Failed(Api.FailedCode.AuthCodeNotFound);
 			var reward = (Dictionary<string, object>)Content("invite_reward");
 			if (player.Data.ContainsKey(Key.InvitedAt)
-				|| state.Players.Count(p => Int(p.Data, "invited_by") == inviter.UserId) >= Convert.ToInt32(reward["limit"])) return Failed(Api.FailedCode.InviteCodeLimitOrAlwaysRegist);
+				|| state.Players.Count(p => Int(p.Data, "invited_by") == inviter.UserId) >= Convert.ToInt32(((Dictionary<string, object>)Content("text_data"))["invite_limit"])) return Failed(Api.FailedCode.InviteCodeLimitOrAlwaysRegist);
 			player.Data[Key.InvitedAt] = Date(DateTime.UtcNow);
 			player.Data["invited_by"] = inviter.UserId;
 			foreach (var p in new[] { player, inviter }) state.Give(p, Convert.ToInt32(reward["item_id"]), Convert.ToInt32(reward["item_num"]), reward["mes"].ToString());
@@ -303,8 +303,7 @@ namespace GameServer
 		Dictionary<string, object> TakeoverRalbenor()
 		{
 			string ralbenorId;
-			var owner = state.RalbenorSignIns.TryGetValue(Param("uuid"), out ralbenorId)
-				? state.Players.Find(p => p.Data.ContainsKey(Key.RalbenorID) && p.Data[Key.RalbenorID].ToString() == ralbenorId) : null;
+			var owner = state.RalbenorSignIns.TryGetValue(Param("uuid"), out ralbenorId) ? state.PlayerByRalbenorId(ralbenorId) : null;
 			if (owner == null) return Failed(Api.FailedCode.AuthCodeNotFound);
 			MoveTo(owner);
 			return new Dictionary<string, object>(owner.Data);

@@ -119,7 +119,7 @@ public class Player : IDisposable
 		{ typeof(GalaxyPanelMain), c => c.transform.SetParent(GameObject.Find("UI Root").transform, false) },
 	};
 
-	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";
+	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | pick PATH [ITEM] | drag PATH DY | tree [PATH] | send OBJECT METHOD [TEXT] | ralbenor ID | scene | back | quit";
 	readonly GameServer.Server server;
 
 	/// <summary>dataDir: the device's folder (persistentDataPath). serverAddress: a running server stand-in, else one is started.</summary>
@@ -171,6 +171,8 @@ public class Player : IDisposable
 			case "tap" when args.Length > 1 && args[1] == "screen": EngineHost.Touch(new Vector2(Screen.width / 2, Screen.height / 2), args.Length > 2 ? int.Parse(args[2]) : 1); return "";
 			case "back": EngineHost.PressKey(KeyCode.Escape); return "";
 			case "quit": return null;
+			// The Ralbenor pages (the sign-in service, on the server stand-in): this device's user signs in with ID.
+			case "ralbenor": using (var web = new System.Net.WebClient()) web.UploadValues(WWW.serverAddress + "/ralbenor/signin", new System.Collections.Specialized.NameValueCollection { { "uuid", Uuid.Get() }, { "ralbenor_id", args[1] } }); return "";
 			case "tree": return Print(Tree(args.Length > 1 ? (go == null ? new GameObject[0] : new[] { go }) : EngineHost.Roots.Where(r => r.activeInHierarchy)));
 		}
 		if (go == null) return Print(args.Length > 1 ? "no active object at " + args[1] : Help);
@@ -178,7 +180,15 @@ public class Player : IDisposable
 		{
 			// A button wired in the absent scene data: METHOD is its UIButton.onClick target on PATH.
 			case "tap": if (args.Length > 2) go.SendMessage(args[2]); else UICamera.Tap(go); return "";
-			case "type": go.GetComponent<UIInput>().value = Regex.Replace(line.Trim(), "^type\\s+(\"[^\"]*\"|\\S+)\\s*", ""); return "";
+			case "type": go.GetComponent<UIInput>().value = Rest(line); return "";
+			// A popup list: tapped, then its item ITEM tapped; without ITEM its items are printed.
+			case "pick":
+				UIPopupList list = go.GetComponent<UIPopupList>();
+				if (args.Length < 3 || !list.items.Contains(Rest(line))) return Print(string.Join("\n", list.items));
+				list.value = Rest(line);
+				return "";
+			// A native plugin's UnitySendMessage, such as the URL scheme's call: METHOD of OBJECT with TEXT.
+			case "send": go.SendMessage(args[2], args.Length > 3 ? args[3] : ""); return "";
 			case "drag":
 				UIScrollView view = go.GetComponent<UIScrollView>();
 				view.MoveRelative(new Vector3(0, float.Parse(args[2]), 0));
@@ -189,6 +199,9 @@ public class Player : IDisposable
 	}
 
 	static string Print(string text) { Console.WriteLine(text); return text; }
+
+	/// <summary>What a command line has after the command and its PATH.</summary>
+	static string Rest(string line) { return Regex.Replace(line.Trim(), "^\\S+\\s+(\"[^\"]*\"|\\S+)\\s*", ""); }
 
 	/// <summary>A field of blank content that the code has not looked up yet: the deepest object on the path finds the rest, as in the absent prefab.</summary>
 	static GameObject Field(string path)
