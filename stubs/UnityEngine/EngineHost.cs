@@ -26,7 +26,7 @@ namespace UnityEngine
 		internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		internal static HashSet<KeyCode> keysPressed = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		internal static string pendingScene;
-		static bool endOfFrame, inFrame;
+		static bool endOfFrame, sceneLoading;
 		internal static bool loading;
 		static readonly List<Component> filling = new List<Component>();
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -57,12 +57,11 @@ namespace UnityEngine
 			keysUp = keysDown; keysDown = keysPressed; keysPressed = new HashSet<KeyCode>(); Input.Advance();
 			float fixedStep = Time.fixedDeltaTime;
 			while (Time.fixedTime + fixedStep <= Time.time) { Time.fixedTime += fixedStep; Each(b => b.started, "FixedUpdate"); Physics2DStep.Step(fixedStep); }
-			inFrame = true;
 			Each(b => !b.started, "Start", b => b.started = true);
 			Each(b => b.started, "Update");
 			StepCoroutines();
 			Each(b => b.started, "LateUpdate");
-			endOfFrame = true; StepCoroutines(); endOfFrame = inFrame = false;
+			endOfFrame = true; StepCoroutines(); endOfFrame = false;
 			var due = destroyQueue.FindAll(d => d.Value <= Time.time);
 			destroyQueue.RemoveAll(d => d.Value <= Time.time);
 			foreach (var d in due) DestroyNow(d.Key);
@@ -82,6 +81,7 @@ namespace UnityEngine
 		static void DoSceneLoad()
 		{
 			string name = pendingScene; pendingScene = null;
+			sceneLoading = true;
 			foreach (GameObject r in roots.ToArray()) if (!r.keep) DestroyNow(r);
 			destroyQueue.RemoveAll(d => d.Key.destroyed);
 			SceneName = name;
@@ -100,6 +100,7 @@ namespace UnityEngine
 			}
 			int level = new List<string>(Scenes.Keys).IndexOf(name);
 			foreach (MonoBehaviour b in behaviours.ToArray()) if (b.live) Call(b, "OnLevelWasLoaded", level);
+			sceneLoading = false;
 		}
 
 		// Lifecycle: Awake on the first activation, OnEnable/OnDisable as the behaviour goes live or not.
@@ -121,14 +122,15 @@ namespace UnityEngine
 		}
 
 		// A component that GetComponent adds to blank content stands in for one the absent scene or prefab held from
-		// the start: within a frame it has started already, as in Unity, unless its prefab was instantiated this frame;
-		// then it woke on Instantiate, even where the copy has since been put under an inactive parent.
+		// the start: it has started already, as in Unity (a tap between frames comes within one), unless a scene is loading
+		// or its prefab was instantiated this frame; then it woke on Instantiate, even where the copy has since been put
+		// under an inactive parent.
 		internal static Component Started(Component c)
 		{
 			MonoBehaviour b = c as MonoBehaviour;
 			for (Transform t = c.transform; t != null; t = t.parentT)
 				if (t.go.clonedFrame == Time.frameCount) { if (b != null && !b.awoken) { b.awoken = true; Call(b, "Awake", null); } return c; }
-			if (inFrame && b != null && b.live && !b.started) { b.started = true; Call(b, "Start", null); }
+			if (!sceneLoading && b != null && b.live && !b.started) { b.started = true; Call(b, "Start", null); }
 			return c;
 		}
 
