@@ -222,8 +222,8 @@ namespace UnityEngine
 		}
 
 		// A component added to a blank object gets its unassigned serialized fields filled with blank content.
-		// A field whose type is already being filled up the chain, or is on a root object (a scene controller),
-		// gets that component: cycles end and controllers refer to each other.
+		// A field whose type is already being filled up the chain, or is on a root object (a scene controller, not
+		// a blank root that a missed lookup made), gets that component: cycles end and controllers refer to each other.
 		internal static void Fill(Component c)
 		{
 			filling.Add(c);
@@ -266,7 +266,7 @@ namespace UnityEngine
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				Component up = filling.Find(type.IsInstanceOfType);
-				for (int i = roots.Count - 1; i >= 0 && up == null; i--) up = roots[i].components.Find(x => type.IsInstanceOfType(x) && !x.destroyed);
+				for (int i = roots.Count - 1; i >= 0 && up == null; i--) if (!roots[i].missed) up = roots[i].components.Find(x => type.IsInstanceOfType(x) && !x.destroyed);
 				return up != null || filling.Count > 3 ? up : (parent.Child(name) ?? parent.BlankChild(name)).go.GetComponent(type);
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);

@@ -10,6 +10,7 @@ namespace UnityEngine
 		internal bool activeFlag = true, keep;
 		// blank: stands in for absent scene/prefab content; asset: a prefab, outside the scene.
 		internal bool blank, asset;
+		internal bool missed;	// a blank root that a missed lookup made, no scene controller
 		internal int clonedFrame = -1;
 		internal string createdAs;	// the name it was made with: a clone keeps its prefab's name when renamed
 		readonly Transform t;
@@ -92,7 +93,7 @@ namespace UnityEngine
 			foreach (GameObject r in EngineHost.roots.ToArray()) if (r.name == parts[0] && r.activeInHierarchy) { at = r.t; break; }
 			if (at == null && parts.Length == 1 && !name.StartsWith("/"))
 				foreach (GameObject r in EngineHost.roots.ToArray()) if (r.activeInHierarchy && (at = r.t.FindDeep(parts[0])) != null) break;
-			if (at == null) at = new GameObject(parts[0], true, false).t;
+			if (at == null) at = new GameObject(parts[0], true, false) { missed = true }.t;
 			for (int i = 1; i < parts.Length; i++)
 			{
 				Transform next = at.Child(parts[i]);
@@ -104,7 +105,7 @@ namespace UnityEngine
 		{
 			GameObject[] all = FindGameObjectsWithTag(tag);
 			if (all.Length > 0) return all[0];
-			GameObject g = new GameObject(tag, true, false); g.tag = tag;
+			GameObject g = new GameObject(tag, true, false) { missed = true }; g.tag = tag;
 			return g;
 		}
 		public static GameObject[] FindGameObjectsWithTag(string tag)
