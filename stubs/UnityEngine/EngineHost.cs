@@ -23,6 +23,7 @@ namespace UnityEngine
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static readonly List<Animator> animators = new List<Animator>();	// those with clip events
 		internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		internal static HashSet<KeyCode> keysPressed = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		internal static string pendingScene;
@@ -46,7 +47,7 @@ namespace UnityEngine
 		{
 			pendingScene = null; QuitRequested = false;
 			foreach (GameObject r in roots.ToArray()) DestroyNow(r);
-			destroyQueue.Clear(); coroutines.Clear(); keysPressed.Clear();
+			destroyQueue.Clear(); coroutines.Clear(); keysPressed.Clear(); animators.Clear();
 			Resources.loaded.Clear();
 		}
 
@@ -60,6 +61,8 @@ namespace UnityEngine
 			Each(b => !b.started, "Start", b => b.started = true);
 			Each(b => b.started, "Update");
 			StepCoroutines();
+			animators.RemoveAll(a => a.destroyed);
+			foreach (Animator a in animators.ToArray()) a.Advance();
 			Each(b => b.started, "LateUpdate");
 			endOfFrame = true; StepCoroutines(); endOfFrame = false;
 			var due = destroyQueue.FindAll(d => d.Value <= Time.time);

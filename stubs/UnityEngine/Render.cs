@@ -132,9 +132,23 @@ namespace UnityEngine
 		public bool IsName(string name) { return state == name || state != null && state.EndsWith("." + name); }
 	}
 
-	/// <summary>Keeps the state last played and the parameters set.</summary>
+	/// <summary>Keeps the state last played and the parameters set. Sends the events of the absent clip that the Player gives it.</summary>
 	public class Animator : Behaviour
 	{
+		/// <summary>Not Unity's: the absent clip's events in time order (seconds, message), from the Player's inspector table. While the
+		/// Animator plays (enabled, speed above 0) the clip's time runs, each event it passes goes to the object's scripts, and after
+		/// the last one the clip starts over.</summary>
+		public (float time, string message)[] clipEvents { get { return events; } set { events = value; EngineHost.animators.Add(this); } }
+		(float time, string message)[] events;
+		float clipTime;
+		internal void Advance()
+		{
+			if (!enabled || !go.activeInHierarchy || speed <= 0) return;
+			float from = clipTime;
+			clipTime += Time.deltaTime * speed;
+			foreach (var e in events) if (e.time > from && e.time <= clipTime) go.SendMessage(e.message);
+			if (clipTime >= events[events.Length - 1].time) clipTime = 0;
+		}
 		string state;
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		readonly Dictionary<int, float> weights = new Dictionary<int, float>();
