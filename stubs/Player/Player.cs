@@ -23,8 +23,8 @@ public class Player : IDisposable
 		{ "EventUfo", new[] { typeof(GalaxySceneController) } },
 		{ "Session", new[] { typeof(SessionSceneController), typeof(SessionController) } },
 		{ "PreBattle", new[] { typeof(PreBattleSceneController) } },
-		{ "Battle", new[] { typeof(BattleSceneController) } },
-		{ "BattleResult", new[] { typeof(BattleTotalResult), typeof(GaraponController) } },
+		{ "Battle", new[] { typeof(BattleSceneController), typeof(PoolContainer) } },
+		{ "BattleResult", new[] { typeof(BattleTotalResult), typeof(GaraponController), typeof(GaraponCameraScript) } },	// the camera: GaraponScript.cs:21
 	};
 
 	// prefab path → the scripts the absent prefab holds that no caller adds
@@ -41,6 +41,7 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/RunDialog/ResultUfoPointOne", new[] { typeof(GalaxyRewardSelfClear) } },
 		{ "Prefabs/Dialog/RunDialog/VideoAds", new[] { typeof(RunVideoAds) } },
 		{ "Prefabs/Dialog/RunDialog/VideoAdsResult", new[] { typeof(RunVideoAdsResult) } },
+		{ "Prefabs/Dialog/Battle/Garapon/GaraponMore", new[] { typeof(GaraponMore) } },
 		{ "Prefabs/Dialog/Option/Option", new[] { typeof(Option) } },
 		{ "Prefabs/Dialog/Option/LanguageSelect", new[] { typeof(LanguageOptionSelect) } },
 		{ "Prefabs/Dialog/Gacha/LocalizeGacha", new[] { typeof(Gacha) } },
@@ -100,6 +101,18 @@ public class Player : IDisposable
 		// SpriteCountNumber.cs:85/149/191 and SpriteNumber.cs:83 index the digit sprites with a digit
 		{ typeof(SpriteCountNumber), c => ((SpriteCountNumber)c).numberSprite = EngineHost.Blanks<Sprite>(c, "numberSprite", 10) },
 		{ typeof(SpriteNumber), c => ((SpriteNumber)c).numberSprite = EngineHost.Blanks<Sprite>(c, "numberSprite", 10) },
+		// PreBattleSceneController.cs:79 and ChangeTag (:110-118) index the slot objects with slot - 1 (two players' slots);
+		// :168-185 fill the mission rows 0 to Count - 2 of missionMaxCount 3 (:83)
+		{ typeof(PreBattleSceneController), c => { var p = (PreBattleSceneController)c;
+			p.challengePlayerYou = EngineHost.Blanks<GameObject>(c, "challengePlayerYou", 2); p.challengePlayerOff = EngineHost.Blanks<GameObject>(c, "challengePlayerOff", 2);
+			p.challengePlayerOn = EngineHost.Blanks<GameObject>(c, "challengePlayerOn", 2); p.challengePlayerOk = EngineHost.Blanks<GameObject>(c, "challengePlayerOk", 2);
+			p.missionList = EngineHost.Blanks<GameObject>(c, "missionList", 2); } },
+		// BattlePartResult.cs:110 and DisableDialog (:261) give each player of the round's ranking a row (two players)
+		{ typeof(BattlePartResult), c => ((BattlePartResult)c).PlayersRanking = EngineHost.Blanks<BattleResultList>(c, "PlayersRanking", 2) },
+		// GaraponScript.cs:20 turns the wheel under it, which holds GaraponMainScript and its Animator (garaponMainScript.cs:10-15)
+		{ typeof(GaraponScript), c => c.transform.Find("Wheel").GetComponent<GaraponMainScript>() },
+		// the wheel's clip drops a ball and then ends the turn: the events that GaraponMainScript (:24-31) forwards to GaraponScript.cs:37-48
+		{ typeof(GaraponMainScript), c => c.GetComponent<Animator>().clipEvents = new[] { (1f, "tamaOut"), (2f, "tamaEndCheak") } },
 	};
 
 	public const string Help = "frames [N] | tap PATH [METHOD] | tap screen [FRAMES] | type PATH TEXT | drag PATH DY | tree [PATH] | scene | back | quit";
