@@ -57,16 +57,26 @@ public class BattleTests
 	string Heard { get { lock (runnerOutput) return runnerOutput.ToString(); } }
 
 	// runs both Players' frames until the test holds (the transport works in real time)
-	void Until(Func<bool> test, string what)
+	void Until(Func<bool> test, string what, int frames = 10)
 	{
 		for (int i = 0; i < 300 && !test(); i++)
 		{
-			Do("frames 10");
-			if (runner != null && !runner.HasExited) Say("frames 10");
+			Do("frames " + frames);
+			if (runner != null && !runner.HasExited) Say("frames " + frames);
 			Thread.Sleep(50);
 		}
 		Assert.IsTrue(test(), what + "\n" + Heard);
 	}
+
+	// until the runner's tree at the path (printed after this call) shows the pattern (default: the object itself); returns what it printed
+	string RunnerShows(string path, string pattern = null)
+	{
+		int from = Heard.Length;
+		Regex shown = new Regex(pattern ?? "^" + Regex.Escape(path.Substring(path.LastIndexOf('/') + 1)) + @" \[", RegexOptions.Multiline);
+		Until(() => { Say("tree \"" + path + "\""); Thread.Sleep(100); return shown.IsMatch(Heard.Substring(from)); }, "the runner shows " + path, 120);
+		return Heard.Substring(from);
+	}
+	int RunnerSaw(string line) { return Regex.Matches(Heard, "^" + Regex.Escape(line) + "$", RegexOptions.Multiline).Count; }
 
 	// the host in its lobby, the runner's Player started on the other device and searching
 	void HostAndRunnerMeet()
@@ -100,6 +110,52 @@ public class BattleTests
 		Until(() => EngineHost.SceneName == "PreBattle" && Heard.Contains("[scene] PreBattle"), "both go to PreBattle");
 	}
 
+	// A whole battle (jobs 30-32): missions and ready in PreBattle, three rounds in which each Player runs with the
+	// other's moves from the packets, the result with the coupons, the garapon, then the Menu.
+	[Test]
+	public void TwoPlayersPlayThreeRoundsTurnTheGaraponAndGoBackToTheMenu()
+	{
+		const string Result = "BattleSceneController/rootUI/BattlePartResult(Clone)", More = "UI Root/GaraponMore(Clone)";
+		HostAndRunnerMeet();
+		Do("tap " + Lobby + "/ButtonStart");
+		StringAssert.IsMatch(@"missionList1 \[\]\s+text \[UILabel ""\d+m", RunnerShows("PreBattleSceneController", @"^  startButton \["), "the host's missions");
+		Say("tap PreBattleSceneController PushStartButton");
+		Until(() => Player.Find("PreBattleSceneController/startButton") != null, "the runner is ready");
+		Do("tap PreBattleSceneController PushStartButton");
+		var manager = PlayersManager.instance;
+		for (int round = 1; round <= 3; round++)
+		{
+			Until(() => Player.Find(Result + "/ButtonClose") != null, "round " + round + " ends", 120);
+			Assert.Greater(manager.playerControllers.Values.First(p => p.slot == 2).transform.position.x, 10, "the runner's moves reach the host");
+			Assert.Greater(manager.missionCounts[2], 0);
+			Do("tap " + Result + "/ButtonClose");
+			StringAssert.Contains("userName [UILabel \"Kaza\"]", RunnerShows(Result, @"^  ButtonClose \["), "the host in the runner's ranking");
+			Say("tap " + Result + "/ButtonClose");
+			string next = round < 3 ? "[scene] Battle" : "[scene] BattleResult";
+			Until(() => RunnerSaw(next) == (round < 3 ? round + 1 : 1), "the runner goes on to " + next);
+		}
+		Until(() => EngineHost.SceneName == "BattleResult" && Player.Find("BattleTotalResult/grid").transform.childCount == 2, "the host's result");
+		foreach (var p in server.State.Players) Assert.AreEqual(1, p.Int(Api.Key.TotalBattle), "BattleFinalHistory");
+		// two players: the first takes the third rank's coupons, the second the fourth's (BattleTotalResult.GetGaraponNo)
+		int coupons = GameObject.Find("GaraponController").GetComponent<GaraponController>().garaponCoupon;
+		Assert.AreEqual(((System.Collections.Generic.Dictionary<string, object>)server.State.Data["battle_coupon"])["rank" + (3 + manager.battleResult.Values.First(b => b.myself).rank)], coupons);
+		RunnerShows("BattleTotalResult/grid/ResultUserList(Clone)");
+		Say("tap BattleTotalResult CloseResult");
+		Do("tap BattleTotalResult CloseResult");
+		for (int turn = coupons; turn > 0; turn--)
+		{
+			Until(() => Player.Find(More) != null, "the garapon offers a turn");
+			Do("tap \"" + More + "\" OnClickButton", "frames 1");
+		}
+		RunnerShows(More);
+		Say("tap \"" + More + "\" OnClickButton");
+		Until(() => Player.Find("GaraponController/resultDialog") != null, "the host's balls are out");
+		RunnerShows("GaraponController/resultDialog");
+		Do("tap GaraponController ClickOKButton");
+		Say("tap GaraponController ClickOKButton");
+		Until(() => EngineHost.SceneName == "Menu" && RunnerSaw("[scene] Menu") == 2, "both back in the Menu");
+	}
+
 	[Test]
 	public void ARunnerThatLeavesTheLobbyGivesTheHostTheDisconnectDialog()
 	{
@@ -107,5 +163,40 @@ public class BattleTests
 		Say("quit");
 		Until(() => Player.Find(Lobby) != null && Player.Find(Lobby).GetComponent<DialogBase>() is SessionDisConnect, "the host is told");
 		Assert.AreEqual(SessionStatus.BeforeSession, GameObject.Find("SessionController").GetComponent<SessionController>().status);
+	}
+}
+
+// The battle's ranking (BattlePartResult.CalcResult), as the last round's close runs it on a runner.
+[TestFixture]
+public class BattleRankingTests
+{
+	[Test]
+	public void TheRoundsStampsAreSummedEqualSumsShareARankAndAPlayerWhoLeftIsNotRanked()
+	{
+		using (new Player(Path.GetTempPath(), "http://127.0.0.1:1"))	// the Player's tables; no request is sent
+		{
+			var manager = PlayersManager.instance;
+			manager.myStatus = new StatusInfo("b", 1, 1, "20", null, "0", "0");
+			var data = manager.btlMissionData = new BattleMissionData { missionMaxCount = 3, missionNowCount = 2 };
+			// each round's stamps of slots 1 to 4 (4 for the first, 1 for the fourth); slot 3 has left before the third round
+			int[][] stamps = { new[] { 4, 3, 2, 1 }, new[] { 2, 3, 4, 1 }, new[] { 4, 4, 0, 2 } };
+			for (int round = 0; round < 3; round++)
+			{
+				for (int slot = 1; slot <= 4; slot++)
+					if (stamps[round][slot - 1] > 0) data.setPlayerData(slot, 4 - stamps[round][slot - 1], stamps[round][slot - 1], 0, "P" + slot, 1, "abcd".Substring(slot - 1, 1), (10 * slot).ToString());
+				data.setBattleResult(round);
+				data.initPlayerDatas();
+			}
+			manager.disConnectedSlot.Add(3);
+			var result = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Dialog/Battle/BattlePartResult"))).GetComponent<BattlePartResult>();
+			typeof(BattlePartResult).GetField("session", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.SetValue(result, new GameObject("SessionController").AddComponent<SessionController>());	// as Initialize finds it
+			result.PartResultEnd(null);
+
+			CollectionAssert.AreEquivalent(new[] { 1, 2, 4 }, manager.battleResult.Keys);
+			Assert.AreEqual(new[] { 0, 0, 2 }, new[] { 1, 2, 4 }.Select(s => manager.battleResult[s].rank).ToArray());
+			Assert.AreEqual(new[] { 10, 10, 4 }, new[] { 1, 2, 4 }.Select(s => manager.battleResult[s].stampNum).ToArray());
+			Assert.IsTrue(manager.battleResult[2].myself);
+		}
 	}
 }
