@@ -88,12 +88,14 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/EventMission/EventMissionTop2", new[] { typeof(EventMissionTop2) } },
 		{ "Prefabs/Dialog/Ranking/RankingReward", new[] { typeof(RankingReward) } },
 		{ "Prefabs/Dialog/Ranking/RankingClass", new[] { typeof(RankingClass) } },
+		{ "Prefabs/Dialog/Mutate/MutateMode", new[] { typeof(MutateModeController) } },
 	};
 
 	// class → the inspector values that a job cannot run without, which only the absent scene or prefab sets (see ../../../shared/DESIGN.md)
 	static readonly Dictionary<Type, Action<Component>> inspector = new Dictionary<Type, Action<Component>> {
 		// GroundController.cs:177 makes the ring of maxGroups slots and AppendGroup indexes it (:953); SetFirstGroup places two groups and ClearGroups expects every slot filled
-		{ typeof(GroundController), c => ((GroundController)c).maxGroups = 2 },
+		// and the Tutorial scene's generator reads the Tutorial-prefixed settings and groups (GroundController.cs:57-60, 167, 441-446)
+		{ typeof(GroundController), c => { ((GroundController)c).maxGroups = 2; if (EngineHost.SceneName == "Tutorial") ((GroundController)c).filePrefix = "Tutorial"; } },
 		// CameraController.cs:128-151 gives the camera the runner's x velocity and keeps it level itself: its body has no gravity
 		{ typeof(CameraController), c => c.GetComponent<Rigidbody2D>().gravityScale = 0 },
 		// the scene's PauseButton sits under the run's UI camera (RunSceneController.cs:2338), beside Board and CountRenderer (PauseButtonController.cs:73-83)
@@ -101,6 +103,11 @@ public class Player : IDisposable
 		// SpriteCountNumber.cs:85/149/191 and SpriteNumber.cs:83 index the digit sprites with a digit
 		{ typeof(SpriteCountNumber), c => ((SpriteCountNumber)c).numberSprite = EngineHost.Blanks<Sprite>(c, "numberSprite", 10) },
 		{ typeof(SpriteNumber), c => ((SpriteNumber)c).numberSprite = EngineHost.Blanks<Sprite>(c, "numberSprite", 10) },
+		// only the run's Result dialog holds a ResultController (prefab table): a RecordPoint row's end looks for one on its parent
+		// (SpriteCountNumber.cs:107/158), and the UFO rows' parents hold none (GalaxyPanelMain.cs:41-42, GalaxyResult.cs:22, GalaxyRunResult.cs:29)
+		{ typeof(ResultController), null },
+		// EventUfo's PanelMain sits under the scene's "UI Root", beside LoadingView and BG (GalaxyPanelMain.cs:569-574), as the Menu's LoadingView does (MenuController.cs:896)
+		{ typeof(GalaxyPanelMain), c => c.transform.SetParent(GameObject.Find("UI Root").transform, false) },
 		// PreBattleSceneController.cs:79 and ChangeTag (:110-118) index the slot objects with slot - 1 (two players' slots);
 		// :168-185 fill the mission rows 0 to Count - 2 of missionMaxCount 3 (:83)
 		{ typeof(PreBattleSceneController), c => { var p = (PreBattleSceneController)c;
@@ -212,7 +219,7 @@ public class Player : IDisposable
 		return null;
 	}
 
-	/// <summary>The active objects with their components, label texts and input values.</summary>
+	/// <summary>The active objects with their components, label texts, input values and the sprites that the code gave a sprite renderer (a number's digits).</summary>
 	public static string Tree(IEnumerable<GameObject> from)
 	{
 		var text = new StringBuilder();
@@ -221,7 +228,8 @@ public class Player : IDisposable
 		{
 			text.Append(' ', depth * 2).Append(t.name);
 			var parts = t.GetComponents<Component>().Where(c => !(c is Transform)).Select(c =>
-				c is UILabel ? "UILabel \"" + ((UILabel)c).text.Replace("\n", "\\n") + "\"" : c is UIInput ? "UIInput \"" + ((UIInput)c).value + "\"" : c.GetType().Name);
+				c is UILabel ? "UILabel \"" + ((UILabel)c).text.Replace("\n", "\\n") + "\"" : c is UIInput ? "UIInput \"" + ((UIInput)c).value + "\"" :
+				c is SpriteRenderer && ((SpriteRenderer)c).sprite != null ? "SpriteRenderer " + ((SpriteRenderer)c).sprite.name : c.GetType().Name);
 			text.Append(" [").Append(string.Join(", ", parts)).AppendLine("]");
 			foreach (Transform c in t) if (c.gameObject.activeSelf) write(c, depth + 1);
 		};
