@@ -27,10 +27,11 @@ namespace UnityEngine
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+		internal static readonly List<Animator> animators = new List<Animator>();	// those with clip events
 		internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		internal static HashSet<KeyCode> keysPressed = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 		internal static string pendingScene;
-		static bool endOfFrame, inFrame;
+		static bool endOfFrame, sceneLoading;
 		internal static bool loading;
 		static readonly List<Component> filling = new List<Component>();
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -50,7 +51,7 @@ namespace UnityEngine
 		{
 			pendingScene = null; QuitRequested = false;
 			foreach (GameObject r in roots.ToArray()) DestroyNow(r);
-			destroyQueue.Clear(); coroutines.Clear(); keysPressed.Clear();
+			destroyQueue.Clear(); coroutines.Clear(); keysPressed.Clear(); animators.Clear();
 			Resources.loaded.Clear();
 		}
 
@@ -63,12 +64,13 @@ namespace UnityEngine
 			keysUp = keysDown; keysDown = keysPressed; keysPressed = new HashSet<KeyCode>(); Input.Advance();
 			float fixedStep = Time.fixedDeltaTime;
 			while (Time.fixedTime + fixedStep <= Time.time) { Time.fixedTime += fixedStep; Each(b => b.started, "FixedUpdate"); Physics2DStep.Step(fixedStep); }
-			inFrame = true;
 			Each(b => !b.started, "Start", b => b.started = true);
 			Each(b => b.started, "Update");
 			StepCoroutines();
+			animators.RemoveAll(a => a.destroyed);
+			foreach (Animator a in animators.ToArray()) a.Advance();
 			Each(b => b.started, "LateUpdate");
-			endOfFrame = true; StepCoroutines(); endOfFrame = inFrame = false;
+			endOfFrame = true; StepCoroutines(); endOfFrame = false;
 			var due = destroyQueue.FindAll(d => d.Value <= Time.time);
 			destroyQueue.RemoveAll(d => d.Value <= Time.time);
 			foreach (var d in due) DestroyNow(d.Key);
@@ -106,6 +108,7 @@ namespace UnityEngine
 		static void DoSceneLoad()
 		{
 			string name = pendingScene; pendingScene = null;
+			sceneLoading = true;
 			foreach (GameObject r in roots.ToArray()) if (!r.keep) DestroyNow(r);
 			destroyQueue.RemoveAll(d => d.Key.destroyed);
 			SceneName = name;
@@ -124,6 +127,7 @@ namespace UnityEngine
 			}
 			int level = new List<string>(Scenes.Keys).IndexOf(name);
 			foreach (MonoBehaviour b in behaviours.ToArray()) if (b.live) Call(b, "OnLevelWasLoaded", level);
+			sceneLoading = false;
 		}
 
 		// Lifecycle: Awake on the first activation, OnEnable/OnDisable as the behaviour goes live or not.
@@ -145,14 +149,15 @@ namespace UnityEngine
 		}
 
 		// A component that GetComponent adds to blank content stands in for one the absent scene or prefab held from
-		// the start: within a frame it has started already, as in Unity, unless its prefab was instantiated this frame;
-		// then it woke on Instantiate, even where the copy has since been put under an inactive parent.
+		// the start: it has started already, as in Unity (a tap between frames comes within one), unless a scene is loading
+		// or its prefab was instantiated this frame; then it woke on Instantiate, even where the copy has since been put
+		// under an inactive parent.
 		internal static Component Started(Component c)
 		{
 			MonoBehaviour b = c as MonoBehaviour;
 			for (Transform t = c.transform; t != null; t = t.parentT)
 				if (t.go.clonedFrame == Time.frameCount) { if (b != null && !b.awoken) { b.awoken = true; Call(b, "Awake", null); } return c; }
-			if (inFrame && b != null && b.live && !b.started) { b.started = true; Call(b, "Start", null); }
+			if (!sceneLoading && b != null && b.live && !b.started) { b.started = true; Call(b, "Start", null); }
 			return c;
 		}
 
@@ -244,8 +249,8 @@ namespace UnityEngine
 		}
 
 		// A component added to a blank object gets its unassigned serialized fields filled with blank content.
-		// A field whose type is already being filled up the chain, or is on a root object (a scene controller),
-		// gets that component: cycles end and controllers refer to each other.
+		// A field whose type is already being filled up the chain, or is on a root object (a scene controller, not
+		// a blank root that a missed lookup made), gets that component: cycles end and controllers refer to each other.
 		internal static void Fill(Component c)
 		{
 			filling.Add(c);
@@ -288,7 +293,7 @@ namespace UnityEngine
 			if (typeof(Component).IsAssignableFrom(type))
 			{
 				Component up = filling.Find(type.IsInstanceOfType);
-				for (int i = roots.Count - 1; i >= 0 && up == null; i--) up = roots[i].components.Find(x => type.IsInstanceOfType(x) && !x.destroyed);
+				for (int i = roots.Count - 1; i >= 0 && up == null; i--) if (!roots[i].missed) up = roots[i].components.Find(x => type.IsInstanceOfType(x) && !x.destroyed);
 				return up != null || filling.Count > 3 ? up : (parent.Child(name) ?? parent.BlankChild(name)).go.GetComponent(type);
 			}
 			if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
