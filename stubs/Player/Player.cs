@@ -126,6 +126,8 @@ public class Player : IDisposable
 			p.missionList = EngineHost.Blanks<GameObject>(c, "missionList", 2); } },
 		// BattlePartResult.cs:110 and DisableDialog (:261) give each player of the round's ranking a row (two players)
 		{ typeof(BattlePartResult), c => ((BattlePartResult)c).PlayersRanking = EngineHost.Blanks<BattleResultList>(c, "PlayersRanking", 2) },
+		// BattleFireGaugeController.cs:129 swaps in the localized bundle's sprite named as the one that the scene gave the gauge
+		{ typeof(BattleFireGaugeController), c => { var g = (BattleFireGaugeController)c; g.unrivalModeSprite = c.transform.Find("unrivalModeSprite").GetComponent<SpriteRenderer>(); g.unrivalModeSprite.sprite = EngineHost.Blanks<Sprite>(c, "unrivalMode", 1)[0]; } },
 		// GaraponScript.cs:20 turns the wheel under it, which holds GaraponMainScript and its Animator (garaponMainScript.cs:10-15)
 		{ typeof(GaraponScript), c => c.transform.Find("Wheel").GetComponent<GaraponMainScript>() },
 		// the wheel's clip drops a ball and then ends the turn: the events that GaraponMainScript (:24-31) forwards to GaraponScript.cs:37-48
