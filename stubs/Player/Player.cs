@@ -110,9 +110,10 @@ public class Player : IDisposable
 		// SpriteCountNumber.cs:85/149/191 and SpriteNumber.cs:83 index the digit sprites with a digit
 		{ typeof(SpriteCountNumber), c => ((SpriteCountNumber)c).numberSprite = EngineHost.Blanks<Sprite>(c, "numberSprite", 10) },
 		{ typeof(SpriteNumber), c => ((SpriteNumber)c).numberSprite = EngineHost.Blanks<Sprite>(c, "numberSprite", 10) },
-		// the page that a web view loads from the API server (WebViewController.cs:73 loads nothing while it is empty): the news
-		// (Info's title ttl_news_*), named as the code names its other pages (legal_funds.php, bargain.php)
-		{ typeof(WebViewController), c => ((WebViewController)c).url = "news.php" },
+		// the page that Info's web view (Info.cs:39) loads from the API server (WebViewController.cs:73 loads nothing while it is empty):
+		// the news (Info's title ttl_news_*), named as the code names its other pages (legal_funds.php, bargain.php); other web views
+		// are given theirs by their dialogs' code or prefabs
+		{ typeof(WebViewController), c => { if (c.transform.parent != null && c.transform.parent.gameObject.GetComponents<Info>().Length > 0) ((WebViewController)c).url = "news.php"; } },
 		// only the run's Result dialog holds a ResultController (prefab table): a RecordPoint row's end looks for one on its parent
 		// (SpriteCountNumber.cs:107/158), and the UFO rows' parents hold none (GalaxyPanelMain.cs:41-42, GalaxyResult.cs:22, GalaxyRunResult.cs:29)
 		{ typeof(ResultController), null },

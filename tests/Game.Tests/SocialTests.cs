@@ -287,7 +287,7 @@ public class SocialTests
 	[Test]
 	public void TheAdultsThatTheDebugScreenGivesTakeASkillAndASeatAndGoToTheBattle()
 	{
-		state.Data["adult_enable"] = 1;	// the Player's --adults
+		state.Data["adult_enable"] = 1;	// the Player's --set adult_enable=1
 		Menu(debugBuild: true);
 		Run("tap MenuController OnClickDebug", "frames 30", "tap " + Dialog + "/BG/Page3", "frames 30", "type " + Dialog + "/AddAllAdult/Input 1", "tap " + Dialog + "/AddAllAdult/Update", "frames 600");
 		string adult = Dialog + "/BG/ScrollView/Grid/otonaStatusPrefab(Clone)", skills = Dialog + "/" + Dialog.Substring(10);
