@@ -13,18 +13,26 @@ public class Player : IDisposable
 {
 	// scene name → the controller classes that run it, each on its own root (see ../../../shared/gaps/jobs.md §1)
 	static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]> {
-		{ "Title", new[] { typeof(TitleSceneController), typeof(GameData) } },
-		{ "Download", new[] { typeof(DownloadSceneController) } },
-		{ "LanguageSelect", new[] { typeof(LanguageSelect) } },
-		{ "UserRegist", new[] { typeof(UserRegistController), typeof(ScrollViewController) } },
+		// QuitController (the back key's Quit on "UI Root", QuitController.cs:22) in each scene with no back-key script of its own
+		{ "Title", new[] { typeof(TitleSceneController), typeof(GameData), typeof(QuitController) } },
+		{ "Download", new[] { typeof(DownloadSceneController), typeof(QuitController) } },
+		{ "LanguageSelect", new[] { typeof(LanguageSelect), typeof(QuitController) } },
+		{ "UserRegist", new[] { typeof(UserRegistController), typeof(ScrollViewController), typeof(QuitController) } },
 		{ "Tutorial", new[] { typeof(TutorialRunSceneController), typeof(TutorialController), typeof(GoToMenu), typeof(SkipController), typeof(PoolContainer) } },
 		{ "Menu", new[] { typeof(MenuSceneController), typeof(MenuController) } },
 		{ "Game", new[] { typeof(RunSceneController), typeof(PoolContainer) } },
-		{ "EventUfo", new[] { typeof(GalaxySceneController) } },
+		{ "EventUfo", new[] { typeof(GalaxySceneController), typeof(QuitController) } },
 		{ "Session", new[] { typeof(SessionSceneController), typeof(SessionController) } },
 		{ "PreBattle", new[] { typeof(PreBattleSceneController) } },
 		{ "Battle", new[] { typeof(BattleSceneController), typeof(PoolContainer) } },
 		{ "BattleResult", new[] { typeof(BattleTotalResult), typeof(GaraponController), typeof(GaraponCameraScript) } },	// the camera: GaraponScript.cs:21
+		// the back key: the Menu's on the "UI Root" where BargainAnimation.cs:35-36, GachaAni.cs:78-79 and GachaManyResult.cs:181-182 find it,
+		// the lobby's, PreBattle's and Battle's (QuitBase) on theirs, where the dialogs they close open (DialogController.cs:40); the lobby's first
+		// battle tutorial opens under its own object (FirstBattleTutorial.cs:26), where SessionSceneQuit.cs:51 looks for it
+		{ "Menu/UI Root", new[] { typeof(MenuSceneQuit) } },
+		{ "Session/UI Root", new[] { typeof(SessionSceneQuit), typeof(FirstBattleTutorial) } },
+		{ "PreBattle/UI Root", new[] { typeof(PreBattleSceneQuit) } },
+		{ "Battle/UI Root", new[] { typeof(BattleSceneQuit) } },
 	};
 
 	// prefab path → the scripts the absent prefab holds that no caller adds
@@ -90,14 +98,20 @@ public class Player : IDisposable
 		{ "Prefabs/Dialog/Ranking/RankingReward", new[] { typeof(RankingReward) } },
 		{ "Prefabs/Dialog/Ranking/RankingClass", new[] { typeof(RankingClass) } },
 		{ "Prefabs/Dialog/Mutate/MutateMode", new[] { typeof(MutateModeController) } },
+		{ "Prefabs/Dialog/Quit", new[] { typeof(Quit) } },
+		// the battle tutorial's panel, which BattleTutorialButtonController.cs:11-25 and SessionSceneQuit.cs:51 find, with its buttons' handler
+		{ "Prefabs/Dialog/Session/Tutorial/BattleTutorialPanel", new[] { typeof(BattleTutorialController), typeof(BattleTutorialButtonController) } },
+		{ "Prefabs/Dialog/EventUfo/UfoTutorial", new[] { typeof(GalaxyTutorial) } },
 	};
 
-	// an object that the code finds by name → the object it sits under in the absent scene
+	// an object that the code finds by name → the object it sits under in the absent scene (null: in no scene, the game makes it)
 	static readonly Dictionary<string, string> parents = new Dictionary<string, string> {
 		// GachaDialog.cs:85 and DialogController.cs:40 look for the menu's dialogs under "UI Root"
 		{ "PanelMenu", "UI Root" },
 		// the scene's PauseButton (RunSceneController.cs:2415) sits under the run's UI camera (:2338), beside Board and CountRenderer (PauseButtonController.cs:73-83)
 		{ "PauseButton", "RunUICamera" },
+		// in no scene: the game makes it while a request is pending (RequestController.cs:54), and the back key waits while it is there (MenuSceneQuit.cs:44, QuitBase.cs:62)
+		{ "RequestController", null },
 	};
 
 	// class → the inspector values that a job cannot run without, which only the absent scene or prefab sets (see ../../../shared/DESIGN.md)
@@ -117,6 +131,8 @@ public class Player : IDisposable
 		// only the run's Result dialog holds a ResultController (prefab table): a RecordPoint row's end looks for one on its parent
 		// (SpriteCountNumber.cs:107/158), and the UFO rows' parents hold none (GalaxyPanelMain.cs:41-42, GalaxyResult.cs:22, GalaxyRunResult.cs:29)
 		{ typeof(ResultController), null },
+		// only the battle tutorial's panel holds a BattleTutorialController (prefab table): the lobby's back key looks for a showing one (SessionSceneQuit.cs:51)
+		{ typeof(BattleTutorialController), null },
 		// EventUfo's PanelMain sits under the scene's "UI Root", beside LoadingView and BG (GalaxyPanelMain.cs:569-574), as the Menu's LoadingView does (MenuController.cs:896)
 		{ typeof(GalaxyPanelMain), c => c.transform.SetParent(GameObject.Find("UI Root").transform, false) },
 		// PreBattleSceneController.cs:79 and ChangeTag (:110-118) index the slot objects with slot - 1 (two players' slots);
@@ -129,6 +145,8 @@ public class Player : IDisposable
 		{ typeof(BattlePartResult), c => ((BattlePartResult)c).PlayersRanking = EngineHost.Blanks<BattleResultList>(c, "PlayersRanking", 2) },
 		// BattleFireGaugeController.cs:129 swaps in the localized bundle's sprite named as the one that the scene gave the gauge
 		{ typeof(BattleFireGaugeController), c => { var g = (BattleFireGaugeController)c; g.unrivalModeSprite = c.transform.Find("unrivalModeSprite").GetComponent<SpriteRenderer>(); g.unrivalModeSprite.sprite = EngineHost.Blanks<Sprite>(c, "unrivalMode", 1)[0]; } },
+		// TutorialBase.cs:17-21 closes a tutorial with no pages; GalaxyTutorial.cs:15-19 has a word for each of five
+		{ typeof(GalaxyTutorial), c => ((GalaxyTutorial)c).viewList = new List<GameObject>(EngineHost.Blanks<GameObject>(c, "page", 5)) },
 		// GaraponScript.cs:20 turns the wheel under it, which holds GaraponMainScript and its Animator (garaponMainScript.cs:10-15)
 		{ typeof(GaraponScript), c => c.transform.Find("Wheel").GetComponent<GaraponMainScript>() },
 		// the wheel's clip drops a ball and then ends the turn: the events that GaraponMainScript (:24-31) forwards to GaraponScript.cs:37-48

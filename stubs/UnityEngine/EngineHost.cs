@@ -10,11 +10,13 @@ namespace UnityEngine
 {
 	public static class EngineHost
 	{
-		/// <summary>Scene name → its controller classes, each on a blank root named after the class; the build index is the order of adding (Title first).</summary>
+		/// <summary>Scene name → its controller classes, each on a blank root named after the class; a name below a scene's ("Menu/UI Root"): a root of that name holding
+		/// those classes. The build index is the order of adding the scenes (Title first).</summary>
 		public static readonly Dictionary<string, Type[]> Scenes = new Dictionary<string, Type[]>();
 		/// <summary>Resources path of a prefab → the classes it holds that no caller adds (the absent prefab's scripts); a path below a prefab's: its child's.</summary>
 		public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
-		/// <summary>The name of an object that the code finds by name → the path of the object it sits under in the absent scene.</summary>
+		/// <summary>The name of an object that the code finds by name → the path of the object it sits under in the absent scene;
+		/// null: an object that the game itself makes, in no scene, which a missed GameObject.Find does not give.</summary>
 		public static readonly Dictionary<string, string> Parents = new Dictionary<string, string>();
 		/// <summary>Class → the inspector values that the absent scene or prefab gives a component of it, set as blank content gets it, before its blank fields are filled;
 		/// null: a class that only its prefab holds, which a lookup on other blank content does not find.</summary>
@@ -121,11 +123,12 @@ namespace UnityEngine
 				List<Component> made = new List<Component>();
 				loading = true;
 				foreach (Type c in controllers) made.Add(new GameObject(c.Name, true, false).AddComponent(c));
+				foreach (var held in Scenes) if (held.Key.StartsWith(name + "/")) { GameObject g = new GameObject(held.Key.Substring(name.Length + 1), true, false); foreach (Type c in held.Value) made.Add(g.AddComponent(c)); }
 				loading = false;
 				foreach (Component c in made) Fill(c);
 				foreach (Component c in made) Refresh(c.go);
 			}
-			int level = new List<string>(Scenes.Keys).IndexOf(name);
+			int level = new List<string>(Scenes.Keys).FindAll(k => !k.Contains("/")).IndexOf(name);
 			foreach (MonoBehaviour b in behaviours.ToArray()) if (b.live) Call(b, "OnLevelWasLoaded", level);
 			sceneLoading = false;
 		}

@@ -87,7 +87,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in GetComponentsInChildren<MonoBehaviour>()) EngineHost.Send(b, methodName, null);
 		}
 
-		// A path or name among the active objects; a miss gives a blank object at that path (a name in EngineHost.Parents: under its parent).
+		// A path or name among the active objects; a miss gives a blank object at that path (a name in EngineHost.Parents: under its parent, or null for one that only the game makes).
 		public static GameObject Find(string name)
 		{
 			string[] parts = name.TrimStart('/').Split('/');
@@ -96,6 +96,7 @@ namespace UnityEngine
 			if (at == null && parts.Length == 1 && !name.StartsWith("/"))
 				foreach (GameObject r in EngineHost.roots.ToArray()) if (r.activeInHierarchy && (at = r.t.FindDeep(parts[0])) != null) break;
 			string up;
+			if (at == null && EngineHost.Parents.TryGetValue(name, out up) && up == null) return null;
 			if (at == null) at = parts.Length == 1 && EngineHost.Parents.TryGetValue(name, out up) ? Find(up).t.BlankChild(name) : new GameObject(parts[0], true, false) { missed = true }.t;
 			for (int i = 1; i < parts.Length; i++)
 			{

@@ -40,6 +40,17 @@ public abstract class PlayerFixture
 		Do("frames 300");
 		Assert.AreEqual(scene, EngineHost.SceneName, output.ToString());
 	}
+	// a registered player of this device (the first time), in the Menu
+	protected void ToMenu()
+	{
+		if (player != null) player.Dispose();
+		player = new Player(device, server.Address);
+		player.Start();
+		if (server.State.Players.Count == 0) server.State.Register(Uuid.Get(), "Kaza");
+		GamePlayerPrefs.Save(GamePlayerPrefs.Language, "2");
+		RunTo("Menu");
+		Told();
+	}
 	protected void Told() { Do("tap PanelMenu/" + Dialog + " OnClickOK", "frames 120"); }	// the mission set's notice at its first Menu, closed
 	protected string Label(string path) { return Player.Find(path).GetComponent<UILabel>().text; }
 }

@@ -10,18 +10,6 @@ public class RunTests : PlayerFixture
 {
 	GameServer.Player Me { get { return server.State.Players.Single(); } }
 
-	// a registered player of this device (the first time), in the Menu
-	void ToMenu()
-	{
-		if (player != null) player.Dispose();
-		player = new Player(device, server.Address);
-		player.Start();
-		if (server.State.Players.Count == 0) server.State.Register(Uuid.Get(), "Kaza");
-		GamePlayerPrefs.Save(GamePlayerPrefs.Language, "2");
-		RunTo("Menu");
-		Told();
-	}
-
 	[Test]
 	public void ARunFromTheMenuTakesAnHpAndRunsWithTheEquipmentsEffects()
 	{
@@ -123,6 +111,8 @@ public class RunTests : PlayerFixture
 		ToMenu();
 		Do("tap MenuController/panelLeft/ViewUfo/Event/ButtonEventUfo");
 		RunTo("EventUfo");
+		for (int page = 0; page < 5; page++) Do("tap \"UI Root/PanelMain/" + Dialog + "/page" + page + "\"", "frames 10");	// the tutorial of a first visit, closed
+		Do("frames 60");
 		// nobody has points yet: the first goal of one's own is 100 points away, its reward 50 medals
 		Assert.AreEqual("100pt", Label("UI Root/PanelMain/Left/One/NextReward/LabelPt"));
 		Assert.AreEqual("50枚", Label("UI Root/PanelMain/Left/One/ImgIcon1/Label2"));
@@ -138,6 +128,23 @@ public class RunTests : PlayerFixture
 		Assert.AreEqual("0体", Label("RunSceneController/rootUI/ResultUfoPoint1(Clone)/list1/plus"));
 		Do("tap RunSceneController/rootUI/ResultUfoPoint1(Clone)/BtnClose", "frames 5", "tap RunSceneController/rootUI/ResultUfoPoint1(Clone)/BtnClose");
 		ToMenuFromResult();
+	}
+
+	[Test]
+	public void TheGalaxyTutorialShowsAPageAndItsWordForEachTapAndTheLastTapClosesIt()
+	{
+		((Dictionary<string, object>)server.State.Data["galaxy"])["enable"] = 1;
+		ToMenu();
+		Do("tap MenuController/panelLeft/ViewUfo/Event/ButtonEventUfo");
+		RunTo("EventUfo");
+		const string Tutorial = "UI Root/PanelMain/" + Dialog;
+		for (int page = 0; page < 5; page++)
+		{
+			Assert.IsTrue(Player.Find(Tutorial + "/page" + page).activeSelf, "page " + page);
+			StringAssert.Contains(new[] { "わたしも", "ファイヤーモード中は", "ちょ～激レアコスプレは", "トクベツボーナス", "ともだち" }[page], Label(Tutorial + "/blowoff/text"));
+			Do("tap \"" + Tutorial + "/page" + page + "\"", "frames 10");
+		}
+		Assert.IsNull(Player.Find(Tutorial), "the last tap closes it");
 	}
 
 	[Test]
