@@ -21,8 +21,10 @@ namespace GameServer
 
 		// A run starts: it takes one HP (none left: failed 34101, and the client goes back to the menu) and the starting items chosen (one held, else its medal price),
 		// and answers the key that the score is sent back with, the mission to count and the run settings.
+		// It keeps the equipment that it sends, put on in the menu, as UserEquipUpdate does.
 		Dictionary<string, object> UserRunStart()
 		{
+			UserEquipUpdate();
 			int hp = Hp(player);
 			if (Param("is_tutorial") != "1")
 			{
