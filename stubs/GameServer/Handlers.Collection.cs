@@ -35,13 +35,14 @@ namespace GameServer
 			return Reply();
 		}
 
-		// equips an owned card or supporter (id "0" or one not owned leaves it as it is)
+		// equips an owned card or supporter, or takes it off with id "0" (as the supporter screen does;
+		// one not owned leaves it as it is)
 		void Equip(string list, string idKey, string levelKey, string id)
 		{
 			var row = Rows(list).Find(r => r["id"].ToString() == id);
-			if (row == null) return;
-			player.Data[idKey] = row["id"];
-			player.Data[levelKey] = row["lv"];
+			if (row == null && id != "0") return;
+			player.Data[idKey] = row == null ? 0 : row["id"];
+			player.Data[levelKey] = row == null ? 0 : row["lv"];
 		}
 
 		// the player's rows of a list in its data (cards, supporters, adults), as stored

@@ -72,21 +72,24 @@ public class RunTests : PlayerFixture
 	}
 
 	[Test]
-	public void ACostumePutOnInTheMenuIsTheRunsAndStillOnInTheMenuAfterIt()
+	public void TheEquipmentChangedInTheMenuIsTheRunsAndStillOnInTheMenuAfterIt()
 	{
 		((Dictionary<string, object>)server.State.Data["new_player"])[Api.Key.Card] = Conversion.Json.Decode("[{\"id\":1,\"lv\":1,\"num\":1},{\"id\":2,\"lv\":1,\"num\":1}]");
 		ToMenu();
 		// put on in the Menu, which sends nothing until the run starts
 		Do("tap MenuController OnClickCosplay", "frames 60", "tap PanelMenu/" + Dialog + "/BG/Sort/SortRareN", "frames 30", "tap PanelMenu/" + Dialog + "/BG/ScrollView/GridN/Cosplay2", "frames 30");
-		Do("tap PanelMenu/" + Dialog + "/" + Dialog + "/BG/ButtonSet", "frames 30", "tap PanelMenu/" + Dialog + "/BG/ButtonClose", "frames 30", "tap MenuController OnClickToStart");
+		Do("tap PanelMenu/" + Dialog + "/" + Dialog + "/BG/ButtonSet", "frames 30", "tap PanelMenu/" + Dialog + "/BG/ButtonClose", "frames 30");
+		// and the supporter taken off
+		Do("tap MenuController OnClickOtomo", "frames 60", "tap PanelMenu/" + Dialog + "/ScrollView/GridN/SupporterStatus(Clone)/UnLocked/Status", "frames 60", "tap MenuController OnClickToStart");
 		RunTo("Game");
-		// costume 2 lengthens the ladder by 1; only supporter 1 raises the sweets' score now
+		// costume 2 lengthens the ladder by 1; costume 1 and supporter 1 raised the sweets' score
 		Assert.AreEqual(1f, RunParameter.instance.skillEffect[EffectBase.Type.TimePlus_Ladder]);
-		Assert.AreEqual(10f, RunParameter.instance.skillEffect[EffectBase.Type.ScoreUp_Sweets]);
+		Assert.IsFalse(RunParameter.instance.skillEffect.ContainsKey(EffectBase.Type.ScoreUp_Sweets));
 		Until(Result);
 		Do("tap " + Result + " OnClickButton1");
 		ToMenuFromResult();
 		Assert.AreEqual("Cosplay 2", Label("ViewCharacter/LabelCharaName"));
+		Assert.AreEqual("", Label("ViewCharacter/LabelOtomoName"));
 	}
 
 	[Test]
