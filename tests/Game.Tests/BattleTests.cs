@@ -128,6 +128,7 @@ public class BattleTests
 			Until(() => Player.Find(Result + "/ButtonClose") != null, "round " + round + " ends", 120);
 			Assert.Greater(manager.playerControllers.Values.First(p => p.slot == 2).transform.position.x, 10, "the runner's moves reach the host");
 			Assert.Greater(manager.missionCounts[2], 0);
+			StringAssert.IsMatch(@"^\d+ m$", Player.Find(Result + "/PlayersRanking0/missionCount").GetComponent<UILabel>().text, "the distance in the unit of the mission's unit type");
 			Do("tap " + Result + "/ButtonClose");
 			StringAssert.Contains("userName [UILabel \"Kaza\"]", RunnerShows(Result, @"^  ButtonClose \["), "the host in the runner's ranking");
 			Say("tap " + Result + "/ButtonClose");
