@@ -221,6 +221,8 @@ public class GameData : MonoBehaviour
 	private IEnumerator Login ()
 	{
 		GameObject parentDialog = GameObject.Find("PanelMain");
+		// The URL scheme's SetRalbenorId of an app that it started comes before PreLogin, whose Login sends the ID saved.
+		if ((object)loadingStatus == null) yield break;
 		loadingStatus.UpdateProgress(1);
 		if (GamePlayerPrefs.KeyExists (GamePlayerPrefs.RalbenorId)) {
 			ralbenorId = GamePlayerPrefs.Get (GamePlayerPrefs.RalbenorId);

@@ -224,8 +224,12 @@ public class SocialTests
 		Run("send GameData SetRalbenorId R-1", "frames 900");	// the app opened with the ID, but not signed in on this device
 		Assert.AreEqual("UserRegist", EngineHost.SceneName);
 		Start(mine: false);
-		Run("ralbenor R-1", "send GameData SetRalbenorId R-1", "frames 900");
-		Assert.AreEqual(new object[] { "Menu", Uuid.Get() }, new object[] { EngineHost.SceneName, me.Uuid });
+		string thrown = null;
+		Application.LogCallback log = (text, stack, type) => thrown = type == LogType.Exception ? text : thrown;
+		Application.logMessageReceived += log;
+		Run("ralbenor R-1", "send GameData SetRalbenorId R-1", "frames 900");	// the app started by the call, before its own login
+		Application.logMessageReceived -= log;
+		Assert.AreEqual(new object[] { "Menu", Uuid.Get(), null }, new object[] { EngineHost.SceneName, me.Uuid, thrown });
 	}
 
 	[Test]
