@@ -292,9 +292,17 @@ public class Player : IDisposable
 			}
 			Console.WriteLine("data " + Application.persistentDataPath + ", server " + WWW.serverAddress + "; commands: " + Help);
 			player.Start(args.Count > 0 ? args[0] : "Title");
+			// standard input on its own thread: between commands, the frames that a connected device has begun before this one
+			// (EngineHost.Behind), as two phones run at the same pace
+			var typed = new Queue<string>();
+			var ready = new System.Threading.Semaphore(0, int.MaxValue);
+			new System.Threading.Thread(() => { string l; do { l = Console.ReadLine(); lock (typed) typed.Enqueue(l); ready.Release(); } while (l != null); }) { IsBackground = true }.Start();
 			string line;
-			while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+			while (!EngineHost.QuitRequested)
 			{
+				if (System.Threading.WaitHandle.WaitAny(new System.Threading.WaitHandle[] { EngineHost.Behind, ready }) == 0) { EngineHost.Frame(); continue; }
+				lock (typed) line = typed.Dequeue();
+				if (line == null) break;
 				try { if (player.Command(line) == null) break; }
 				catch (Exception e) { Console.WriteLine(e.Message + " (" + Help + ")"); }	// a mistyped command
 			}

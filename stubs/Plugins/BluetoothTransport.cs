@@ -4,7 +4,10 @@
 // port from basePort; a runner asks every port from basePort to basePort + portCount - 1 once a
 // second for the host there. Both ports come from the BLUETOOTH_PORT and BLUETOOTH_PORTS
 // environment variables, or are set before the session starts. Events are queued by the socket
-// threads and taken on the main thread with Poll.
+// threads and taken on the main thread with Poll. Two phones run their frames at the same pace,
+// but a Player runs frames only when it is told: while connected, each frame of this device begins
+// once every connected device has begun as many frames since the connection (Step), and a device
+// that another has gone ahead of is Behind, so that its Player runs those frames too.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,12 +34,13 @@ public class BluetoothTransport
 	}
 
 	// Each TCP frame: int32 length, one Kind byte, then the body.
-	enum Kind : byte { Inquiry, Join, Info, Accept, Deny, Data }
+	enum Kind : byte { Inquiry, Join, Info, Accept, Deny, Data, Frame }
 
 	class Link
 	{
 		public TcpClient client;
 		public string name;
+		public int frames, heard;	// this device's frames since the connection, and the other device's
 	}
 
 	readonly Queue<Event> events = new Queue<Event>();
@@ -150,6 +154,7 @@ public class BluetoothTransport
 	{
 		closed = true;
 		available = false;
+		UnityEngine.EngineHost.FrameBegins -= Step;
 		if (listener != null) listener.Stop();
 		lock (events) {
 			foreach (var link in peers.Values) link.client.Close();
@@ -157,6 +162,7 @@ public class BluetoothTransport
 			peers.Clear();
 			pending.Clear();
 			events.Clear();
+			UnityEngine.EngineHost.Behind.Reset();
 		}
 	}
 
@@ -262,21 +268,52 @@ public class BluetoothTransport
 
 	void Open(string peerID, string peerName, TcpClient client)
 	{
-		lock (events) peers[peerID] = new Link { client = client, name = peerName };
+		var link = new Link { client = client, name = peerName };
+		client.NoDelay = true;
+		lock (events) peers[peerID] = link;
+		UnityEngine.EngineHost.FrameBegins -= Step;
+		UnityEngine.EngineHost.FrameBegins += Step;
 		Post(EventType.Connected, peerID, peerName, null);
 		Run(() => {
 			try {
 				var reader = new BinaryReader(client.GetStream());
 				while (true) {
 					byte[] body;
-					if (ReadFrame(reader, out body) == Kind.Data) Post(EventType.Received, peerID, null, body);
+					Kind kind = ReadFrame(reader, out body);
+					if (kind == Kind.Data) Post(EventType.Received, peerID, null, body);
+					if (kind == Kind.Frame) lock (events) {
+						if (++link.heard > link.frames) UnityEngine.EngineHost.Behind.Set();
+						Monitor.PulseAll(events);
+					}
 				}
 			} catch (Exception) {
 				client.Close();
-				lock (events) peers.Remove(peerID);
+				lock (events) { peers.Remove(peerID); Monitor.PulseAll(events); }
 				Post(EventType.Disconnected, peerID, null, null);
 			}
 		});
+	}
+
+	/// <summary>As a frame begins: tells every connected device, then waits until each has begun as many frames, or is gone;
+	/// this device is no longer Behind once it has begun as many as each.</summary>
+	void Step()
+	{
+		List<Link> links;
+		lock (events) {
+			links = new List<Link>(peers.Values);
+			foreach (var link in links) link.frames++;
+		}
+		foreach (var link in links) {
+			try {
+				WriteFrame(link.client, Kind.Frame, new byte[0]);
+			} catch (Exception) {
+				// The reading thread reports the loss.
+			}
+		}
+		lock (events) {
+			while (links.Exists(l => l.heard < l.frames && peers.ContainsValue(l))) Monitor.Wait(events);
+			if (!links.Exists(l => l.heard > l.frames)) UnityEngine.EngineHost.Behind.Reset();
+		}
 	}
 
 	static void WriteFrame(TcpClient client, Kind kind, byte[] body)

@@ -46,6 +46,12 @@ namespace UnityEngine
 
 		public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
 
+		/// <summary>Run as each frame begins: a device's stand-in that keeps this device's frames in step with another device's
+		/// (the Bluetooth stand-in, while two Players are connected), as two phones run at the same pace.</summary>
+		public static event Action FrameBegins;
+		/// <summary>Set while a connected device has begun more frames than this one: the Player runs them between its commands.</summary>
+		public static readonly ManualResetEvent Behind = new ManualResetEvent(false);
+
 		/// <summary>Ends an earlier run in this process: every object goes (OnDisable, OnDestroy), nothing stays pending.</summary>
 		public static void Reset()
 		{
@@ -57,6 +63,8 @@ namespace UnityEngine
 
 		public static void Frame()
 		{
+			Action begins = FrameBegins;	// set by a socket thread as a connection opens
+			if (begins != null) begins();
 			WWW.WaitAll();
 			WaitForWorkers();
 			fromGame.Value = marker;

@@ -19,12 +19,14 @@ public class BattleTests
 	Process runner;
 	readonly StringBuilder runnerOutput = new StringBuilder();
 	string host, guest;
+	bool joined;
 
 	[SetUp]
 	public void SetUp()
 	{
 		server = GameServer.Server.Start();
 		runnerOutput.Clear();
+		joined = false;
 		host = Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid());
 		guest = Path.Combine(Path.GetTempPath(), "runner-" + Guid.NewGuid());
 		Register(guest, "Bee");
@@ -56,13 +58,13 @@ public class BattleTests
 	void Say(string command) { runner.StandardInput.WriteLine(command); }
 	string Heard { get { lock (runnerOutput) return runnerOutput.ToString(); } }
 
-	// runs both Players' frames until the test holds (the transport works in real time)
+	// runs both Players' frames until the test holds (the transport works in real time); once the runner has joined, it runs the host's
 	void Until(Func<bool> test, string what, int frames = 10)
 	{
 		for (int i = 0; i < 300 && !test(); i++)
 		{
 			Do("frames " + frames);
-			if (runner != null && !runner.HasExited) Say("frames " + frames);
+			if (runner != null && !joined && !runner.HasExited) Say("frames " + frames);
 			Thread.Sleep(50);
 		}
 		Assert.IsTrue(test(), what + "\n" + Heard);
@@ -95,6 +97,7 @@ public class BattleTests
 		Until(() => { Say("tree " + Lobby + "/grid"); Thread.Sleep(100); return row.IsMatch(Heard); }, "the runner finds the host");
 		StringAssert.Contains("userName [UILabel \"Kaza\"]", Heard);
 		Say("tap " + Lobby + "/grid/" + row.Matches(Heard).Cast<Match>().Last().Groups[1].Value + " pushSelectBtn");
+		joined = true;
 		Until(() => Player.Find(Lobby + "/User1/Ready") != null && Player.Find(Lobby + "/User2/Ready") != null, "the runner joins the host's lobby, both statuses in");
 		Assert.AreEqual("Bee", Player.Find(Lobby + "/User2/Name").GetComponent<UILabel>().text);
 	}
@@ -153,6 +156,7 @@ public class BattleTests
 		RunnerShows("GaraponController/resultDialog");
 		Do("tap GaraponController ClickOKButton");
 		Say("tap GaraponController ClickOKButton");
+		joined = false;	// the session has ended
 		Until(() => EngineHost.SceneName == "Menu" && RunnerSaw("[scene] Menu") == 2, "both back in the Menu");
 	}
 
