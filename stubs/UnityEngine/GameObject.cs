@@ -95,9 +95,9 @@ namespace UnityEngine
 			foreach (GameObject r in EngineHost.roots.ToArray()) if (r.name == parts[0] && r.activeInHierarchy) { at = r.t; break; }
 			if (at == null && parts.Length == 1 && !name.StartsWith("/"))
 				foreach (GameObject r in EngineHost.roots.ToArray()) if (r.activeInHierarchy && (at = r.t.FindDeep(parts[0])) != null) break;
-			string up;
+			string up = null;
 			if (at == null && EngineHost.Parents.TryGetValue(name, out up) && up == null) return null;
-			if (at == null) at = parts.Length == 1 && EngineHost.Parents.TryGetValue(name, out up) ? Find(up).t.BlankChild(name) : new GameObject(parts[0], true, false) { missed = true }.t;
+			if (at == null) at = up != null ? Find(up).t.BlankChild(name) : new GameObject(parts[0], true, false) { missed = true }.t;
 			for (int i = 1; i < parts.Length; i++)
 			{
 				Transform next = at.Child(parts[i]);
