@@ -125,13 +125,19 @@ public class RunTests : PlayerFixture
 		StringAssert.DoesNotContain("[exception]", output.ToString());
 	}
 
-	[Test]
-	public void AUfoRunFromTheGalaxyEventRegistersItsPointsAndReturns()
+	// the galaxy event on, from the Menu to EventUfo (whose first visit shows the event's tutorial)
+	void ToGalaxyEvent()
 	{
 		((Dictionary<string, object>)server.State.Data["galaxy"])["enable"] = 1;
 		ToMenu();
 		Do("tap MenuController/panelLeft/ViewUfo/Event/ButtonEventUfo");
 		RunTo("EventUfo");
+	}
+
+	[Test]
+	public void AUfoRunFromTheGalaxyEventRegistersItsPointsAndReturns()
+	{
+		ToGalaxyEvent();
 		for (int page = 0; page < 5; page++) Do("tap \"UI Root/PanelMain/" + Dialog + "/page" + page + "\"", "frames 10");	// the tutorial of a first visit, closed
 		Do("frames 60");
 		// nobody has points yet: the first goal of one's own is 100 points away, its reward 50 medals
@@ -154,10 +160,7 @@ public class RunTests : PlayerFixture
 	[Test]
 	public void TheGalaxyTutorialShowsAPageAndItsWordForEachTapAndTheLastTapClosesIt()
 	{
-		((Dictionary<string, object>)server.State.Data["galaxy"])["enable"] = 1;
-		ToMenu();
-		Do("tap MenuController/panelLeft/ViewUfo/Event/ButtonEventUfo");
-		RunTo("EventUfo");
+		ToGalaxyEvent();
 		const string Tutorial = "UI Root/PanelMain/" + Dialog;
 		for (int page = 0; page < 5; page++)
 		{
