@@ -23,6 +23,7 @@ public class AreaSettings : MonoBehaviour
 
     private bool mainSpritesCompleted;
     private bool fireSpritesCompleted;
+    private int groundAreaNo = 1;
 
     public int areaNo { get; private set; }
     public int fireAreaNo { get; private set; }
@@ -80,6 +81,7 @@ public class AreaSettings : MonoBehaviour
         area.baseBG = Resources.Load<Sprite>("Sprites/Stage/l_stg01_01");
         area.frontBG = Resources.Load<Sprite>("Sprites/Stage/l_stg01_02");
         area.frontBG_mask = Resources.Load<Sprite>("Sprites/Stage/l_stg01_02_mask");
+        groundAreaNo = 1;
 
         area.groundSprite = Resources.LoadAll<Sprite>("Sprites/Stage/Ground1Atlas");
         area.groundSprite.Sort((Sprite lhs, Sprite rhs) => lhs.name.CompareTo(rhs.name));
@@ -90,6 +92,7 @@ public class AreaSettings : MonoBehaviour
         area.baseBG = bundle.LoadAsset<Sprite>(string.Format("l_stg{0:D2}_01", areaNo));
         area.frontBG = bundle.LoadAsset<Sprite>(string.Format("l_stg{0:D2}_02", areaNo));
         area.frontBG_mask = bundle.LoadAsset<Sprite>(string.Format("l_stg{0:D2}_02_mask", areaNo));
+        groundAreaNo = areaNo;
         // The atlas name uses the plain number while the sprite names are padded to two digits.
         // For area 3 this gives "Ground3Atlas" next to "l_stg03_01".
         area.groundSprite = bundle.LoadAssetWithSubAssets<Sprite>(string.Format("Ground{0}Atlas", areaNo));
@@ -159,7 +162,7 @@ public class AreaSettings : MonoBehaviour
         // name that is not in the atlas leaves null in that slot.
         for (int i = 0; i < 5; i++)
         {
-            var groundName = string.Format("f_stg{0:D2}_{1:D2}", areaNo, i + 1);
+            var groundName = string.Format("f_stg{0:D2}_{1:D2}", groundAreaNo, i + 1);
 
             settings.groundSprites[i] = System.Array.Find(area.groundSprite, (Sprite s) => s.name.Equals(groundName));
             yield return null;
