@@ -63,11 +63,19 @@ public class AssetBundleWriter {
         
         // The old file is deleted before the check, so on a mismatch no file remains at the path
         // at all.
-        if (File.Exists(par.path)) File.Delete(par.path);
-        par.checksumError = ( par.checksum != CalcCheckSum(par.bytes, 0) );
-        if (!par.checksumError) File.WriteAllBytes(par.path, par.bytes);
-        par.bytes = null;
-        par.running = false;
+        try {
+            if (File.Exists(par.path)) File.Delete(par.path);
+            par.checksumError = ( par.checksum != CalcCheckSum(par.bytes, 0) );
+            if (!par.checksumError) File.WriteAllBytes(par.path, par.bytes);
+        }
+        catch (Exception e) {
+            Debug.LogException(e);
+            par.checksumError = true;
+        }
+        finally {
+            par.bytes = null;
+            par.running = false;
+        }
         
         par = null;
     }
