@@ -216,7 +216,15 @@ public class AssetLoader {
 
 	private static IEnumerator DiskCacheImpl(string url, string bundleName, int checksum, DownloadSucceed succeed, Failed failed, float timeout) {
 
-        using (new ScopeGuard(() => {taskSet.Remove(bundleName);})) {
+        // Claimed under its own key: a LoadAsync of the bundle does not wait on this, which never
+        // fills the memory cache.
+        var task = bundleName + ".ab";
+        while (taskSet.Contains(bundleName) || taskSet.Contains(task)) {
+            yield return null;
+        }
+        taskSet.Add(task);
+
+        using (new ScopeGuard(() => {taskSet.Remove(task);})) {
             
             using (var www = new WWW(url)) {
 
