@@ -16,7 +16,7 @@ public class AtlasCleaner {
             uiatlas.spriteMaterial.SetTexture("_MainTex", atlas);
             uiatlas.MarkAsChanged();
             // Materials with no main texture are still repointed; there is just nothing to unload.
-            if (texture != null)
+            if (texture != null && texture != atlas)
             {
                 Resources.UnloadAsset(texture);
             }
