@@ -784,6 +784,7 @@ public class AudioPlayer
 		}
 
 		// Stops the preload first so it cannot fill the cache again while it is being cleared.
+		bool wasPreloaded = isPreloaded;
 		CancelPreLoad();
 
 		bool playing = false;
@@ -813,7 +814,7 @@ public class AudioPlayer
 				}
 			}
             
-            if (isPreloaded && (preloadList != null))
+            if (wasPreloaded && (preloadList != null))
             {
                 foreach (var sheet in preloadList.sheets)
                 {
