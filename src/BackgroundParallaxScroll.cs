@@ -81,8 +81,9 @@ public class BackgroundParallaxScroll : MonoBehaviourExtends
 
         //移動した量を取得
         var runCameraPosition = runCamera.transform.position; //カメラの座標
-        // Camera movement since the last frame, scaled by deltaTime.
-        var move = (runCameraPosition.x - previousPosition.x) * Time.deltaTime;
+        // Camera movement since the last frame, at the run's 60 frames a second, so the scroll
+        // does not follow the frame time.
+        var move = (runCameraPosition.x - previousPosition.x) / 60f;
 
         for (int i = 0; i < scrollXs.Length; ++i)
         {
