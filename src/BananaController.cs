@@ -12,6 +12,7 @@ public class BananaController : MonoBehaviour
     private bool innerAwake = false;
     private bool initialized = false;
     private bool isGrounded = false;
+    private float defaultGravityScale;
 
     private BattleCameraController runCamera;
 
@@ -22,12 +23,18 @@ public class BananaController : MonoBehaviour
     public float throwForceBlur = 10.0f;
 
 
+    void Awake()
+    {
+        this.defaultGravityScale = this.GetComponent<Rigidbody2D>().gravityScale;
+    }
+
     /// <summary>
     /// Resetting these lets a pooled banana be thrown again and fall until it reaches the ground.
     /// </summary>
     void OnEnable()
     {
         this.isGrounded = false;
+        this.GetComponent<Rigidbody2D>().gravityScale = this.defaultGravityScale;
 
         this.initialized = false;
     }
