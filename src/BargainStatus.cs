@@ -110,7 +110,7 @@ public class BargainStatus
 	// ガチャが実行できるか
 	public bool isUserGachaExec(GachaMaster gachaMaster)
 	{
-		// This also throws on null; it is reached when the gacha master was not found.
+		// Throws on null; callers pass a draw that was found.
 		if (GetUserBargainPoint() >= gachaMaster.price)
 		{
 			return true;
@@ -137,8 +137,8 @@ public class BargainStatus
 		{
 			return true;
 		}
-		return isUserGachaExec(gachaSilver)
-			|| isUserGachaExec(gachaGold);
+		return (gachaSilver != null && isUserGachaExec(gachaSilver))
+			|| (gachaGold != null && isUserGachaExec(gachaGold));
 	}
 	
 	public bool IsTotalPointDailyMax()
