@@ -239,9 +239,9 @@ public class BattleLoading : MonoBehaviour
 					break;
 				}
 				GameObject obj = GameObject.Find($"SupporterWindow/Effect{num}");
-				// The effect base is looked up by the running slot number and not by item.Key, so
-				// the two only line up when each base gives one view.
-				BattleEffectViewSetting(obj, item2, listEffectBaseBattle[num]);
+				// The effect base is looked up by item.Key, the effect this view came from, while
+				// the running slot number only picks the window slot.
+				BattleEffectViewSetting(obj, item2, listEffectBaseBattle[item.Key]);
 				num++;
 			}
 		}
