@@ -315,9 +315,9 @@ public partial class BattleParameter
 						int weight = (int)s.param3;
 						BattleGroundController.GroupSetting groupSetting = bgc.settings.Find( e => e.missionTypeID == missionID );
 
-						// This return leaves the whole method, not just this case, so every row
-						// after a missing mission group is skipped.
-						if ( groupSetting == null ) return;
+						// A missing mission group skips only this row; later rows are still
+						// applied.
+						if ( groupSetting == null ) break;
 
 						// Only the upper bound is checked. An area value of 0 in the data gives
 						// index -1.
@@ -332,8 +332,7 @@ public partial class BattleParameter
 						int weight = (int)s.param3;
 						BattleGroundController.GroupSetting groupSetting = bgc.itemBoxGroupSettings;
 
-						// As with GroupWait, a missing item box group stops processing of all
-						// remaining rows.
+						// A missing item box group stops processing of all remaining rows.
 						if ( groupSetting == null ) return;
 
 						if ( area < groupSetting.groups.Length ) {
