@@ -48,9 +48,9 @@ public partial class BattlePartResult : DialogBase
 	/// ダイアログ生成時に呼ばれる
 	/// </summary>
 	protected override void Awake() {
-		// The check searches the whole scene, but the labels written are this dialog's own
-		// children named Label1 and Label2.
-		GameObject wifiLabel1 = GameObject.Find("Label1");
+		// The check looks only at this dialog's own children, the same labels that are written,
+		// named Label1 and Label2.
+		Transform wifiLabel1 = this.transform.FindChild("Label1");
 		if(wifiLabel1) {
 			UILabel wifiLabel1_1_1 = this.transform.FindChild("Label1").GetComponent<UILabel>();
 			UILabel wifiLabel1_2_1 = this.transform.FindChild("Label2").GetComponent<UILabel>();
@@ -58,7 +58,7 @@ public partial class BattlePartResult : DialogBase
 			wifiLabel1_2_1.text = L10n.Get("「設定」>「Bluetooth」の順にタップし、\nBluetoothをONにします。\n※ご使用の機器によって異なる場合があります。");
 		}
 		
-		GameObject wifiLabel2 = GameObject.Find("Label11");
+		Transform wifiLabel2 = this.transform.FindChild("Label11");
 		if(wifiLabel2) {
 			UILabel wifiLabel2_1_1 = this.transform.FindChild("Label11").GetComponent<UILabel>();
 			UILabel wifiLabel2_2_1 = this.transform.FindChild("Label12").GetComponent<UILabel>();
