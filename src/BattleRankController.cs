@@ -27,10 +27,11 @@ public class BattleRankController : MonoBehaviour
         if (displayRank != scene.playerRank)
         {
             displayRank = scene.playerRank;
+            int spriteIndex = displayRank;
             // Ranks past the last sprite reuse the last one instead of indexing out of range.
-            if (displayRank >= rankSprites.Length)
-                displayRank = rankSprites.Length - 1;
-            GetComponent<SpriteRenderer>().sprite = rankSprites[displayRank];
+            if (spriteIndex >= rankSprites.Length)
+                spriteIndex = rankSprites.Length - 1;
+            GetComponent<SpriteRenderer>().sprite = rankSprites[spriteIndex];
 			transform.localScale=magnification;
         }
 		if(debugflg)
