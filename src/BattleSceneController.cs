@@ -869,7 +869,10 @@ public class BattleSceneController : UnityEngine.MonoBehaviour
     	        UnityEngine.GameObject nameObj = UnityEngine.GameObject.Find(string.Concat("name", i, "p"));
 			   
 	            if (!playerGaugeObj || !nameObj) {
-                    return;
+                    RefCache.Set (string.Format ("playerGauge_{0}p", i), playerGaugeObj);
+                    mileageForMarker.Add(0);
+                    submileageForMarker.Add(0);
+                    continue;
                 }
 
 				BattlePlayerMissionGauge playerMissionGauge = playerGaugeObj.GetComponent<BattlePlayerMissionGauge>(); 
@@ -878,7 +881,10 @@ public class BattleSceneController : UnityEngine.MonoBehaviour
 				var playerStatus = manager.playersStatus.Values.FirstOrDefault (s => s.slot == i);
 
 				if (playerStatus == null) {
-					return;
+					RefCache.Set (string.Format ("playerGauge_{0}p", i), playerGaugeObj);
+					mileageForMarker.Add(0);
+					submileageForMarker.Add(0);
+					continue;
 				}
 				playerMissionGauge.cosplayId = playerStatus.cosplayID;
             
@@ -2186,7 +2192,7 @@ public class BattleSceneController : UnityEngine.MonoBehaviour
                 // LoadReady
                 else if (c < (int)State.RunMode && loadReadyCount >= d && session.isServer)
                 {
-                    LoadReady(c + 1);
+                    LoadReady(NextLoadState(c));
                 }
                 // GameReady
                 else if (c == (int)State.RunReady && battleStartCount >= d)
@@ -2219,6 +2225,20 @@ public class BattleSceneController : UnityEngine.MonoBehaviour
             gameModeType = (int)GameModeType.GameDisConnect;
         }
      }
+
+    private int NextLoadState(int c) {
+        switch ((State)c) {
+        case State.ApplyGameSettings:
+            return (int)State.AreaInitialize;
+        case State.AreaInitialize:
+            return (int)State.PlayersGauge;
+        case State.StageInitialize:
+            return (int)State.RunReady;
+        default:
+            // The host waits for no other load step; LoadReady ignores -1.
+            return -1;
+        }
+    }
 
     void OnLadder(int slot, float duration) {
         PlayersManager manager = PlayersManager.instance;
