@@ -422,7 +422,7 @@ public class BattleStartController : MonoBehaviour
 			if(gmObjNum.transform.localScale.x > 1){
 				// With speedValue 0.5 the step comes out negative. For example, from 3 toward 1
 				// the first step is -1.0, which lands on exactly 2.
-				nowScale1 = (nowScale1 - endScale1)*speedValue;
+				nowScale1 = (endScale1 - gmObjNum.transform.localScale.x)*speedValue;
 				gmObjNum.transform.localScale += new Vector3(nowScale1,nowScale1,0);
 			}else{
 				gmObjNum.transform.localScale = new Vector3(endScale1,endScale1,0);
