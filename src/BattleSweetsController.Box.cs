@@ -33,6 +33,7 @@ public class BoxSweetsController : MonoBehaviour
 	private BattleCameraController runCamera;
 
 	private Vector3 startPosition = Vector3.zero;
+	private Vector3 baseGoalPosition = Vector3.zero;
 
 	// delegates method
 
@@ -148,6 +149,7 @@ public class BoxSweetsController : MonoBehaviour
 		}
 
 		this.innerAwake = true;
+		this.baseGoalPosition = this.goalPosition;
 
 		// masterDataから得点演出などの情報のみ取得する
 		var sweetsBase = (SweetsBase)GameData.masterData.GetList("sweets_base").Find((Dictionary<string, string> d) => int.Parse(d["id"]) == (int)sweetsType);
@@ -166,7 +168,7 @@ public class BoxSweetsController : MonoBehaviour
 		var range = UnityEngine.Random.insideUnitCircle * this.goalPositionBlur;
 		// The blur is a random point within a circle of radius goalPositionBlur, added to the goal
 		// offset.
-		this.goalPosition = new Vector3(range.x, range.y) + this.goalPosition;
+		this.goalPosition = new Vector3(range.x, range.y) + this.baseGoalPosition;
 
 		this.initialized = true;
 	}
@@ -175,6 +177,7 @@ public class BoxSweetsController : MonoBehaviour
 	{
 		// タッチしたものが死んでいた場合
 		if (player.IsDead()) {
+			this.hitTrigger = false;
 			return;
 		}
 
