@@ -158,13 +158,14 @@ public class CloudFloor : MonoBehaviourExtends {
 	void RefreshUpdate() {
 		// After a resurrection the player reference is fetched once more; until it is found, this
 		// returns every frame.
-		if(!this.refreshed && scene.resurrected) {
+		if(!this.refreshed && CloudFloor.scene != null && CloudFloor.scene.resurrected) {
 			CloudFloor.player = RefCache.Get<PlayerController>("PlayerController");
 			this.refreshed = (CloudFloor.player != null);
 			return;
 		}
 
 		if(CloudFloor.scene == null || CloudFloor.runCamera == null || CloudFloor.player == null) {
+			this.stateMachine.SetState(State.Construct);
 			return;
 		}
 		// プレイヤーがダッシュ状態かどうか
@@ -185,6 +186,7 @@ public class CloudFloor : MonoBehaviourExtends {
 	/// </summary>
 	void PlayerDashUpdate() {
 		if(CloudFloor.scene == null || CloudFloor.runCamera == null || CloudFloor.player == null) {
+			this.stateMachine.SetState(State.Construct);
 			return;
 		}
 		// ダッシュモードが解除されたら、通常状態に移行する
@@ -205,6 +207,7 @@ public class CloudFloor : MonoBehaviourExtends {
 	/// </summary>
 	void PlayerRunUpdate() {
 		if(CloudFloor.scene == null || CloudFloor.runCamera == null || CloudFloor.player == null) {
+			this.stateMachine.SetState(State.Construct);
 			return;
 		}
 		if(CloudFloor.player.isDashMode) {
