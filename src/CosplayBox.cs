@@ -185,11 +185,12 @@ public class CosplayBox : MonoBehaviour, ICosplayBox
 	{
 		// Master rows are matched on a parsed "card_id"; an id with no row leaves the tile
 		// unchanged.
-		CosplayBase cosplayBase = (CosplayBase)GameData.masterData.GetList("cosplay_base").Find((d) => int.Parse(d["card_id"]) == cosplayId);
-		if (cosplayBase == null)
+		var cosplayRow = GameData.masterData.GetList("cosplay_base").Find((d) => int.Parse(d["card_id"]) == cosplayId);
+		if (cosplayRow == null)
 		{
 			return;
 		}
+		CosplayBase cosplayBase = (CosplayBase)cosplayRow;
 		
 		SetCosplayBase(cosplayBase);
 		Draw(viewDetail);
