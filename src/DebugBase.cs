@@ -16,8 +16,8 @@ public class DebugBase : DialogBase
     GameObject page3;
     GameObject page4;
     /// <summary>
-    /// Blocks a second DebugUpdate while one is running; it is cleared only on the error path,
-    /// because success goes on to load the Title scene.
+    /// Blocks a second DebugUpdate while one is running; it is cleared on the error path and when
+    /// Title is not reloaded, because otherwise success goes on to load the Title scene.
     /// </summary>
     bool isExec;
     protected Dictionary<string,object> dataParams = new Dictionary<string, object>();
@@ -101,6 +101,7 @@ public class DebugBase : DialogBase
         // Only the presence of the key is checked; its value is ignored.
         if(dataObject.ContainsKey("unLoadLevelTitle"))
         {
+            this.isExec = false;
             yield break;
         }
         SceneLoader.LoadLevel("Title");
