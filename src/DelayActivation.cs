@@ -45,7 +45,7 @@ public class DelayActivation : MonoBehaviourExtends
         if (spawners == null)
         {
             // x 座標でソートしておく
-            spawners = GetComponentsInChildren<ObjectSpawner>();
+            spawners = GetComponentsInChildren<ObjectSpawner>(true);
             System.Array.Sort(spawners, (ObjectSpawner lhs, ObjectSpawner rhs) =>
             {
                 if (lhs.transform.position.x < rhs.transform.position.x)
