@@ -106,7 +106,6 @@ public class EnemyController : MonoBehaviourExtends
 		stateMachine.SetState(State.Construct);
 
 		UpdateProxy.Add(UpdateImpl);
-		EnemyContainers.Add(this);
 	}
 
 
@@ -247,7 +246,7 @@ public class EnemyController : MonoBehaviourExtends
 	{
 		// After a resurrection the player is looked up again and the drop settings are applied
 		// once more. This happens once per enemy because refreshed is never cleared.
-		if (!refreshed && scene.resurrected)
+		if (!refreshed && scene != null && scene.resurrected)
 		{
 			player = RefCache.Get<PlayerController>("PlayerController");
 			refreshed = player != null;
