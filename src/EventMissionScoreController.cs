@@ -75,9 +75,9 @@ public class EventMissionScoreController : DialogBase
 			rowTransform.Find("ImgIcon").GetComponent<UISprite>().spriteName = string.Format("mission_{0}_jp", current.Key);
 			isFirstBg = !isFirstBg;
 		}
-		// NGUI repositions the grid on a later frame, and the scroll view is then reset to its
+		// The grid is repositioned now, and the scroll view is then reset to its
 		// start.
-		grid.repositionNow = true;
+		grid.Reposition();
 		scrollView.GetComponent<UIScrollView>().ResetPosition();
 		scrollView.GetComponent<UIPanel>().alpha = 1f;
 	}
