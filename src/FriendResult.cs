@@ -56,8 +56,8 @@ public class FriendResult : DialogBase {
       }
       break;
     case ResultStatus.Accept:
-      // Only null is checked here, so an empty list shows the success text without "!".
-      if (this.resultDetails != null) {
+      // A null or empty list shows the success text without "!".
+      if (this.resultDetails != null && this.resultDetails.Count > 0) {
         List<Dictionary<string, object>> userDetails = Util.ConvertListObjectToDictionary (resultDetails);
         foreach (Dictionary<string, object> record in userDetails) {
           FailedCode failedCode = (FailedCode)int.Parse (record ["detail"].ToString ());
