@@ -34,7 +34,7 @@ public class GachaResultPanel : MonoBehaviour
     
     /// <summary>
     /// Indexed directly by rare_id, so index 0 and 1 both give the N card; rare_id 9 (SP) or
-    /// anything over 4 throws IndexOutOfRangeException.
+    /// anything over 4 uses the last frame.
     /// </summary>
     private string[] card_grade = new string[]{"card_n","card_n","card_r","card_sr","card_ur"};
 
@@ -183,7 +183,7 @@ public class GachaResultPanel : MonoBehaviour
 
         GameObject cardResultObj = gameObject.transform.FindChild ("cardResult").gameObject;
         resultCard = cardResultObj.GetComponent<UISprite>();
-        resultCard.spriteName = card_grade[rare_id]; 
+        resultCard.spriteName = card_grade[Mathf.Min(rare_id, card_grade.Length - 1)]; 
         resultCard.enabled = false;
 
     }
