@@ -13,8 +13,8 @@ public class GachaTimeOver : DialogBase
         UIEventListener.Get(button).onClick = Close; 
 
         UILabel  label1    = transform.FindChild("Label1").GetComponent<UILabel>(); 
-        // Both fields resolve to Label1, so the second text overwrites the first.
-        UILabel  label2    = transform.FindChild("Label1").GetComponent<UILabel>();
+        // Each field resolves to its own label.
+        UILabel  label2    = transform.FindChild("Label2").GetComponent<UILabel>();
 
 
         label1.text = L10n.Get("ただいま商品を入れかえています。");
