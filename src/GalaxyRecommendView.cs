@@ -65,7 +65,12 @@ public class GalaxyRecommendView : DialogBase {
 		foreach(GalaxyRecommend recommend in recommends)
 		{
 			// Master data holds ids as strings, so the comparison is done on the string form.
-			var cosplayBase = (CosplayBase)cosplays.Find(d => d["card_id"] == recommend.mainId.ToString());
+			var cosplayRecord = cosplays.Find(d => d["card_id"] == recommend.mainId.ToString());
+			if (cosplayRecord == null)
+			{
+				continue;
+			}
+			var cosplayBase = (CosplayBase)cosplayRecord;
 
 			var userCard = userCards.Find(d => d["id"].ToString() == cosplayBase.card_id.ToString());
 			GameObject cosplayImg = transform.FindChild(string.Format("InnerBG/Cos{0}/Sprite", cnt)).gameObject;
