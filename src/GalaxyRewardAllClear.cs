@@ -15,11 +15,12 @@ public class GalaxyRewardAllClear : DialogBase {
 	{
 		var achieveAll = galaxyData.GetAchieveAll(galaxyData.achieveNoAll);
 
-		// Close is called on null, but the method does not return, so the code below still runs
+		// Close is called on null, and the method returns so the code below never runs
 		// with a null reward.
 		if (achieveAll == null)
 		{
 			this.Close(gameObject);
+			return;
 		}
 
 		UILabel note1 = transform.FindChild("Parts/note1").GetComponent<UILabel>();
