@@ -323,9 +323,8 @@ public class GroundController : MonoBehaviour
 
 		for (int i = maxGroups - 1; i >= 0; i--)
 		{
-			// Assumes every slot is filled. An empty slot throws here.
-			currentGroups[i].SetActive(false);
-			currentGroups[i] = null;
+			// Empty slots are skipped.
+			RemoveGroup(i);
 		}
 
 		currentIndex = 0;

@@ -116,7 +116,7 @@ public class Player : IDisposable
 
 	// class → the inspector values that a job cannot run without, which only the absent scene or prefab sets (see ../../../shared/DESIGN.md)
 	static readonly Dictionary<Type, Action<Component>> inspector = new Dictionary<Type, Action<Component>> {
-		// GroundController.cs:177 makes the ring of maxGroups slots and AppendGroup indexes it (:953); SetFirstGroup places two groups and ClearGroups expects every slot filled
+		// GroundController.cs:177 makes the ring of maxGroups slots and AppendGroup indexes it (:953); SetFirstGroup places two groups
 		// and the Tutorial scene's generator reads the Tutorial-prefixed settings and groups (GroundController.cs:57-60, 167, 441-446)
 		{ typeof(GroundController), c => { ((GroundController)c).maxGroups = 2; if (EngineHost.SceneName == "Tutorial") ((GroundController)c).filePrefix = "Tutorial"; } },
 		// CameraController.cs:128-151 gives the camera the runner's x velocity and keeps it level itself: its body has no gravity
