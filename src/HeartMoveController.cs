@@ -33,7 +33,7 @@ public class HeartMoveController : MonoBehaviourExtends
     private Vector3 goal = Vector3.zero;
 
     /// <summary>
-    /// Shared among all instances and cleared when any one is destroyed.
+    /// Shared among all instances and cleared when any one is destroyed; RunUpdate looks it up again.
     /// </summary>
     private static CameraController runCamera;
 
@@ -115,6 +115,11 @@ public class HeartMoveController : MonoBehaviourExtends
         }
         // While the magnet pulls, this path leaves position alone and elapsed stops.
         if (ferromagnetism && ferromagnetism.activeMagnetic)
+        {
+            return;
+        }
+        runCamera = runCamera ?? RefCache.Get<CameraController>("CameraController");
+        if (!runCamera)
         {
             return;
         }
