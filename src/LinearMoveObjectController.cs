@@ -122,6 +122,10 @@ public class LinearMoveObjectController : MonoBehaviour
     // With a dulation of zero this divides by zero.
     var t = elapsed / dulation;
 
+    runCamera = runCamera ?? RefCache.Get<CameraController>("CameraController");
+    if (!runCamera)
+      return;
+
     var position = Easing.Apply(start, goal, t, Easing.Type.Linear);
     // Adding the camera position keeps the path fixed on screen while the camera scrolls.
     position += runCamera.transform.position;
