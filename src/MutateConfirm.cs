@@ -135,7 +135,7 @@ public class MutateConfirm : DialogBase
         LabelObj.text = L10n.Get(string.Format("{0}所持数", mutateName));
         // The price is shown in a highlighted colour with thousands separators, e.g. 1200 becomes
         // "1,200".
-        LabelMutate.text = L10n.Format(string.Format("{0}を [ffd800]{1:#,0}[-]こ 使って [ffd800]へんしん[-] しますか？", mutateName, mutatePrice));
+        LabelMutate.text = L10n.Format("{0}を [ffd800]{1:#,0}[-]こ 使って [ffd800]へんしん[-] しますか？", mutateName, mutatePrice);
         ViewNeed.text = L10n.Get("※一部のスキルはへんしんモードでは発動しません。");
 
         GameObject btnClose = transform.FindChild("BG/ButtonClose").gameObject;
