@@ -641,8 +641,8 @@ public class Otomo : DialogBase
 	private void SetSortSkillLabel()
 	{
 		SetSortSkillParameter();
-		// Any kind other than 1 is labeled as group run, while the filter in ViewSupporterList
-		// treats only 2 as battle.
+		// Kind 1 (SortChange.TabKind.Battle) is labeled as group run, as the filter in
+		// ViewSupporterList treats it; any other kind is solo run.
 		sortLabel1.text	= sortSkillKind != 1 ? L10n.Get("ひとりでラン") : L10n.Get("みんなでラン");
 		sortLabel3.text	= EffectView.GetCategoryName((EffectView.Category)sortSkillCategory);
 		sortLabel4.text	= sortIsHas ? L10n.Get("所持おとものみ表示") : L10n.Get("全おとも表示");
@@ -691,6 +691,12 @@ public class Otomo : DialogBase
 		foreach (var grid in dictGrid)
 		{
 			grid.Value.SetActive(grid.Key == selectedRare);
+			for (int i = grid.Value.transform.childCount - 1; i >= 0; i--)
+			{
+				GameObject child = grid.Value.transform.GetChild(i).gameObject;
+				child.transform.parent = null;
+				Destroy(child);
+			}
 		}
 		
 		GameObject instance;
@@ -731,10 +737,10 @@ public class Otomo : DialogBase
 					stringSelectedCategory = string.Format("{0}_alone", sortSkillCategory);
 				}
 
-				// The skill map key uses "battle" only when the kind filter is 2; every other
-				// value checks the solo effects. A companion with no effects of that kind gets an
-				// empty map and is skipped.
-				Dictionary<int, int> dictSelecctedCategory = dictSupporterSkillAll.ContainsKey(string.Format("{0}_{1}", supporterBase.character_id, (sortSkillKind == 2 ? "battle" : "alone"))) ? dictSupporterSkillAll[string.Format("{0}_{1}", supporterBase.character_id, (sortSkillKind == 2 ? "battle" : "alone"))] : new Dictionary<int, int>();
+				// The skill map key uses "battle" only when the kind filter is 1 (TabKind.Battle);
+				// every other value checks the solo effects. A companion with no effects of that
+				// kind gets an empty map and is skipped.
+				Dictionary<int, int> dictSelecctedCategory = dictSupporterSkillAll.ContainsKey(string.Format("{0}_{1}", supporterBase.character_id, (sortSkillKind == 1 ? "battle" : "alone"))) ? dictSupporterSkillAll[string.Format("{0}_{1}", supporterBase.character_id, (sortSkillKind == 1 ? "battle" : "alone"))] : new Dictionary<int, int>();
 				if(!dictSelecctedCategory.ContainsKey(sortSkillCategory) && !(sortSkillCategory >= EffectView.GetBattleCategoryIdOver() && dictSelecctedCategory.ContainsKey((sortSkillCategory - EffectView.GetBattleCategoryIdOver()))))
 				{
 					continue;
