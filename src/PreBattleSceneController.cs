@@ -163,9 +163,9 @@ public class PreBattleSceneController : MonoBehaviour
                 return;
             }
             var masterMissionSetting = GameData.masterData.GetList("battle_mission_setting");
-            // The loop stops one short of Count, so the last mission entry is never shown; with
-            // three missions only indexes 0 and 1 fill missionList.
-            for (int index = 0; index < playersManager.btlMissionData.btlMissionSetting.Count - 1; index++)
+            // The loop visits every mission entry; with three missions indexes 0 to 2 fill
+            // missionList.
+            for (int index = 0; index < playersManager.btlMissionData.btlMissionSetting.Count; index++)
             {
                 var missionSetting = playersManager.btlMissionData.getMisisonData(index);
                 missionTypeId.Add(missionSetting.mission_type_id);

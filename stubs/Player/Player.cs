@@ -136,11 +136,11 @@ public class Player : IDisposable
 		// EventUfo's PanelMain sits under the scene's "UI Root", beside LoadingView and BG (GalaxyPanelMain.cs:569-574), as the Menu's LoadingView does (MenuController.cs:896)
 		{ typeof(GalaxyPanelMain), c => c.transform.SetParent(GameObject.Find("UI Root").transform, false) },
 		// PreBattleSceneController.cs:79 and ChangeTag (:110-118) index the slot objects with slot - 1 (two players' slots);
-		// :168-185 fill the mission rows 0 to Count - 2 of missionMaxCount 3 (:83)
+		// :168-185 fill the mission rows 0 to Count - 1 of missionMaxCount 3 (:83)
 		{ typeof(PreBattleSceneController), c => { var p = (PreBattleSceneController)c;
 			p.challengePlayerYou = EngineHost.Blanks<GameObject>(c, "challengePlayerYou", 2); p.challengePlayerOff = EngineHost.Blanks<GameObject>(c, "challengePlayerOff", 2);
 			p.challengePlayerOn = EngineHost.Blanks<GameObject>(c, "challengePlayerOn", 2); p.challengePlayerOk = EngineHost.Blanks<GameObject>(c, "challengePlayerOk", 2);
-			p.missionList = EngineHost.Blanks<GameObject>(c, "missionList", 2); } },
+			p.missionList = EngineHost.Blanks<GameObject>(c, "missionList", 3); } },
 		// BattlePartResult.cs:110 and DisableDialog (:261) give each player of the round's ranking a row (two players)
 		{ typeof(BattlePartResult), c => ((BattlePartResult)c).PlayersRanking = EngineHost.Blanks<BattleResultList>(c, "PlayersRanking", 2) },
 		// BattleFireGaugeController.cs:129 swaps in the localized bundle's sprite named as the one that the scene gave the gauge

@@ -121,7 +121,9 @@ public class BattleTests
 		const string Result = "BattleSceneController/rootUI/BattlePartResult(Clone)", More = "UI Root/GaraponMore(Clone)";
 		HostAndRunnerMeet();
 		Do("tap " + Lobby + "/ButtonStart");
-		StringAssert.IsMatch(@"missionList1 \[\]\s+text \[UILabel ""\d+m", RunnerShows("PreBattleSceneController", @"^  startButton \["), "the host's missions");
+		var missions = RunnerShows("PreBattleSceneController", @"^  startButton \[");
+		StringAssert.IsMatch(@"missionList1 \[\]\s+text \[UILabel ""\d+m", missions, "the host's missions");
+		StringAssert.IsMatch(@"missionList2 \[\]\s+text \[UILabel ""\d+m", missions, "the third mission");
 		Say("tap PreBattleSceneController PushStartButton");
 		Until(() => Player.Find("PreBattleSceneController/startButton") != null, "the runner is ready");
 		Do("tap PreBattleSceneController PushStartButton");
