@@ -28,8 +28,10 @@ public class RankingClass : DialogBase
     // my point
     var ranking = GameData.userData.GetRankingList(Api.Key.Ranking);
     // Finds the player's own row in the current ranking. Find returns null when the player is
-    // absent, and indexing it then throws.
-    var myLeagueId = (ranking.Find((d) => {return d["player_id"].ToString() == GameData.userData.GetString(Api.Key.PlayerID);}))["league"];
+    // absent, and nothing is drawn then.
+    var myRow = ranking.Find((d) => {return d["player_id"].ToString() == GameData.userData.GetString(Api.Key.PlayerID);});
+    if( myRow == null ) return;
+    var myLeagueId = myRow["league"];
     
 
     LeagueBase beforeLeague = null;
