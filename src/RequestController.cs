@@ -42,6 +42,8 @@ public class RequestController : MonoBehaviour
 
     // リクエスト実行フラグ　（重複発行の制御用）
     private static bool aliveApiRequest = false;
+    // このインスタンスが重複制御フラグを立てたか
+    private bool ownsApiRequest = false;
 
     bool retryFlg = false;
 	int retryCount = 0;
@@ -122,6 +124,11 @@ public class RequestController : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
+        // 重複制御フラグを立てたまま破棄されたら解除する
+        if (ownsApiRequest)
+        {
+            aliveApiRequest = false;
+        }
         if (sendParams != null)
         {
             sendParams.Clear();
@@ -160,6 +167,7 @@ public class RequestController : MonoBehaviour
         else
         {
             aliveApiRequest = true;
+            ownsApiRequest = true;
             StartIndicator();
             yield return StartCoroutine(Request());
             StopIndicator();
@@ -189,7 +197,11 @@ public class RequestController : MonoBehaviour
             yield return new WaitForSeconds(0.5f);
             retryCount++;
             retryFlg = false;
-            aliveApiRequest = false;
+            if (ownsApiRequest)
+            {
+                aliveApiRequest = false;
+                ownsApiRequest = false;
+            }
         }
 		
         yield return !retry;
@@ -215,7 +227,11 @@ public class RequestController : MonoBehaviour
             while (!(bool)agent.Current);
 
             agent = null;
-            aliveApiRequest = false;
+            if (ownsApiRequest)
+            {
+                aliveApiRequest = false;
+                ownsApiRequest = false;
+            }
             finished = true;
         }
     }
@@ -274,20 +290,29 @@ public class RequestController : MonoBehaviour
         else
         {
             result = connector.result;
-            apiResult = ResultParam(connector.result);
-            
-            Api.FailedCode failed = (Api.FailedCode)int.Parse(apiResult["failed"].ToString());
-            switch (failed)
+            try
             {
-                case Api.FailedCode.NONE:
-                    error = false;
-                    break;
-                default:
-                    error = true;
-                    errorType = RequestError.Type.ApiFailed;
-                    apiFailedCode = failed;
-                    errorCode = apiResult["failed"].ToString();
-                    break;
+                apiResult = ResultParam(connector.result);
+            
+                Api.FailedCode failed = (Api.FailedCode)int.Parse(apiResult["failed"].ToString());
+                switch (failed)
+                {
+                    case Api.FailedCode.NONE:
+                        error = false;
+                        break;
+                    default:
+                        error = true;
+                        errorType = RequestError.Type.ApiFailed;
+                        apiFailedCode = failed;
+                        errorCode = apiResult["failed"].ToString();
+                        break;
+                }
+            }
+            catch (Exception)
+            {
+                error = true;
+                errorType = RequestError.Type.TimeOut;
+                errorCode = "500";
             }
 
         }
