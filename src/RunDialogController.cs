@@ -52,6 +52,9 @@ public class RunDialogController : MonoBehaviour
 				Destroy (callObject);
 			}
 		} else {
+			if (callObject != null) {
+				Destroy (callObject);
+			}
 			if (onClosedLastDialog != null) {
 				onClosedLastDialog ();
 			}
