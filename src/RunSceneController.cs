@@ -2287,6 +2287,9 @@ public class RunSceneController : MonoBehaviour
 				RefCache.Set(key, supporterController[index]);
 				AssetLoader.Unload(instance.name);
 			}, errorMessage => {
+				// The slot stays empty; Set ignores null, so a placeholder marks the key done and the
+				// reference setup does not wait forever (Get<SupporterRunController> gives null for it).
+				RefCache.Set(key, string.Empty);
 			});
 		}
 	}
