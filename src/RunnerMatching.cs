@@ -133,7 +133,7 @@ public class RunnerMatching : DialogBase
 		// Once the last host is gone, the search restarts instead of leaving an empty grid.
 		if ( availableServerList.Count > 0 )
 			grid.Reposition();
-		else
+		else if ( !connectTimerEnabled )
 			Reload();
 	}
 
