@@ -140,6 +140,8 @@ public class SensorController : MonoBehaviourExtends {
 	/// 生成時初期化中
 	/// </summary>
 	void InitializeUpdate() {
+		SensorController.runCamera = SensorController.runCamera ?? RefCache.Get<CameraController>("CameraController");
+		SensorController.scene = SensorController.scene ?? RefCache.Get<RunSceneController>("RunSceneController");
 		if(SensorController.runCamera == null || SensorController.scene == null) {
 			return;
 		}
@@ -207,6 +209,7 @@ public class SensorController : MonoBehaviourExtends {
 			this.instance.SetActive(false);
 		}
 		this.instance = null;
+		this.hitAction = null;
 		// 停止状態に移行
 		this.stateMachine.SetState(State.Stop);
 		this.stateMachine.Update();
