@@ -213,11 +213,15 @@ public class SweetsController : MonoBehaviourExtends
 	}
 
 	/// <summary>
-	/// constructed is set before the early returns, so a tutorial run or a missing master-data row
-	/// still counts as constructed.
+	/// constructed is set before the tutorial and master-data early returns, so a tutorial run or a
+	/// missing master-data row still counts as constructed.
 	/// </summary>
 	void ConstructExit()
 	{
+		if ((SweetsController.runCamera == null) || (SweetsController.scene == null) || (SweetsController.player == null))
+		{
+			return;
+		}
 		constructed = true;
 		if (scene.tutorialFlag)
 		{
