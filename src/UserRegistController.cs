@@ -167,7 +167,9 @@ public class UserRegistController : MonoBehaviour
 		
 		// Looked up only here, after Regist is active; submitting earlier would leave ngWordAlert
 		// null in the empty name branch.
-		ngWordAlert = GameObject.Find("NgWordAlert");
+		if(ngWordAlert == null) {
+			ngWordAlert = GameObject.Find("NgWordAlert");
+		}
 		if(ngWordAlert) {
 			ngWordAlert.SetActive(false);
 		}
