@@ -15,6 +15,7 @@ public class BattleAreaSettings : MonoBehaviour
 	private Sprite frontBGMask;
 	private Sprite[] groundSprite;
 	private bool spritesCompleted;
+	private int groundAreaNo = 1;
 
 	public int areaNo { get; private set; }
 
@@ -55,6 +56,7 @@ public class BattleAreaSettings : MonoBehaviour
 			frontBG = bundle.LoadAsset<Sprite>(string.Format("l_stg{0:D2}_02", areaNo));
 			frontBGMask = bundle.LoadAsset<Sprite>(string.Format("l_stg{0:D2}_02_mask", areaNo));
 			groundSprite = bundle.LoadAssetWithSubAssets<Sprite>(string.Format("Ground{0}Atlas", areaNo));
+			groundAreaNo = areaNo;
 			CoroutineProxy.ExecutionBeyondScene(StageSpriteCoroutine());
 		};
 		AssetLoader.Failed failed = (error) => {
@@ -75,6 +77,7 @@ public class BattleAreaSettings : MonoBehaviour
 		frontBG = Resources.Load<Sprite>("Sprites/Stage/l_stg01_02");
 		frontBGMask = Resources.Load<Sprite>("Sprites/Stage/l_stg01_02_mask");
 		groundSprite = Resources.LoadAll<Sprite>("Sprites/Stage/Ground1Atlas");
+		groundAreaNo = 1;
 	}
 
 	private IEnumerator StageSpriteCoroutine()
@@ -82,7 +85,7 @@ public class BattleAreaSettings : MonoBehaviour
 		// 地面は5種類
 		Sprite[] groundSprites = BattleParameter.instance.groundSprites;
 		for (int i = 0; i < groundSprites.Length; i++) {
-			string groundName = string.Format("f_stg{0:D2}_{1:D2}", areaNo, i + 1);
+			string groundName = string.Format("f_stg{0:D2}_{1:D2}", groundAreaNo, i + 1);
 			groundSprites[i] = System.Array.Find(groundSprite, s => s.name.Equals(groundName));
 		}
 		BackgroundSpriteController.SetMainSprites(baseBG, frontBG, frontBGMask);
