@@ -163,7 +163,7 @@ public class BargainTentionGage : MonoBehaviour
 			// パラメータ格納
 			dailyMaxTotalPoint = bargainSetting.daily_max_total_point;
 			// One round costs the pricier draw, so a full bar means enough points for either draw.
-			gageParentPoint = Mathf.Max( gachaMasterSilver.price, gachaMasterGold.price );
+			gageParentPoint = Mathf.Max( gachaMasterSilver != null ? gachaMasterSilver.price : 0, gachaMasterGold != null ? gachaMasterGold.price : 0 );
 
 			if ( bargainPoint < 0 ){ bargainPoint = bargainStatus.GetUserBargainPoint(); }	// 所持ポイント
 
