@@ -45,21 +45,27 @@ public class AssetBundleValidator {
 
         // Keys are file paths; a listed file that does not exist is skipped, not counted as
         // invalid.
-        foreach (var pair in par.checksums) {
+        try {
+            foreach (var pair in par.checksums) {
             
-			if ( !File.Exists (pair.Key) ) {
-				continue;
+				if ( !File.Exists (pair.Key) ) {
+					continue;
+				}
+				byte[] bytes = File.ReadAllBytes(pair.Key);
+				if (bytes == null) {
+					continue;
+				}
+                if (pair.Value != calcCheckSum(bytes, 0))
+                {
+					File.Delete(pair.Key);
+				}
+				bytes = null;
 			}
-			byte[] bytes = File.ReadAllBytes(pair.Key);
-			if (bytes == null) {
-				continue;
-			}
-            if (pair.Value != calcCheckSum(bytes, 0))
-            {
-				File.Delete(pair.Key);
-			}
-			bytes = null;
-		}
+        }
+        catch (Exception e) {
+            // A file that cannot be read or deleted ends the pass, which still finishes below.
+            Debug.LogException(e);
+        }
 
         // Clears the caller's dictionary, since this holds the same instance that was passed in.
         par.checksums.Clear();
