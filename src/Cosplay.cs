@@ -351,11 +351,12 @@ public class Cosplay : DialogBase
     {
         // The master list is searched directly by parsed card_id. An unknown id leaves the current
         // display unchanged.
-        CosplayBase cardRecord = (CosplayBase)GameData.masterData.GetList("cosplay_base").Find(d => StringExtensions.ToInt(d["card_id"]) == cosplayId__);
-        if (cardRecord == null)
+        var cardRow = GameData.masterData.GetList("cosplay_base").Find(d => StringExtensions.ToInt(d["card_id"]) == cosplayId__);
+        if (cardRow == null)
         {
             return;
         }
+        CosplayBase cardRecord = (CosplayBase)cardRow;
         // セットしてから生成まで手順を分ける
         ICosplayBox cb = SelectedCosplayObj.GetComponent<ICosplayBox>();
         cb.SetCosplayBase(cardRecord);

@@ -153,15 +153,15 @@ public class PresentData : RecordBase<PresentData>
 			}
 
 		} else if(presentData[_n].item_id > (int)PresentTypeId.COSPLAY_BORDER){
-			// This relies on GetList's list holding elements that can be cast to CosplayBase.
-			CosplayBase item = (CosplayBase)GameData.masterData.GetList("cosplay_base").Find( d => {
+			// An id with no master row finds null, which is checked before the cast to CosplayBase.
+			Dictionary<string, string> item = GameData.masterData.GetList("cosplay_base").Find( d => {
 				return d["card_id"].ToString() == ( presentData[_n].item_id - (int)PresentTypeId.COSPLAY_BORDER ).ToString();
 
 			});
 
 			if(item != null)
 			{
-				return item.name;
+				return ((CosplayBase)item).name;
 			}
 
 		} else {
