@@ -50,7 +50,6 @@ public class EventUFOTriangleController : EventUFOBaseController {
         stateMachine.SetState(State.Construct);
 
         UpdateProxy.Add(UpdateImpl);
-        EnemyContainers.Add(this);
     }
     void OnTriggerEnter2D(Collider2D other)
     {

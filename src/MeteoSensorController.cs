@@ -56,9 +56,6 @@ public class MeteoSensorController : MonoBehaviourExtends {
 
 		// Update登録
 		UpdateProxy.Add(this.UpdateImpl);
-
-		// 敵コンテナに自分を登録する
-		EnemyContainers.Add(this);
 	}
 
 	/// <summary>

@@ -45,8 +45,6 @@ public class SensorController : MonoBehaviourExtends {
 
 		// 動的オブジェクト更新処理マネージャーに登録
 		UpdateProxy.Add(this.UpdateImpl);
-
-		EnemyContainers.Add(this);
 	}
 
 	/// <summary>
