@@ -312,7 +312,7 @@ public class GachaAni : DialogBase
 		int i = 0;
 		for (; i < card_array.Length; i++) {
 			bgObj.transform.Find(card_sheet[i]).gameObject.SetActive(true);
-			bgObj.transform.Find(card_sheet[i]).GetComponent<UISprite>().spriteName = card_grade[card_array[i]];
+			bgObj.transform.Find(card_sheet[i]).GetComponent<UISprite>().spriteName = card_grade[Mathf.Min(card_array[i], card_grade.Length - 1)];
 
 			//レアカード登場時点で他のカードの存在がチェックされたら以降はチェックしない仕様へ
 			if(card_array[i] > 2 && !grade_check)
