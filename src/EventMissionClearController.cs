@@ -302,7 +302,7 @@ public class EventMissionClearController : MonoBehaviour
 	private void InitializeSlideList(int listCount)
 	{
 		UIGrid grid = base.transform.Find("ScrollView/Grid").GetComponent<UIGrid>();
-		grid.repositionNow = true;
+		grid.Reposition();
 		UIScrollView scrollView = base.transform.Find("ScrollView").GetComponent<UIScrollView>();
 		scrollView.ResetPosition();
 		UIPanel panel = base.transform.Find("ScrollView").GetComponent<UIPanel>();
