@@ -21,8 +21,9 @@ public class RankingReward : DialogBase
   {
     // my point
     var ranking = GameData.userData.GetRankingList(Api.Key.Ranking);
-    // Null if the player is not in the current ranking, and the next lookup then throws.
+    // Null if the player is not in the current ranking, and nothing is drawn then.
     var ownerRanking = ranking.Find( (d) => { return d["player_id"].ToString() == GameData.userData.GetString(Api.Key.PlayerID); } );
+    if( ownerRanking == null ) return;
     
     // my league
     var leagues = GameData.masterData.GetList("league_base");
