@@ -102,8 +102,8 @@ public class SupporterScorePoint : MonoBehaviourExtends
 		SupporterRunController supportControllerNo2 = RefCache.Get<SupporterRunController>("SupporterRunController2");
 		SupporterRunController supportControllerNo3 = RefCache.Get<SupporterRunController>("SupporterRunController3");
 		
-		// Supporter 1 is required; supporters 2 and 3 may be absent and stay null.
-		supporterTransform[0] = supportControllerNo1.transform;
+		// A supporter that is absent, or whose bundle failed to load, stays null.
+		supporterTransform[0] = supportControllerNo1 == null ? null : supportControllerNo1.transform;
 		supporterTransform[1] = supportControllerNo2 == null ? null : supportControllerNo2.transform;
 		supporterTransform[2] = supportControllerNo3 == null ? null : supportControllerNo3.transform;
 
