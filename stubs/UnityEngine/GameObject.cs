@@ -97,6 +97,8 @@ namespace UnityEngine
 				foreach (GameObject r in EngineHost.roots.ToArray()) if (r.activeInHierarchy && (at = r.t.FindDeep(parts[0])) != null) break;
 			string up = null;
 			if (at == null && EngineHost.Parents.TryGetValue(name, out up) && up == null) return null;
+			// there, but inactive: Find sees active objects only
+			if (at == null && parts.Length == 1 && EngineHost.roots.Exists(r => Array.Exists(r.GetComponentsInChildren<Transform>(true), x => x.go.name == name))) return null;
 			if (at == null) at = up != null ? Find(up).t.BlankChild(name) : new GameObject(parts[0], true, false) { missed = true }.t;
 			for (int i = 1; i < parts.Length; i++)
 			{
