@@ -41,6 +41,8 @@ public class StartTests : PlayerFixture
 	{
 		RegisterUpToConfirm("");
 		Assert.AreEqual("※なまえがはいってないゾ！", Label("NgWordAlert"));
+		Do("tap UserRegistController OnClickBack", "tap UserRegistController OnClickBack", "tap UserRegistController OnSubmitRegist", "frames 10");
+		Assert.AreEqual("※なまえがはいってないゾ！", Label("NgWordAlert"), "back twice, then the empty name again");
 		Do("type \"UserRegistController/Regist/BG/2D Sprite/InputName\" my ngword", "tap UserRegistController OnSubmitRegist", "frames 10");
 		Assert.AreEqual("※そのなまえはつかえないゾ！", Label("NgWordAlert"));
 		Assert.IsNull(Player.Find("UI Root/Camera/Anchor/PanelMain/" + Dialog));
