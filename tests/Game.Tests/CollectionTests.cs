@@ -78,6 +78,8 @@ public class CollectionTests
 		Run("tap " + Dialog + Inner + "/BG/ButtonGet", "frames 10", "tap " + Dialog + Inner + Inner + "/button2", "frames 60");
 		Assert.AreEqual(new[] { 5, 600 }, new[] { me.Int(Api.Key.CoinSum), me.Int(Api.Key.Medal) });
 		Assert.AreEqual(3, ((List<object>)me.Data[Api.Key.Character]).Count);
+		Run("tap " + Dialog + "/BG/Sort/SortRareN", "frames 30");
+		Assert.AreEqual(2, Player.Find(Dialog + "/ScrollView/GridN").transform.childCount, "the N list rebuilt once, with no cards left from before");
 	}
 
 	[Test]
