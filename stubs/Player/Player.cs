@@ -116,7 +116,7 @@ public class Player : IDisposable
 
 	// class → the inspector values that a job cannot run without, which only the absent scene or prefab sets (see ../../../shared/DESIGN.md)
 	static readonly Dictionary<Type, Action<Component>> inspector = new Dictionary<Type, Action<Component>> {
-		// GroundController.cs:177 makes the ring of maxGroups slots and AppendGroup indexes it (:953); SetFirstGroup places two groups and ClearGroups expects every slot filled
+		// GroundController.cs:177 makes the ring of maxGroups slots and AppendGroup indexes it (:953); SetFirstGroup places two groups
 		// and the Tutorial scene's generator reads the Tutorial-prefixed settings and groups (GroundController.cs:57-60, 167, 441-446)
 		{ typeof(GroundController), c => { ((GroundController)c).maxGroups = 2; if (EngineHost.SceneName == "Tutorial") ((GroundController)c).filePrefix = "Tutorial"; } },
 		// CameraController.cs:128-151 gives the camera the runner's x velocity and keeps it level itself: its body has no gravity
@@ -136,11 +136,11 @@ public class Player : IDisposable
 		// EventUfo's PanelMain sits under the scene's "UI Root", beside LoadingView and BG (GalaxyPanelMain.cs:569-574), as the Menu's LoadingView does (MenuController.cs:896)
 		{ typeof(GalaxyPanelMain), c => c.transform.SetParent(GameObject.Find("UI Root").transform, false) },
 		// PreBattleSceneController.cs:79 and ChangeTag (:110-118) index the slot objects with slot - 1 (two players' slots);
-		// :168-185 fill the mission rows 0 to Count - 2 of missionMaxCount 3 (:83)
+		// :168-185 fill the mission rows 0 to Count - 1 of missionMaxCount 3 (:83)
 		{ typeof(PreBattleSceneController), c => { var p = (PreBattleSceneController)c;
 			p.challengePlayerYou = EngineHost.Blanks<GameObject>(c, "challengePlayerYou", 2); p.challengePlayerOff = EngineHost.Blanks<GameObject>(c, "challengePlayerOff", 2);
 			p.challengePlayerOn = EngineHost.Blanks<GameObject>(c, "challengePlayerOn", 2); p.challengePlayerOk = EngineHost.Blanks<GameObject>(c, "challengePlayerOk", 2);
-			p.missionList = EngineHost.Blanks<GameObject>(c, "missionList", 2); } },
+			p.missionList = EngineHost.Blanks<GameObject>(c, "missionList", 3); } },
 		// BattlePartResult.cs:110 and DisableDialog (:261) give each player of the round's ranking a row (two players)
 		{ typeof(BattlePartResult), c => ((BattlePartResult)c).PlayersRanking = EngineHost.Blanks<BattleResultList>(c, "PlayersRanking", 2) },
 		// BattleFireGaugeController.cs:129 swaps in the localized bundle's sprite named as the one that the scene gave the gauge
