@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static MasterData;
 
 /// <summary>
 /// Built from a nested record whose "cosplay" list is required, while "supporter", "adult" and

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using static MasterData;
 
 /// <summary>
 /// Display settings for a skill effect; category ids above 500 are battle variants that map back

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using static MasterData;
 
 public class EffectViewTarget : RecordBase<EffectViewTarget> {
     public int effect_id { get; private set; }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static MasterData;
 
 /// <summary>
 /// A friend's public profile; every field except "rank" is required and must parse.

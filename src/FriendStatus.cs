@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using static Api;
 
 public class FriendStatus : MonoBehaviour {
 	public Dictionary<string, System.Object> record;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static MasterData;
 
 /// <summary>
 /// A draw definition, valid only between start_at and end_at, both exclusive.

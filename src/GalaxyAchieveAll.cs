@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using static MasterData;
 
 /// <summary>
 /// One all-player achievement tier of an event, reached at thresholdPoint.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using static MasterData;
 
 /// <summary>
 /// A daily time window given as clock times; it is turned into absolute times once, when the record

@@ -1,5 +1,4 @@
 using UnityEngine;
-using static Api;
 
 /// <summary>
 /// Language picker shown under PanelMain; adds the atlas settings component before the base wires

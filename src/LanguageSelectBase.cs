@@ -1,5 +1,4 @@
 using UnityEngine;
-using static Api;
 
 /// <summary>
 /// Wires the English and Spanish buttons; subclasses decide where the confirmation dialog opens.

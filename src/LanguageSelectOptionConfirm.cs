@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using static Api;
 
 /// <summary>
 /// Options-menu confirmation: saves the language and reloads Title without fetching a dictionary.

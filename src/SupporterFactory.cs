@@ -1,5 +1,4 @@
 using UnityEngine;
-using static Api;
 
 public class SupporterFactory : MonoBehaviour
 {
