@@ -177,9 +177,9 @@ namespace UnityEngine
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b == null) return;
 			behaviours.Add(b);
-			if (!loading) Refresh1(b);
+			if (!loading) Wake(b);
 		}
-		static void Refresh1(MonoBehaviour b)
+		static void Wake(MonoBehaviour b)
 		{
 			if (!b.go.activeInHierarchy) return;
 			b.awoken = true; Call(b, "Awake", null);
@@ -322,13 +322,13 @@ namespace UnityEngine
 			GameObject copy = CloneTree(src, map);
 			copy.name = src.name + "(Clone)";
 			foreach (var kv in map) if (kv.Key is Component && !(kv.Key is Transform)) CopyFields(kv.Key, kv.Value, map);
-			foreach (var kv in map) if (kv.Key is Component && !(kv.Key is Transform)) behavioursAdd(kv.Value as MonoBehaviour);
+			foreach (var kv in map) if (kv.Key is Component && !(kv.Key is Transform)) AddBehaviour(kv.Value as MonoBehaviour);
 			copy.asset = false;
 			if (parent != null) copy.transform.SetParent(parent, false);
 			else { copy.transform.localPosition = src.transform.position; copy.transform.localRotation = src.transform.rotation; roots.Add(copy); Refresh(copy); }
 			return map[original];
 		}
-		static void behavioursAdd(MonoBehaviour b) { if (b != null) behaviours.Add(b); }
+		static void AddBehaviour(MonoBehaviour b) { if (b != null) behaviours.Add(b); }
 		static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
 		{
 			GameObject g = new GameObject(src.name, src.blank, true) { tag = src.tag, layer = src.layer, activeFlag = src.activeFlag, clonedFrame = Time.frameCount };

@@ -67,7 +67,7 @@ namespace UnityEngine
 		class Store { public Dictionary<string, int> i = new Dictionary<string, int>(); public Dictionary<string, string> s = new Dictionary<string, string>(); }
 		internal static object store;
 		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
-		static Store S
+		static Store Prefs
 		{
 			get
 			{
@@ -75,13 +75,13 @@ namespace UnityEngine
 				return (Store)store;
 			}
 		}
-		public static void SetInt(string key, int value) { DeleteKey(key); S.i[key] = value; Save(); }
-		public static void SetString(string key, string value) { DeleteKey(key); S.s[key] = value; Save(); }
-		public static int GetInt(string key, int defaultValue = 0) { int v; return S.i.TryGetValue(key, out v) ? v : defaultValue; }
-		public static string GetString(string key, string defaultValue = "") { string v; return S.s.TryGetValue(key, out v) ? v : defaultValue; }
-		public static bool HasKey(string key) { return S.i.ContainsKey(key) || S.s.ContainsKey(key); }
-		public static void DeleteKey(string key) { S.i.Remove(key); S.s.Remove(key); }
-		public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(S)); }
+		public static void SetInt(string key, int value) { DeleteKey(key); Prefs.i[key] = value; Save(); }
+		public static void SetString(string key, string value) { DeleteKey(key); Prefs.s[key] = value; Save(); }
+		public static int GetInt(string key, int defaultValue = 0) { int v; return Prefs.i.TryGetValue(key, out v) ? v : defaultValue; }
+		public static string GetString(string key, string defaultValue = "") { string v; return Prefs.s.TryGetValue(key, out v) ? v : defaultValue; }
+		public static bool HasKey(string key) { return Prefs.i.ContainsKey(key) || Prefs.s.ContainsKey(key); }
+		public static void DeleteKey(string key) { Prefs.i.Remove(key); Prefs.s.Remove(key); }
+		public static void Save() { File.WriteAllText(FilePath, JsonConvert.SerializeObject(Prefs)); }
 	}
 
 	public enum KeyCode { Escape = 27 }
