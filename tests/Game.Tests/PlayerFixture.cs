@@ -49,8 +49,8 @@ public abstract class PlayerFixture
 		if (server.State.Players.Count == 0) server.State.Register(Uuid.Get(), "Kaza");
 		GamePlayerPrefs.Save(GamePlayerPrefs.Language, "2");
 		RunTo("Menu");
-		Told();
+		CloseMissionNotice();
 	}
-	protected void Told() { Do("tap PanelMenu/" + Dialog + " OnClickOK", "frames 120"); }	// the mission set's notice at its first Menu, closed
+	protected void CloseMissionNotice() { Do("tap PanelMenu/" + Dialog + " OnClickOK", "frames 120"); }	// the mission set's notice at its first Menu, closed
 	protected string Label(string path) { return Player.Find(path).GetComponent<UILabel>().text; }
 }

@@ -2,7 +2,7 @@ using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
 
-// The start of the game (jobs 1-6), driven through the Player's typed commands against the server stand-in.
+// The start of the game, driven through the Player's typed commands against the server stand-in.
 [TestFixture]
 public class StartTests : PlayerFixture
 {
@@ -83,7 +83,7 @@ public class StartTests : PlayerFixture
 	{
 		Returning();
 		RunTo("Menu");
-		Told();
+		CloseMissionNotice();
 		Do("tap MenuController OnClickOption", "frames 5", "tap PanelMenu/" + Dialog + "/ButtonL10n/langButton", "frames 5");
 		Do("tap PanelMenu/" + Dialog + "/" + Dialog + "/BG/LanguageButton/EspanolBtn", "frames 5", "tap PanelMenu/" + Dialog + "/BG/ButtonOk");
 		RunTo("Menu");
@@ -96,7 +96,7 @@ public class StartTests : PlayerFixture
 	{
 		Returning();
 		RunTo("Menu");
-		Told();
+		CloseMissionNotice();
 		Do("tap MenuController OnClickOption", "frames 5", "tap PanelMenu/" + Dialog + " OnClickTutorialButton", "frames 5");
 		Do("tap PanelMenu/" + Dialog + "/" + Dialog + " OnClickNormalRun");
 		RunTo("Tutorial");
