@@ -11,7 +11,7 @@ using UnityEngine;
 
 public class Player : IDisposable
 {
-	// scene name → the controller classes that run it, each on its own root (see ../../../shared/gaps/jobs.md §1)
+	// scene name → the controller classes that run it, each on its own root
 	static readonly Dictionary<string, Type[]> scenes = new Dictionary<string, Type[]> {
 		// QuitController (the back key's Quit on "UI Root", QuitController.cs:22) in each scene with no back-key script of its own
 		{ "Title", new[] { typeof(TitleSceneController), typeof(GameData), typeof(QuitController) } },
@@ -114,7 +114,7 @@ public class Player : IDisposable
 		{ "RequestController", null },
 	};
 
-	// class → the inspector values that a job cannot run without, which only the absent scene or prefab sets (see ../../../shared/DESIGN.md)
+	// class → the inspector values that a job cannot run without, which only the absent scene or prefab sets
 	static readonly Dictionary<Type, Action<Component>> inspector = new Dictionary<Type, Action<Component>> {
 		// GroundController.cs:177 makes the ring of maxGroups slots and AppendGroup indexes it (:953); SetFirstGroup places two groups
 		// and the Tutorial scene's generator reads the Tutorial-prefixed settings and groups (GroundController.cs:57-60, 167, 441-446)

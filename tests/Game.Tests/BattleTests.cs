@@ -8,7 +8,7 @@ using System.Threading;
 using NUnit.Framework;
 using UnityEngine;
 
-// The battle lobby (job 29): two Players on one machine, as two phones, meet over the Bluetooth stand-in.
+// The battle lobby: two Players on one machine, as two phones, meet over the Bluetooth stand-in.
 // The host runs in this process, the runner is a second Player program on the same server stand-in.
 [TestFixture]
 public class BattleTests
@@ -113,7 +113,7 @@ public class BattleTests
 		Until(() => EngineHost.SceneName == "PreBattle" && Heard.Contains("[scene] PreBattle"), "both go to PreBattle");
 	}
 
-	// A whole battle (jobs 30-32): missions and ready in PreBattle, three rounds in which each Player runs with the
+	// A whole battle: missions and ready in PreBattle, three rounds in which each Player runs with the
 	// other's moves from the packets, the result with the coupons, the garapon, then the Menu.
 	[Test]
 	public void TwoPlayersPlayThreeRoundsTurnTheGaraponAndGoBackToTheMenu()

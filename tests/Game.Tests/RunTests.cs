@@ -3,7 +3,7 @@ using System.Linq;
 using NUnit.Framework;
 using UnityEngine;
 
-// The solo run, its result screens and its paid continue, the run tutorial and the galaxy/UFO event (jobs 6, 25-28), driven through the Player's typed commands
+// The solo run, its result screens and its paid continue, the run tutorial and the galaxy/UFO event, driven through the Player's typed commands
 // against the server stand-in, and the rules the run rests on.
 [TestFixture]
 public class RunTests : PlayerFixture

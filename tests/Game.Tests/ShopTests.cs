@@ -6,7 +6,7 @@ using NUnit.Framework;
 using UnityEngine;
 
 // The menu hub, its start-of-session pop-ups, the costume gacha, the bargain, the gold, medal and bag
-// shops, the starter set and the paid continue (jobs 7 to 14 and 27), driven through the Player's typed
+// shops, the starter set and the paid continue, driven through the Player's typed
 // commands against the server stand-in.
 [TestFixture]
 public class ShopTests
