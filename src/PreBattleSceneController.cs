@@ -460,8 +460,7 @@ public class PreBattleSceneController : MonoBehaviour
             return;
         }
         
-        // Despite its name, this holds the equipped card id.
-        int myslot = GameData.userData.GetInt(Api.Key.EquipCardID);
+        int equipCardId = GameData.userData.GetInt(Api.Key.EquipCardID);
         int mutateCardId = GameData.userData.GetInt(Api.Key.MutateCardID);
         List<Dictionary<string, object>> datas = GameData.userData.GetList(Api.Key.Card);
         Dictionary<string, object> data = datas.Find(delegate (Dictionary<string, object> d)
@@ -470,7 +469,7 @@ public class PreBattleSceneController : MonoBehaviour
         });
         Dictionary<string, object> equipCosplayCard = datas.Find(delegate (Dictionary<string, object> d)
         {
-            return d["id"].ToString() == myslot.ToString();
+            return d["id"].ToString() == equipCardId.ToString();
         });
         if (data != null)
         {
