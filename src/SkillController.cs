@@ -95,8 +95,8 @@ public class SkillController
 	/// </summary>
 	public void AddScoreDistance()
 	{
-		float num = scene.mileage - playerController.GetDeadMileage();
-		Dictionary<int, int> dictionary = new Dictionary<int, int>();
+		float distance = scene.mileage - playerController.GetDeadMileage();
+		Dictionary<int, int> newCounts = new Dictionary<int, int>();
 		foreach (KeyValuePair<int, Pair<int, int>> item in addDistanceDic)
 		{
 			int key = item.Key;
@@ -104,21 +104,21 @@ public class SkillController
 			int second = item.Value.b;
 			if (first > 0)
 			{
-				int num2 = Mathf.FloorToInt(num / (float)key);
-				if (num2 > second)
+				int steps = Mathf.FloorToInt(distance / (float)key);
+				if (steps > second)
 				{
-					scene.AddScore((long)(first * (num2 - second)), $"Distance{key}m");
-					dictionary[key] = num2;
+					scene.AddScore((long)(first * (steps - second)), $"Distance{key}m");
+					newCounts[key] = steps;
 				}
 			}
 		}
 		// Updates are gathered first and written afterward because a dictionary cannot be changed
 		// while it is being enumerated.
-		foreach (KeyValuePair<int, int> item2 in dictionary)
+		foreach (KeyValuePair<int, int> newCount in newCounts)
 		{
-			Pair<int, int> value = addDistanceDic[item2.Key];
-			value.b = item2.Value;
-			addDistanceDic[item2.Key] = value;
+			Pair<int, int> value = addDistanceDic[newCount.Key];
+			value.b = newCount.Value;
+			addDistanceDic[newCount.Key] = value;
 		}
 	}
 
@@ -128,43 +128,43 @@ public class SkillController
 	/// </summary>
 	public void CountUpDistanceSkill()
 	{
-		float num = scene.mileage - playerController.GetDeadMileage();
+		float distance = scene.mileage - playerController.GetDeadMileage();
 		if (distanceRocketMeter > 0)
 		{
-			int num2 = Mathf.FloorToInt(num / (float)distanceRocketMeter);
-			if (num2 > distanceRocketCount)
+			int rocketSteps = Mathf.FloorToInt(distance / (float)distanceRocketMeter);
+			if (rocketSteps > distanceRocketCount)
 			{
 				StartRocket();
-				distanceRocketCount = num2;
+				distanceRocketCount = rocketSteps;
 			}
 		}
 		if (distanceMagnetMeter > 0)
 		{
-			int num3 = Mathf.FloorToInt(num / (float)distanceMagnetMeter);
-			if (num3 > distanceMagnetCount)
+			int magnetSteps = Mathf.FloorToInt(distance / (float)distanceMagnetMeter);
+			if (magnetSteps > distanceMagnetCount)
 			{
 				StartMagnet();
-				distanceMagnetCount = num3;
+				distanceMagnetCount = magnetSteps;
 			}
 		}
 		if (distanceLadderMeter > 0)
 		{
-			int num4 = Mathf.FloorToInt(num / (float)distanceLadderMeter);
-			if (num4 > distanceLadderCount)
+			int ladderSteps = Mathf.FloorToInt(distance / (float)distanceLadderMeter);
+			if (ladderSteps > distanceLadderCount)
 			{
 				StartLadder();
-				distanceLadderCount = num4;
+				distanceLadderCount = ladderSteps;
 			}
 		}
 		if (distanceGiganticMeter <= 0)
 		{
 			return;
 		}
-		int num5 = Mathf.FloorToInt(num / (float)distanceGiganticMeter);
-		if (num5 > distanceGiganticCount)
+		int giantSteps = Mathf.FloorToInt(distance / (float)distanceGiganticMeter);
+		if (giantSteps > distanceGiganticCount)
 		{
 			StartGiant();
-			distanceGiganticCount = num5;
+			distanceGiganticCount = giantSteps;
 		}
 	}
 
@@ -196,8 +196,8 @@ public class SkillController
 		}
 		if (EffectUtil.IsEnable(EffectBase.Type.DoubleJump_Rocket))
 		{
-			int num = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Rocket));
-			if (doubleJumpCount_Rocket >= num)
+			int rocketThreshold = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Rocket));
+			if (doubleJumpCount_Rocket >= rocketThreshold)
 			{
 				doubleJumpCount_Rocket = 0;
 				StartRocket();
@@ -205,8 +205,8 @@ public class SkillController
 		}
 		if (EffectUtil.IsEnable(EffectBase.Type.DoubleJump_Magnet))
 		{
-			int num2 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Magnet));
-			if (doubleJumpCount_Magnet >= num2)
+			int magnetThreshold = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Magnet));
+			if (doubleJumpCount_Magnet >= magnetThreshold)
 			{
 				doubleJumpCount_Magnet = 0;
 				StartMagnet();
@@ -214,8 +214,8 @@ public class SkillController
 		}
 		if (EffectUtil.IsEnable(EffectBase.Type.DoubleJump_Ladder))
 		{
-			int num3 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Ladder));
-			if (doubleJumpCount_Ladder >= num3)
+			int ladderThreshold = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Ladder));
+			if (doubleJumpCount_Ladder >= ladderThreshold)
 			{
 				doubleJumpCount_Ladder = 0;
 				StartLadder();
@@ -223,8 +223,8 @@ public class SkillController
 		}
 		if (EffectUtil.IsEnable(EffectBase.Type.DoubleJump_Barrier))
 		{
-			int num4 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Barrier));
-			if (doubleJumpCount_Barrier >= num4)
+			int barrierThreshold = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Barrier));
+			if (doubleJumpCount_Barrier >= barrierThreshold)
 			{
 				doubleJumpCount_Barrier = 0;
 				StartBarrier();
@@ -232,8 +232,8 @@ public class SkillController
 		}
 		if (EffectUtil.IsEnable(EffectBase.Type.DoubleJump_Giant))
 		{
-			int num5 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Giant));
-			if (doubleJumpCount_Giant >= num5)
+			int giantThreshold = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.DoubleJump_Giant));
+			if (doubleJumpCount_Giant >= giantThreshold)
 			{
 				doubleJumpCount_Giant = 0;
 				StartGiant();
@@ -265,8 +265,8 @@ public class SkillController
 		}
 		if (EffectUtil.IsEnable(EffectBase.Type.TripleJump_Rocket))
 		{
-			int num = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Rocket));
-			if (tripleJumpCount_Rocket >= num)
+			int rocketThreshold = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Rocket));
+			if (tripleJumpCount_Rocket >= rocketThreshold)
 			{
 				tripleJumpCount_Rocket = 0;
 				StartRocket();
@@ -274,8 +274,8 @@ public class SkillController
 		}
 		if (EffectUtil.IsEnable(EffectBase.Type.TripleJump_Magnet))
 		{
-			int num2 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Magnet));
-			if (tripleJumpCount_Magnet >= num2)
+			int magnetThreshold = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Magnet));
+			if (tripleJumpCount_Magnet >= magnetThreshold)
 			{
 				tripleJumpCount_Magnet = 0;
 				StartMagnet();
@@ -283,8 +283,8 @@ public class SkillController
 		}
 		if (EffectUtil.IsEnable(EffectBase.Type.TripleJump_Ladder))
 		{
-			int num3 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Ladder));
-			if (tripleJumpCount_Ladder >= num3)
+			int ladderThreshold = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Ladder));
+			if (tripleJumpCount_Ladder >= ladderThreshold)
 			{
 				tripleJumpCount_Ladder = 0;
 				StartLadder();
@@ -292,8 +292,8 @@ public class SkillController
 		}
 		if (EffectUtil.IsEnable(EffectBase.Type.TripleJump_Barrier))
 		{
-			int num4 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Barrier));
-			if (tripleJumpCount_Barrier >= num4)
+			int barrierThreshold = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Barrier));
+			if (tripleJumpCount_Barrier >= barrierThreshold)
 			{
 				tripleJumpCount_Barrier = 0;
 				StartBarrier();
@@ -301,8 +301,8 @@ public class SkillController
 		}
 		if (EffectUtil.IsEnable(EffectBase.Type.TripleJump_Giant))
 		{
-			int num5 = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Giant));
-			if (tripleJumpCount_Giant >= num5)
+			int giantThreshold = Mathf.FloorToInt(EffectUtil.GetMinValue(EffectBase.Type.TripleJump_Giant));
+			if (tripleJumpCount_Giant >= giantThreshold)
 			{
 				tripleJumpCount_Giant = 0;
 				StartGiant();
