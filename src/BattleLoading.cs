@@ -53,12 +53,12 @@ public class BattleLoading : MonoBehaviour
 
 	private void Awake()
 	{
-		UILabel component = base.transform.FindChild("WaitLabel").GetComponent<UILabel>();
-		UILabel component2 = base.transform.FindChild("CosplayWindow/Label").GetComponent<UILabel>();
-		UILabel component3 = base.transform.FindChild("SupporterWindow/WordLabel").GetComponent<UILabel>();
-		component.text = L10n.Get("ほかのランナーがOKするまでまってね！");
-		component2.text = L10n.Get("みんなでランのスキルを持ってないゾ");
-		component3.text = L10n.Get("みんなでランのスキルを持ってないゾ");
+		UILabel waitLabel = base.transform.FindChild("WaitLabel").GetComponent<UILabel>();
+		UILabel cosplayLabel = base.transform.FindChild("CosplayWindow/Label").GetComponent<UILabel>();
+		UILabel supporterWordLabel = base.transform.FindChild("SupporterWindow/WordLabel").GetComponent<UILabel>();
+		waitLabel.text = L10n.Get("ほかのランナーがOKするまでまってね！");
+		cosplayLabel.text = L10n.Get("みんなでランのスキルを持ってないゾ");
+		supporterWordLabel.text = L10n.Get("みんなでランのスキルを持ってないゾ");
 	}
 
 	private void Start()
@@ -102,7 +102,7 @@ public class BattleLoading : MonoBehaviour
 		// for the equipped costume card is gathered here.
 		dictCosplayEffect = GameData.masterData.GetList("cosplay_effect").FindAll((Dictionary<string, string> d) => d["card_id"] == cosplayId.ToString());
 		List<Dictionary<string, string>> list = GameData.masterData.GetList("effect_base");
-		Dictionary<int, EffectBase> dictionary = new Dictionary<int, EffectBase>();
+		Dictionary<int, EffectBase> battleEffects = new Dictionary<int, EffectBase>();
 		foreach (CosplayEffect cosplayEffect in dictCosplayEffect)
 		{
 			int effect_id = cosplayEffect.effect_id;
@@ -116,67 +116,67 @@ public class BattleLoading : MonoBehaviour
 			{
 				// Keyed by the cosplay effect id, so a repeated id keeps only the last matching
 				// effect base.
-				dictionary[cosplayEffect.id] = data;
+				battleEffects[cosplayEffect.id] = data;
 			}
 		}
-		List<EffectView> list2 = new List<EffectView>();
-		int num = 1;
-		foreach (KeyValuePair<int, EffectBase> item in dictionary)
+		List<EffectView> effectViews = new List<EffectView>();
+		int slot = 1;
+		foreach (KeyValuePair<int, EffectBase> item in battleEffects)
 		{
-			list2 = item.Value.GetListEffectView();
-			foreach (EffectView item2 in list2)
+			effectViews = item.Value.GetListEffectView();
+			foreach (EffectView effectView in effectViews)
 			{
 				// Only three effect slots exist. The break leaves only the inner loop, so the
 				// outer loop still runs but fills nothing more.
-				if (num > 3)
+				if (slot > 3)
 				{
 					break;
 				}
-				GameObject obj = GameObject.Find($"CosplayWindow/Effect{num}");
-				BattleEffectViewSetting(obj, item2, item.Value);
-				num++;
+				GameObject obj = GameObject.Find($"CosplayWindow/Effect{slot}");
+				BattleEffectViewSetting(obj, effectView, item.Value);
+				slot++;
 			}
 		}
-		// num still at 1 means no battle effect was shown, so the "no skill" label appears.
-		if (num == 1)
+		// slot still at 1 means no battle effect was shown, so the "no skill" label appears.
+		if (slot == 1)
 		{
 			cosplaySkillLabel.gameObject.SetActive(value: true);
 		}
-		// Any slots left unfilled, from num up to 3, are hidden.
-		for (int i = num; i < 4; i++)
+		// Any slots left unfilled, from slot up to 3, are hidden.
+		for (int i = slot; i < 4; i++)
 		{
 			GameObject gameObject = GameObject.Find($"CosplayWindow/Effect{i}");
 			gameObject.SetActive(value: false);
 		}
 		AtlasChangeCosplay.DrawCosplayId(cosplayIcon.gameObject, cosplayId, AtlasChangeCosplay.TYPE.Icon);
 		CosplayBase cosplayBase = (CosplayBase)GameData.masterData.GetList("cosplay_base").Find((Dictionary<string, string> s) => int.Parse(s["card_id"]) == cosplayId);
-		GameObject gameObject2 = charaBox.Find("chara").gameObject;
-		UISprite component = charaBox.Find("rank").GetComponent<UISprite>();
-		UILabel component2 = charaBox.Find("name").GetComponent<UILabel>();
-		AtlasChangeCosplay.DrawCosplayId(gameObject2, cosplayId, AtlasChangeCosplay.TYPE.Enable);
-		component.spriteName = cosplayBase.imgRare;
-		component2.text = $"{cosplayBase.name1}\n{cosplayBase.name2}";
+		GameObject charaObject = charaBox.Find("chara").gameObject;
+		UISprite rankSprite = charaBox.Find("rank").GetComponent<UISprite>();
+		UILabel nameLabel = charaBox.Find("name").GetComponent<UILabel>();
+		AtlasChangeCosplay.DrawCosplayId(charaObject, cosplayId, AtlasChangeCosplay.TYPE.Enable);
+		rankSprite.spriteName = cosplayBase.imgRare;
+		nameLabel.text = $"{cosplayBase.name1}\n{cosplayBase.name2}";
 		Dictionary<string, object> listValue = GameData.userData.GetListValue(Api.Key.Card, "id", cosplayBase.card_id.ToString());
-		GameObject gameObject3 = charaBox.transform.FindChild("LevelBG").gameObject;
-		GameObject gameObject4 = gameObject3.transform.FindChild("Level1").gameObject;
-		GameObject gameObject5 = gameObject3.transform.FindChild("Level10").gameObject;
+		GameObject levelBG = charaBox.transform.FindChild("LevelBG").gameObject;
+		GameObject level1 = levelBG.transform.FindChild("Level1").gameObject;
+		GameObject level10 = levelBG.transform.FindChild("Level10").gameObject;
 		if (listValue != null)
 		{
-			gameObject5.SetActive(value: false);
+			level10.SetActive(value: false);
 			// A level of 10 or more is split into two digit sprites, so 23 gives "score_num_2" on
 			// Level10 and "score_num_3" on Level1. Only the first two characters are read.
 			if (int.Parse(listValue["lv"].ToString()) >= 10)
 			{
-				gameObject5.GetComponent<UISprite>().spriteName = $"score_num_{listValue["lv"].ToString().Substring(0, 1)}";
-				gameObject4.GetComponent<UISprite>().spriteName = $"score_num_{listValue["lv"].ToString().Substring(1, 1)}";
-				gameObject5.SetActive(value: true);
+				level10.GetComponent<UISprite>().spriteName = $"score_num_{listValue["lv"].ToString().Substring(0, 1)}";
+				level1.GetComponent<UISprite>().spriteName = $"score_num_{listValue["lv"].ToString().Substring(1, 1)}";
+				level10.SetActive(value: true);
 			}
 			else
 			{
-				gameObject4.GetComponent<UISprite>().spriteName = $"score_num_{listValue["lv"].ToString()}";
+				level1.GetComponent<UISprite>().spriteName = $"score_num_{listValue["lv"].ToString()}";
 			}
-			gameObject4.SetActive(value: true);
-			gameObject3.SetActive(value: true);
+			level1.SetActive(value: true);
+			levelBG.SetActive(value: true);
 		}
 	}
 
