@@ -21,12 +21,12 @@ public class ScoreCalculator
 	{
 		get
 		{
-			float num = defaultSpinningScoreRate;
+			float rate = defaultSpinningScoreRate;
 			if (skillEffect.ContainsKey(EffectBase.Type.ScoreUpPlus_Spin))
 			{
-				num += skillEffect[EffectBase.Type.ScoreUpPlus_Spin] / 10000f;
+				rate += skillEffect[EffectBase.Type.ScoreUpPlus_Spin] / 10000f;
 			}
-			return num;
+			return rate;
 		}
 	}
 
@@ -142,14 +142,14 @@ public class ScoreCalculator
 		{
 			if (isSpinning)
 			{
-				float num2 = 0f;
+				float shadowSpinBonus = 0f;
 				if (isShadowing && EffectUtil.IsEnable(EffectBase.Type.ScoreUp_Spin_Shadow))
 				{
-					num2 += (float)EffectUtil.GetValue(EffectBase.Type.ScoreUp_Spin_Shadow, 10000f);
+					shadowSpinBonus += (float)EffectUtil.GetValue(EffectBase.Type.ScoreUp_Spin_Shadow, 10000f);
 				}
 				// Floor is taken on the permyriad value before boosts are added. At rate 1.5 this
 				// gives 15000, and a sweets boost of 2000 makes 17000, so base 10 yields 17.
-				num = (long)Mathf.Floor((float)num * (spinningScoreRate + num2));
+				num = (long)Mathf.Floor((float)num * (spinningScoreRate + shadowSpinBonus));
 			}
 			num += AddScoreSweets(isShadowing);
 			num += AddScoreSweetsSetBonus(isShadowing);
@@ -212,14 +212,14 @@ public class ScoreCalculator
 		long num = 10000L;
 		if (IsPlacementSweets(sweetsType) && isSpinning)
 		{
-			float num2 = 0f;
+			float shadowSpinBonus = 0f;
 			if (isShadowing && EffectUtil.IsEnable(EffectBase.Type.ScoreUp_Spin_Shadow))
 			{
 				// The shadow spin value is read with a 10000 divisor so it adds to the float
 				// multiplier rather than to permyriad.
-				num2 += (float)EffectUtil.GetValue(EffectBase.Type.ScoreUp_Spin_Shadow, 10000f);
+				shadowSpinBonus += (float)EffectUtil.GetValue(EffectBase.Type.ScoreUp_Spin_Shadow, 10000f);
 			}
-			num = (long)Mathf.Floor((float)num * (spinningScoreRate + num2));
+			num = (long)Mathf.Floor((float)num * (spinningScoreRate + shadowSpinBonus));
 		}
 		num += SeparateSweetsScoreUp(sweetsType);
 		switch (sweetsType)
