@@ -127,19 +127,19 @@ public class GaugeController : MonoBehaviour {
 		this.gaugeHead.gameObject.SetActive(true);
 		// Bar width in pixels; e.g. maxWidthPixels 280 at 50% gives 140 px, body x scale 140/24 ≈
 		// 5.83.
-		float num = (float)this.maxWidthPixels * (float)percent / 100f;
-		float num2 = num / 2f;
+		float widthPixels = (float)this.maxWidthPixels * (float)percent / 100f;
+		float halfWidthPixels = widthPixels / 2f;
 		Vector3 localScale = this.gaugeBody.localScale;
-		localScale.x = num / (float)this.ChipPixels;
+		localScale.x = widthPixels / (float)this.ChipPixels;
 		Vector3 position = this.gaugeOrigin.position;
 		// The body is centred at half its width from the origin, in world units at 30 pixels each.
-		position.x += (num2 + 0.5f) / 30f;
+		position.x += (halfWidthPixels + 0.5f) / 30f;
 		this.gaugeBody.localScale = localScale;
 		this.gaugeBody.position = position;
 		position = this.gaugeOrigin.position;
 		// The head sits just past the body end, offset by half a chip, e.g. (140 + 12) / 30 ≈ 5.07
 		// units.
-		position.x += (num + this.HalfChipPixels) / 30f;
+		position.x += (widthPixels + this.HalfChipPixels) / 30f;
 		this.gaugeHead.position = position;
 		if (this.viewPercentRendererFlg)
 		{
