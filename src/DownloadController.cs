@@ -48,13 +48,13 @@ public class DownloadController : DownloadBase
 			stateMachine.SetState(State.Error);
 			return;
 		}
-		bool flag = false;
+		bool anyBusy = false;
 		Loader[] array = loaders;
 		foreach (Loader loader in array)
 		{
-			flag |= loader.Execution();
+			anyBusy |= loader.Execution();
 		}
-		if (!flag)
+		if (!anyBusy)
 		{
 			stateMachine.SetState(State.Finish);
 		}
@@ -63,14 +63,14 @@ public class DownloadController : DownloadBase
 	private void ErrorEnter()
 	{
 		isDownloadError = true;
-		GameObject gameObject = DialogController.Open(downloadView, "Download/DownloadError");
-		GameObject gameObject2 = gameObject.transform.FindChild(DialogBase.childName).gameObject;
-		DownloadError component = gameObject2.GetComponent<DownloadError>();
-		component.errorCount = Loader.errorCount;
+		GameObject dialog = DialogController.Open(downloadView, "Download/DownloadError");
+		GameObject dialogBody = dialog.transform.FindChild(DialogBase.childName).gameObject;
+		DownloadError downloadError = dialogBody.GetComponent<DownloadError>();
+		downloadError.errorCount = Loader.errorCount;
 		// Clear also resets errorCount, so it runs after the dialog has been given the count.
 		Loader.Clear();
 
-		Util.ChangeLayersRecursively(gameObject.transform, "NGUIPanel");
+		Util.ChangeLayersRecursively(dialog.transform, "NGUIPanel");
 	}
 
 	private void ErrorUpdate()

@@ -43,20 +43,20 @@ public class DownloadSceneController : DownloadBase
 			// Clearing resets errorCount, which is why it was copied into a local first.
 			Loader.Clear();
 			isDownloadError = true;
-			GameObject gameObject = DialogController.Open(downloadView, "Download/DownloadError");
-			GameObject gameObject2 = gameObject.transform.FindChild(DialogBase.childName).gameObject;
-			DownloadError component = gameObject2.GetComponent<DownloadError>();
-			component.errorCount = errorCount;
-			Util.ChangeLayersRecursively(gameObject.transform, "NGUIPanel");
+			GameObject dialog = DialogController.Open(downloadView, "Download/DownloadError");
+			GameObject dialogBody = dialog.transform.FindChild(DialogBase.childName).gameObject;
+			DownloadError downloadError = dialogBody.GetComponent<DownloadError>();
+			downloadError.errorCount = errorCount;
+			Util.ChangeLayersRecursively(dialog.transform, "NGUIPanel");
 			return;
 		}
-		bool flag = false;
+		bool anyBusy = false;
 		Loader[] array = loaders;
 		foreach (Loader loader in array)
 		{
-			flag |= loader.Execution();
+			anyBusy |= loader.Execution();
 		}
-		if (!flag)
+		if (!anyBusy)
 		{
 			Loader.Clear();
 			GamePlayerPrefs.SaveDict(GamePlayerPrefs.AssetBundleDownloadType1, dictDownloaded);
