@@ -17,40 +17,35 @@ public class TutorialAtlasSettings : AtlasLoaderBase
 			{
 			case AssetBundleVersion.TYPE.AdultMisaeImage:
 			{
-				AssetBundleVersion version4 = abv;
 				Dictionary<string, string> dictionary4 = new Dictionary<string, string>();
 				dictionary4.Add(string.Format("Atlas/Adult/AdultAtlas_{0}_{1}_Ico", 2000, abv.no), string.Format("adult_{0}_{1}_ico", 2000, abv.no));
-				return base.CreateLoader(version4, dictionary4);
+				return base.CreateLoader(abv, dictionary4);
 			}
 			case AssetBundleVersion.TYPE.AdultActionKamenImage:
 			{
-				AssetBundleVersion version = abv;
 				Dictionary<string, string> dictionary = new Dictionary<string, string>();
 				dictionary.Add(string.Format("Atlas/Adult/AdultAtlas_{0}_{1}_Ico", 3000, abv.no), string.Format("adult_{0}_{1}_ico", 3000, abv.no));
-				return base.CreateLoader(version, dictionary);
+				return base.CreateLoader(abv, dictionary);
 			}
 			case AssetBundleVersion.TYPE.L10nImage:
 			{
-				AssetBundleVersion version5 = abv;
 				Dictionary<string, string> dictionary5 = new Dictionary<string, string>();
 				dictionary5.Add("Atlas/L10n/Loading_jp", L10n.Get("Loading_jp"));
-				return base.CreateLoader(version5, dictionary5);
+				return base.CreateLoader(abv, dictionary5);
 			}
 			case AssetBundleVersion.TYPE.L10nLang:
 			{
-				AssetBundleVersion version6 = abv;
 				Dictionary<string, string> dictionary6 = new Dictionary<string, string>();
 				dictionary6.Add("Atlas/L10n/jp1", L10n.Get("jp1"));
-				return base.CreateLoader(version6, dictionary6);
+				return base.CreateLoader(abv, dictionary6);
 			}
 			// Costume icons only, for any costume number; the tutorial never loads full card
 			// atlases.
 			case AssetBundleVersion.TYPE.CosplayImage:
 			{
-				AssetBundleVersion version2 = abv;
 				Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
 				dictionary2.Add(string.Format("Atlas/Cosplay/Cosplay_{0}_Ico", abv.no), string.Format("cosplay_{0}_ico", abv.no));
-				return base.CreateLoader(version2, dictionary2);
+				return base.CreateLoader(abv, dictionary2);
 			}
 			case AssetBundleVersion.TYPE.SupporterImage:
 				return base.CreateLoader(abv, new Dictionary<string, string>());
@@ -58,10 +53,9 @@ public class TutorialAtlasSettings : AtlasLoaderBase
 		}
 		else
 		{
-			AssetBundleVersion version3 = abv;
 			Dictionary<string, string> dictionary3 = new Dictionary<string, string>();
 			dictionary3.Add(string.Format("Atlas/Adult/AdultAtlas_{0}_{1}_Ico", 1000, abv.no), string.Format("adult_{0}_{1}_ico", 1000, abv.no));
-			return base.CreateLoader(version3, dictionary3);
+			return base.CreateLoader(abv, dictionary3);
 		}
 		// Reached for any type the switch does not list, so that bundle contributes no atlases in
 		// the tutorial.

@@ -17,10 +17,9 @@ public class UserRegistAtlasSettings : AtlasLoaderBase
 			{
 			case AssetBundleVersion.TYPE.AdultHiroshiImage:
 			{
-				AssetBundleVersion version = abv;
 				Dictionary<string, string> dictionary = new Dictionary<string, string>();
 				dictionary.Add(string.Format("Atlas/Adult/AdultAtlas_{0}_{1}_Ico", 1000, abv.no), string.Format("adult_{0}_{1}_ico", 1000, abv.no));
-				return base.CreateLoader(version, dictionary);
+				return base.CreateLoader(abv, dictionary);
 			}
 			case AssetBundleVersion.TYPE.SupporterImage:
 				return base.CreateLoader(abv, new Dictionary<string, string>());
@@ -29,44 +28,39 @@ public class UserRegistAtlasSettings : AtlasLoaderBase
 			default:
 				if (type_id == AssetBundleVersion.TYPE.AdultActionKamenImage)
 				{
-					AssetBundleVersion version2 = abv;
 					Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
 					dictionary2.Add(string.Format("Atlas/Adult/AdultAtlas_{0}_{1}_Ico", 3000, abv.no), string.Format("adult_{0}_{1}_ico", 3000, abv.no));
-					return base.CreateLoader(version2, dictionary2);
+					return base.CreateLoader(abv, dictionary2);
 				}
 				if (type_id == AssetBundleVersion.TYPE.CosplayImage)
 				{
-					AssetBundleVersion version3 = abv;
 					Dictionary<string, string> dictionary3 = new Dictionary<string, string>();
 					dictionary3.Add(string.Format("Atlas/Cosplay/Cosplay_{0}_Ico", abv.no), string.Format("cosplay_{0}_ico", abv.no));
-					return base.CreateLoader(version3, dictionary3);
+					return base.CreateLoader(abv, dictionary3);
 				}
 				if (type_id == AssetBundleVersion.TYPE.L10nImage)
 				{
-					AssetBundleVersion version4 = abv;
 					Dictionary<string, string> dictionary4 = new Dictionary<string, string>();
 					// For this type sign-up loads its own registration atlas rather than the
 					// loading-screen atlas that the run and tutorial settings use.
 					dictionary4.Add("Atlas/L10n/UserRegistJp", L10n.Get("UserRegistJp"));
-					return base.CreateLoader(version4, dictionary4);
+					return base.CreateLoader(abv, dictionary4);
 				}
 				if (type_id != AssetBundleVersion.TYPE.L10nLang)
 				{
 					if (type_id == AssetBundleVersion.TYPE.L10nLang2)
 					{
-						AssetBundleVersion version5 = abv;
 						Dictionary<string, string> dictionary5 = new Dictionary<string, string>();
 						// Only jp4 is loaded for this type on sign-up.
 						dictionary5.Add("Atlas/L10n/jp4", L10n.Get("jp4"));
-						return base.CreateLoader(version5, dictionary5);
+						return base.CreateLoader(abv, dictionary5);
 					}
 				}
 				else
 				{
-					AssetBundleVersion version6 = abv;
 					Dictionary<string, string> dictionary6 = new Dictionary<string, string>();
 					dictionary6.Add("Atlas/L10n/jp1", L10n.Get("jp1"));
-					return base.CreateLoader(version6, dictionary6);
+					return base.CreateLoader(abv, dictionary6);
 				}
 				// Leaves the switch for the final return null, so unmatched types load nothing.
 				break;
@@ -74,10 +68,9 @@ public class UserRegistAtlasSettings : AtlasLoaderBase
 		}
 		else
 		{
-			AssetBundleVersion version7 = abv;
 			Dictionary<string, string> dictionary7 = new Dictionary<string, string>();
 			dictionary7.Add(string.Format("Atlas/Adult/AdultAtlas_{0}_{1}_Ico", 2000, abv.no), string.Format("adult_{0}_{1}_ico", 2000, abv.no));
-			return base.CreateLoader(version7, dictionary7);
+			return base.CreateLoader(abv, dictionary7);
 		}
 		return null;
 	}
