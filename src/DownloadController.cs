@@ -49,8 +49,7 @@ public class DownloadController : DownloadBase
 			return;
 		}
 		bool anyBusy = false;
-		Loader[] array = loaders;
-		foreach (Loader loader in array)
+		foreach (Loader loader in loaders)
 		{
 			anyBusy |= loader.Execution();
 		}

@@ -51,8 +51,7 @@ public class DownloadSceneController : DownloadBase
 			return;
 		}
 		bool anyBusy = false;
-		Loader[] array = loaders;
-		foreach (Loader loader in array)
+		foreach (Loader loader in loaders)
 		{
 			anyBusy |= loader.Execution();
 		}
