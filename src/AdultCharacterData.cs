@@ -64,7 +64,7 @@ public class UserAdultData {
     }
     
     public static void ResetYellSeat() {
-        var yellSeat = (Dictionary<string, object>)GameData.userData.additionalStore[(string)Api.Key.YellSeat];
+        var yellSeat = (Dictionary<string, object>)GameData.userData.additionalStore[Api.Key.YellSeat];
         var actives = new List<Dictionary<string, object>>();
         var inactives = new List<Dictionary<string, object>>();
         var count = 0;
@@ -98,7 +98,7 @@ public class UserAdultData {
             }
         }
 
-        GameData.userData.additionalStore[(string)Api.Key.YellSeat] = yellSeat;
+        GameData.userData.additionalStore[Api.Key.YellSeat] = yellSeat;
         SetApiData();
     }
 
@@ -106,7 +106,7 @@ public class UserAdultData {
     /// Copies seats "1" to "3" into the flat per-seat keys; other keys are ignored.
     /// </summary>
     public static void SetApiData() {
-        var yellSeat = (Dictionary<string, object>)GameData.userData.additionalStore[(string)Api.Key.YellSeat];
+        var yellSeat = (Dictionary<string, object>)GameData.userData.additionalStore[Api.Key.YellSeat];
         foreach(var kv in yellSeat) {
             var seat = new AdultSeat((Dictionary<string, object>)kv.Value);
             switch (kv.Key) {
@@ -131,7 +131,7 @@ public class UserAdultData {
     }
 
     public static void RefreshYellSeat() {
-        var yellSeat = (Dictionary<string, object>)GameData.userData.additionalStore[(string)Api.Key.YellSeat];
+        var yellSeat = (Dictionary<string, object>)GameData.userData.additionalStore[Api.Key.YellSeat];
         var refreshedYellSeatData = new Dictionary<string, object>();
         var adultCharacters = GameData.userData.GetList(Api.Key.AdultCharacter);
         foreach(var kv in yellSeat) {
@@ -148,7 +148,7 @@ public class UserAdultData {
             // Builds a new dictionary so the old seat entries are not mutated while iterating.
             refreshedYellSeatData[kv.Key.ToString()] = seatData;
         }
-        GameData.userData.additionalStore[(string)Api.Key.YellSeat] = refreshedYellSeatData;
+        GameData.userData.additionalStore[Api.Key.YellSeat] = refreshedYellSeatData;
 
         SetApiData();
     }
@@ -159,7 +159,7 @@ public class UserAdultData {
         if (yellSeatReleaseList.Count == 0) {
             return;
         }
-        var yellSeat = (Dictionary<string, object>)GameData.userData.additionalStore[(string)Api.Key.YellSeat];
+        var yellSeat = (Dictionary<string, object>)GameData.userData.additionalStore[Api.Key.YellSeat];
         foreach(var target in yellSeatReleaseList) {
             if (yellSeat.ContainsKey(target.ToString())) {
                 var tmpTarget = (Dictionary<string, object>)yellSeat[target.ToString()];
@@ -167,7 +167,7 @@ public class UserAdultData {
                 yellSeat[target.ToString()] = tmpTarget;
             }
         }
-        GameData.userData.additionalStore[(string)Api.Key.YellSeat] = yellSeat;
+        GameData.userData.additionalStore[Api.Key.YellSeat] = yellSeat;
 
         SetApiData();
     }

@@ -84,9 +84,9 @@ public class PresentData : RecordBase<PresentData>
 		// null field throws.
 		return new Present()
 		{
-			id 		 = Int32.Parse( (string)record["id"].ToString() ),
-			item_id  = Int32.Parse( (string)record["item_id"].ToString() ),
-			item_num = Int32.Parse( (string)record["item_num"].ToString() ),
+			id 		 = Int32.Parse( record["id"].ToString() ),
+			item_id  = Int32.Parse( record["item_id"].ToString() ),
+			item_num = Int32.Parse( record["item_num"].ToString() ),
 			mes 	 = record["mes"].ToString()
 		};
 	}

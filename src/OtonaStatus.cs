@@ -66,7 +66,7 @@ public class OtonaStatus : MonoBehaviour
 	/// </summary>
 	private Dictionary<string, object> FindSeat(bool isSit)
 	{
-		Dictionary<string, object> seatList = (Dictionary<string, object>)GameData.userData.additionalStore[(string)Api.Key.YellSeat];
+		Dictionary<string, object> seatList = (Dictionary<string, object>)GameData.userData.additionalStore[Api.Key.YellSeat];
 		foreach (KeyValuePair<string, object> seat in seatList)
 		{
 			AdultSeat adultSeat = new AdultSeat((Dictionary<string, object>)seat.Value);

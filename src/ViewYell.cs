@@ -54,9 +54,9 @@ public class ViewYell : MonoBehaviour
 
         // Seat data is keyed by the seat's key as a string; int.Parse on that key throws if the
         // key is not numeric.
-        object releaseInfo = GameData.userData.additionalStore[(string)Api.Key.YellSeatReleaseInfo];
+        object releaseInfo = GameData.userData.additionalStore[Api.Key.YellSeatReleaseInfo];
         Dictionary<string, object> releaseCondition = new Dictionary<string, object>();
-        Dictionary<string, object> seatList = (Dictionary<string, object>)GameData.userData.additionalStore[(string)Api.Key.YellSeat];
+        Dictionary<string, object> seatList = (Dictionary<string, object>)GameData.userData.additionalStore[Api.Key.YellSeat];
         foreach (KeyValuePair<string, object> seat in seatList)
         {
             GameObject listObj = Instantiate<GameObject>(yellList);

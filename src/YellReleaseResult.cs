@@ -24,7 +24,7 @@ public class YellReleaseResult : DialogBase
 		text.text = L10n.Get("おうえんせき がふえました！");
 		helpText.text = L10n.Get("おうえん してくれるおとなを呼ぼう！");
 		// Reset so this dialog is not shown again for the same unlock.
-		GameData.userData.additionalStore[(string)Api.Key.YellSeatOpenDialog] = 0;
+		GameData.userData.additionalStore[Api.Key.YellSeatOpenDialog] = 0;
 	}
 
 	protected override void Start() {
