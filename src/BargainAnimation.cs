@@ -176,7 +176,7 @@ public class BargainAnimation : DialogBase
 
         // One result above R is enough to mark the whole draw as rare.
         foreach (System.Collections.Generic.Dictionary<string,object> tmp in gachaResult) {
-            int rare = (int)Int32.Parse (tmp ["rare"].ToString ());
+            int rare = Int32.Parse (tmp ["rare"].ToString ());
             if (rare > (int)GachaResultRare.R && !grade_rare) {
                 grade_rare = true;
             }
@@ -242,7 +242,7 @@ public class BargainAnimation : DialogBase
         yield return null;
 
         foreach (System.Collections.Generic.Dictionary<string,object> tmp in gachaResult) {
-            int rare = (int)Int32.Parse (tmp ["rare"].ToString ());
+            int rare = Int32.Parse (tmp ["rare"].ToString ());
             if (rare > (int)GachaResultRare.R && !grade_rare)
             {
                 grade_rare = true;

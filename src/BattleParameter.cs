@@ -509,21 +509,21 @@ public partial class BattleParameter
 			// The effect is a fraction taken off the threshold, then floored. For example, 100
 			// with 0.2 gives 80, and 99 with 0.15 gives 84.15, which floors to 84.
 			float temp = this.sweetsThreshold - this.sweetsThreshold * this.skillEffect[EffectBase.Type.ThresholdDown_Sweets];
-			this.sweetsThreshold = (int)Mathf.FloorToInt( temp );
+			this.sweetsThreshold = Mathf.FloorToInt( temp );
 		}
 		if ( this.skillEffect.ContainsKey( EffectBase.Type.ThresholdDown_Enemy ) ) {
 			float temp = this.enemyThreshold - this.enemyThreshold * this.skillEffect[EffectBase.Type.ThresholdDown_Enemy];
-			this.enemyThreshold = (int)Mathf.FloorToInt( temp );
+			this.enemyThreshold = Mathf.FloorToInt( temp );
 		}
 		// The barrier goes straight into the player status. barrierHP on this object is not
 		// changed.
 		if ( this.skillEffect.ContainsKey( EffectBase.Type.Starting_Barrier ) ) {
-			int temp = (int)Mathf.FloorToInt( this.skillEffect[EffectBase.Type.Starting_Barrier] );
+			int temp = Mathf.FloorToInt( this.skillEffect[EffectBase.Type.Starting_Barrier] );
 			bs.barrierHP = temp;
 		}
 		// This is checked after Starting_Barrier, so when both are present the x2 value wins.
 		if ( this.skillEffect.ContainsKey( EffectBase.Type.Starting_Barrier_x2 ) ) {
-			int temp = (int)Mathf.FloorToInt( this.skillEffect[EffectBase.Type.Starting_Barrier_x2] );
+			int temp = Mathf.FloorToInt( this.skillEffect[EffectBase.Type.Starting_Barrier_x2] );
 			bs.barrierHP = temp;
 		}
 

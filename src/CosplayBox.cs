@@ -104,7 +104,7 @@ public class CosplayBox : MonoBehaviour, ICosplayBox
 		{
 			// The level is drawn as two digit sprites, for example 27 gives "score_num_7" and
 			// "score_num_2"; a level of 100 or more would need a third digit that does not exist.
-			int lv = (int)userCosplay["lv"].ToInt();
+			int lv = userCosplay["lv"].ToInt();
 			GameObject obj;
 			GameObject obj10;
 
@@ -135,7 +135,7 @@ public class CosplayBox : MonoBehaviour, ICosplayBox
 			}
 			if (lv > 9) {
 				obj10.SetActive(true);
-				obj10.GetComponent<UISprite>().spriteName = string.Format("score_num_{0}", (int)(lv / 10));
+				obj10.GetComponent<UISprite>().spriteName = string.Format("score_num_{0}", lv / 10);
 			}
 			else
 			{
@@ -168,7 +168,7 @@ public class CosplayBox : MonoBehaviour, ICosplayBox
 			}
 			if (maxLv > 9) {
 				obj10.SetActive(true);
-				obj10.GetComponent<UISprite>().spriteName = string.Format("score_num_{0}", (int)(maxLv / 10));
+				obj10.GetComponent<UISprite>().spriteName = string.Format("score_num_{0}", maxLv / 10);
 			}
 		}
 

@@ -227,8 +227,8 @@ public class GachaAni : DialogBase
                         // Duplicate item_ids are merged: counts are summed and the larger "after"
                         // kept, e.g. 1 plus 2 gives 3.
                         int item_num = item["item_num"].ToInt() + item2["item_num"].ToInt();
-  						item2["item_num"] = (int)item_num;
-						item2["after"] = (int)Mathf.Max(item["after"].ToInt(), item2["after"].ToInt());
+  						item2["item_num"] = item_num;
+						item2["after"] = Mathf.Max(item["after"].ToInt(), item2["after"].ToInt());
 						checkFalg = true;
 						break;
 					}

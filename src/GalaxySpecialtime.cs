@@ -36,8 +36,8 @@ public class GalaxySpecialtime : RecordBase<GalaxySpecialtime> {
 		}
 		var startCompareteDate = DateTime.Parse(String.Format("{0} {1}", now.ToString("yyyy/MM/dd"), startTime));
 		var endCompareteDate = DateTime.Parse(String.Format("{0} {1}", now.ToString("yyyy/MM/dd"), endTime));
-		startAtUnixTime = (long)Util.DateTimeToUnixTime(startCompareteDate);
-		endAtUnixTime = (long)Util.DateTimeToUnixTime(endCompareteDate);
+		startAtUnixTime = Util.DateTimeToUnixTime(startCompareteDate);
+		endAtUnixTime = Util.DateTimeToUnixTime(endCompareteDate);
 	}
 
 	public bool IsEnable() { return IsEnable((long) Util.CurrentTime());}
