@@ -16,7 +16,7 @@ public class AtlasChangeMissionChara : MonoBehaviour
 
 	static string AtlasPath(int characterId) {
 		// Groups ids in blocks of 1000 per atlas: 101 to 1099 give 1, 1100 to 2099 give 2.
-		var index = (int)((characterId / 100 - 1) / 10) + 1;
+		var index = (characterId / 100 - 1) / 10 + 1;
 		return string.Format ("Atlas/MissionChara/Mission_Chr{0}" , index);
 	}
 

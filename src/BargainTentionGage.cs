@@ -343,7 +343,7 @@ public class BargainTentionGage : MonoBehaviour
 		gageEnd = gageStart + moveGageValue;
 		// Rounds already held before the gain, so the count only rises as the animation crosses
 		// the marks.
-		gachaCount = (int) ( bargainPointBefore / gageParentPoint );
+		gachaCount = bargainPointBefore / gageParentPoint;
 		SetTentionGageColor(gachaCount);
 
 		stateMacine.SetState( State.MoveSlider );

@@ -1008,7 +1008,7 @@ public class BattleSceneController : UnityEngine.MonoBehaviour
         else if (progressDisplay == (int)LoadingNo.LoadingRunReady + 1)
         {
             if (!session.isServer && !runReady) {
-                session.SendPacket (new GameReadyPacket ((int)manager.myStatus.slot, playTime[manager.myStatus.slot - 1]));
+                session.SendPacket (new GameReadyPacket (manager.myStatus.slot, playTime[manager.myStatus.slot - 1]));
                 runReady = true;
             } else if(session.isServer && !runReady) {
                 OnGameReady (1, playTime[0]);

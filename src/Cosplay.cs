@@ -117,7 +117,7 @@ public class Cosplay : DialogBase
         {
             // Rows with effect_id 0 carry no effect and are left out, so such a card gets no entry
             // for that mode.
-            if ((int)cosEffect.effect_id == 0)
+            if (cosEffect.effect_id == 0)
             {
                 continue;
             }

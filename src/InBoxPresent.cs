@@ -122,7 +122,7 @@ public class InBoxPresent : InBoxBase
 			// redrawn so it can't be tapped again.
 			case FailedCode.PresentNotFound:
 				//データ重複したときPresentがなかったらDropしておく
-				GameData.presentData.DropPresent ((int)presentId);
+				GameData.presentData.DropPresent (presentId);
 				this.Drow ();
 				if(controller){
 					controller.SetPresentFeed ();
@@ -270,7 +270,7 @@ public class InBoxPresent : InBoxBase
 			}
 
 			//ユーザーデータにPresentがあったらPresentを削除
-			GameData.presentData.DropPresent((int)presentId);
+			GameData.presentData.DropPresent(presentId);
 
 			//プレゼントによるスクロール位置を調整
 			Transform targetTransForm = transform.Find ("BG/InnerBG/ScrollView");

@@ -278,7 +278,7 @@ public class ItemButton : MonoBehaviour {
 	{
 		itemObject.SetActive(false);
 		// Picks by the local player's distance rank, looked up by their slot.
-		ItemSet( ItemChoice( PlayersManager.instance.distanceRank[(int)PlayersManager.instance.myStatus.slot]));
+		ItemSet( ItemChoice( PlayersManager.instance.distanceRank[PlayersManager.instance.myStatus.slot]));
 		anime.Play("ItemButton@choice");
 
 		if (scene.gameModeType == (int)BattleSceneController.GameModeType.GamePlay) {
