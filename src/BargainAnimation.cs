@@ -264,7 +264,7 @@ public class BargainAnimation : DialogBase
     {
         gachaLanguageTexture = bundle.LoadAsset<Texture2D> (L10n.Get ("GachaAnimation_jp"));
         // gachaLanguageAtlas(GachaAnimation_jp)Atlas
-        GameObject atlasObject = (GameObject)Resources.Load <GameObject>("Atlas/L10n/Gacha/GachaAnimation_jp");
+        GameObject atlasObject = Resources.Load <GameObject>("Atlas/L10n/Gacha/GachaAnimation_jp");
         UIAtlas atlas = atlasObject.GetComponent<UIAtlas>();
         atlas.spriteMaterial.mainTexture = gachaLanguageTexture;
         atlas.MarkAsChanged();
@@ -288,7 +288,7 @@ public class BargainAnimation : DialogBase
         }
 
         // bargainAtlas(BargainAnimation)
-        GameObject atlasObject = (GameObject)Resources.Load <GameObject>("Atlas/L10n/Bargain/BargainDoor");
+        GameObject atlasObject = Resources.Load <GameObject>("Atlas/L10n/Bargain/BargainDoor");
         UIAtlas atlas = atlasObject.GetComponent<UIAtlas>();
         atlas.spriteMaterial.mainTexture = bargainDoorTexture;
         atlas.MarkAsChanged();

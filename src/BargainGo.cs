@@ -23,8 +23,8 @@ public class BargainGo : DialogBase {
         tentionGage.transform.localScale = new Vector3 (1f, 1f, 1f);
         tentionGage.GetComponent<BargainTentionGage> ().Draw (-1);
 
-        UILabel label1 = (UILabel)transform.FindChild ("BargainStart/text/label1").GetComponent<UILabel>();
-        UILabel label2 = (UILabel)transform.FindChild ("BargainStart/text/label2").GetComponent<UILabel>();
+        UILabel label1 = transform.FindChild ("BargainStart/text/label1").GetComponent<UILabel>();
+        UILabel label2 = transform.FindChild ("BargainStart/text/label2").GetComponent<UILabel>();
         label1.text = L10n.Get("みさえテンションがたまったよ！");
         label2.text = L10n.Get("[ffd800]カスカベバーゲン[-]で商品をゲットしよう！");
     }

@@ -161,13 +161,13 @@ public class SkillList : DialogBase
 		List<Dictionary<string, object>> userAdultEffects = GameData.userData.GetList (Api.Key.AdultCharacter);
 		this.listUserAdultEffect = userAdultEffects.FindAll(d => ObjectExtensions.ToInt(d["adult_id"]) == (int)this.adultBase.adult_id);
 		uiScrollObject = transform.FindChild ("BG/ScrollView").gameObject;
-		uiScrollView = transform.FindChild ("BG/ScrollView").GetComponent<UIScrollView>() as UIScrollView;
+		uiScrollView = transform.FindChild ("BG/ScrollView").GetComponent<UIScrollView>();
 		labelSkillAmount = transform.FindChild ("BG/Amount/Detail").GetComponent<UILabel>();
 		arrowPanel = transform.FindChild ("BG/ArrowPanel").gameObject;
 		GameObject arrowTop = arrowPanel.transform.FindChild("ArrowTop").gameObject;
 		GameObject arrowBottom = arrowPanel.transform.FindChild("ArrowBottom").gameObject;
-		uiSpriteArrowTop = arrowTop.GetComponent<UISprite>() as UISprite;
-		uiSpriteArrowBottom = arrowBottom.GetComponent<UISprite>() as UISprite;
+		uiSpriteArrowTop = arrowTop.GetComponent<UISprite>();
+		uiSpriteArrowBottom = arrowBottom.GetComponent<UISprite>();
 
 		// おうえんスキル所持数
 		labelSkillAmount.text = string.Format ("{0}/{1}"
