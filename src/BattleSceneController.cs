@@ -571,7 +571,7 @@ public class BattleSceneController : UnityEngine.MonoBehaviour
             var manager = PlayersManager.instance;
             int counter = 1; //プレイヤースロット計算用
             foreach(var peerID in manager.playersStatus.Keys) {
-                var status = (StatusInfo)manager.playersStatus[peerID];
+                var status = manager.playersStatus[peerID];
 
                 //切断済プレイヤーはスキップ
                 if(manager.disConnectedSlot.Contains(status.slot)) continue;

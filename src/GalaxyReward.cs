@@ -112,7 +112,7 @@ public class GalaxyReward : DialogBase {
 		{
 			var achieveAll = galaxyData.GetAchieveAllBest();
 
-			var rewards = achieveAll.Rewards() as List<Dictionary<string, string>>;
+			var rewards = achieveAll.Rewards();
 
 			labelGetted.text = string.Format("合計[ffd800]{0:#,0}pt[-]で\nゲット！", achieveAll.thresholdPoint);
 			foreach (GalaxyAchieveRewardsAll rewardsAll in rewards)

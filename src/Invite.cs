@@ -234,7 +234,7 @@ public class Invite : DialogBase
 			yield break;
 		}
 		
-		Dictionary<string, object> apiResult = (Dictionary<string, object>)req.apiResult;
+		Dictionary<string, object> apiResult = req.apiResult;
 		GameData.userData.SetFriendInfo(apiResult);
 		
 		MenuController mc = GameObject.Find("MenuController").GetComponent<MenuController>();

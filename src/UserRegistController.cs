@@ -230,7 +230,7 @@ public class UserRegistController : MonoBehaviour
 
 		if(req.error) {
 			if(req.errorType == RequestError.Type.ApiFailed) {
-				Api.FailedCode code = (Api.FailedCode)req.apiFailedCode;
+				Api.FailedCode code = req.apiFailedCode;
 				if(code==Api.FailedCode.NgWordReject) {
 					if(ngWordAlert) {
 						ngWordAlert.GetComponent<UILabel>().text = L10n.Get("※そのなまえはつかえないゾ！");
