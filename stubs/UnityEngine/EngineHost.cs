@@ -232,7 +232,7 @@ namespace UnityEngine
 		{
 			MethodInfo m = FindMethod(b.GetType(), name);
 			if (m == null) return null;
-			object r = null;
+			object r;
 			try { r = m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg }); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return null; }
 			IEnumerator e2 = r as IEnumerator;
