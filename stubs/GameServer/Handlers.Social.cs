@@ -122,7 +122,7 @@ namespace GameServer
 
 		int FriendCount(int userId)
 		{
-			return state.Friendships.Count(f => Convert.ToInt32(f["owner_user_id"]) == userId && Convert.ToInt32(f["status"]) == 3);
+			return state.Friendships.Count(f => Convert.ToInt32(f["owner_user_id"]) == userId && Convert.ToInt32(f["status"]) == (int)Friend.FriendStatus.Friend);
 		}
 
 		// 0, or why the two cannot become friends: OwnerFriendMax / SenderFriendMax
@@ -148,8 +148,8 @@ namespace GameServer
 				int other = Convert.ToInt32(id), detail = FriendRoom(player.UserId, other);
 				if (detail == 0 && Row(player.UserId, other) == null)
 				{
-					SetRow(player.UserId, other, 1);
-					SetRow(other, player.UserId, 2);
+					SetRow(player.UserId, other, (int)Friend.FriendStatus.Send);
+					SetRow(other, player.UserId, (int)Friend.FriendStatus.Receive);
 				}
 				details.Add(Reply("user_id", other, "detail", detail));
 			}
@@ -165,10 +165,10 @@ namespace GameServer
 				int other = Convert.ToInt32(id), detail = FriendRoom(player.UserId, other);
 				var row = Row(player.UserId, other);
 				if (Param("type") != "permission") DropRows(player.UserId, other);
-				else if (detail == 0 && row != null && Convert.ToInt32(row["status"]) == 2)
+				else if (detail == 0 && row != null && Convert.ToInt32(row["status"]) == (int)Friend.FriendStatus.Receive)
 				{
-					SetRow(player.UserId, other, 3);
-					SetRow(other, player.UserId, 3);
+					SetRow(player.UserId, other, (int)Friend.FriendStatus.Friend);
+					SetRow(other, player.UserId, (int)Friend.FriendStatus.Friend);
 				}
 				details.Add(Reply("user_id", other, "detail", detail));
 			}
@@ -193,7 +193,7 @@ namespace GameServer
 		bool SendTo(int to)
 		{
 			var row = Row(player.UserId, to);
-			if (row == null || Convert.ToInt32(row["status"]) != 3) return false;
+			if (row == null || Convert.ToInt32(row["status"]) != (int)Friend.FriendStatus.Friend) return false;
 			state.Give(state.PlayerByUserId(to), IntParam("id"), IntParam("num"), string.Format(Content("present_send_mes").ToString(), player.Data[Key.Nickname]));
 			row["send_open_at"] = Date(DateTime.UtcNow.AddSeconds(Convert.ToInt32(Content("present_send_interval"))));
 			return true;

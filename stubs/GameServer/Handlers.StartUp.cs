@@ -89,7 +89,7 @@ namespace GameServer
 			Func<int, List<Dictionary<string, object>>> rows = status => state.Friendships
 				.Where(f => Convert.ToInt32(f["owner_user_id"]) == player.UserId && Convert.ToInt32(f["status"]) == status)
 				.Select(FriendRecord).ToList();
-			return Reply(Api.Key.Friend, rows(3), Api.Key.Receive, rows(2), Api.Key.Send, rows(1), Api.Key.FriendMax, Content("friend_max"));
+			return Reply(Api.Key.Friend, rows((int)Friend.FriendStatus.Friend), Api.Key.Receive, rows((int)Friend.FriendStatus.Receive), Api.Key.Send, rows((int)Friend.FriendStatus.Send), Api.Key.FriendMax, Content("friend_max"));
 		}
 
 		Dictionary<string, object> FriendRecord(Dictionary<string, object> friendship)
