@@ -80,8 +80,8 @@ namespace GameServer
 			int every = Convert.ToInt32(bonus["every"]), battles = player.Int(Key.TotalBattle);
 			if (battles / every <= Int(player.Data, "battle_bonus_paid") / every) return;
 			player.Data["battle_bonus_paid"] = battles;
-			state.Give(player, 2001, Convert.ToInt32(bonus["gold_num"]), "Battle bonus");
-			state.Give(player, 3001, Convert.ToInt32(bonus["medal_num"]), "Battle bonus");
+			state.Give(player, (int)ItemType.Item.GoldBall, Convert.ToInt32(bonus["gold_num"]), "Battle bonus");
+			state.Give(player, (int)ItemType.Item.Medal, Convert.ToInt32(bonus["medal_num"]), "Battle bonus");
 			reply["battle_bonus"] = Reply("battle_count", battles, "battle_next", (battles / every + 1) * every, "gold_num", bonus["gold_num"], "medal_num", bonus["medal_num"]);
 		}
 

@@ -30,7 +30,7 @@ namespace GameServer
 			{
 				if (hp <= 0) return Reply("failed", 34101, Key.HP, hp, Key.LastHealTime, player.Data[Key.LastHealTime]);
 				SetHp(player, hp - 1);
-				foreach (var use in new[] { Tuple.Create("use_rocket", 4001), Tuple.Create("use_barrier", 4002) })
+				foreach (var use in new[] { Tuple.Create("use_rocket", (int)ItemType.Item.StartDash), Tuple.Create("use_barrier", (int)ItemType.Item.Barrier) })
 				{
 					if (Param(use.Item1) != "1") continue;
 					var held = Rows(Key.Item).Find(i => i["id"].ToString() == use.Item2.ToString() && Convert.ToInt32(i["num"]) > 0);

@@ -111,7 +111,7 @@ namespace GameServer
 				var card = Rows(Key.Card).Find(r => Convert.ToInt32(r["id"]) == itemId - 100000);
 				return card == null ? 0 : Convert.ToInt32(card["lv"]);
 			}
-			if (itemId == 3001) return player.Int(Key.Medal);
+			if (itemId == (int)ItemType.Item.Medal) return player.Int(Key.Medal);
 			var item = Rows(Key.Item).Find(r => Convert.ToInt32(r["id"]) == itemId);
 			return item == null ? 0 : Convert.ToInt32(item["num"]);
 		}

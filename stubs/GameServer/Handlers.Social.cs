@@ -27,10 +27,10 @@ namespace GameServer
 				var card = AddTo(p, Key.Card, Reply("id", itemId - 100000), num);
 				if (card["id"].ToString() == d[Key.EquipCardID].ToString()) d[Key.EquipCardLevel] = card["lv"];	// the equipped costume's level follows
 			}
-			else if (itemId == 1001) SetHp(p, Hp(p) + num);
-			else if (itemId == 2001 || itemId == 2002) { string coin = itemId == 2001 ? Key.CoinGive : Key.CoinPurchase; d[coin] = p.Int(coin) + num; d[Key.CoinSum] = p.Int(Key.CoinSum) + num; }
-			else if (itemId == 3001) d[Key.Medal] = p.Int(Key.Medal) + num;
-			else if (itemId == 8001) { d[Key.BargainPoint] = Int(d, Key.BargainPoint) + num; d[Key.BargainTotalPoint] = Int(d, Key.BargainTotalPoint) + num; }
+			else if (itemId == (int)ItemType.Item.Bag) SetHp(p, Hp(p) + num);
+			else if (itemId == (int)ItemType.Item.GoldBall || itemId == (int)ItemType.Item.GoldBallPresent) { string coin = itemId == (int)ItemType.Item.GoldBall ? Key.CoinGive : Key.CoinPurchase; d[coin] = p.Int(coin) + num; d[Key.CoinSum] = p.Int(Key.CoinSum) + num; }
+			else if (itemId == (int)ItemType.Item.Medal) d[Key.Medal] = p.Int(Key.Medal) + num;
+			else if (itemId == (int)ItemType.Item.Tension) { d[Key.BargainPoint] = Int(d, Key.BargainPoint) + num; d[Key.BargainTotalPoint] = Int(d, Key.BargainTotalPoint) + num; }
 			else AddTo(p, Key.Item, Reply("id", itemId), num);
 		}
 
@@ -72,7 +72,7 @@ namespace GameServer
 			var present = player.Presents.Find(r => r["id"].ToString() == Param("present_id"));
 			if (present == null) return Failed(Api.FailedCode.PresentNotFound);
 			int itemId = Convert.ToInt32(present["item_id"]), num = Convert.ToInt32(present["item_num"]);
-			if (itemId == 8001)
+			if (itemId == (int)ItemType.Item.Tension)
 			{
 				BargainState(new Dictionary<string, object>());	// a new day's total starts at 0
 				int room = state.MasterInt("bargain_setting", "daily_max_total_point") - Int(player.Data, Key.BargainTotalPoint);
@@ -356,9 +356,9 @@ namespace GameServer
 					.Select(l => Convert.ToInt32(l)).Where(l => l > player.Int(Key.Level)).DefaultIfEmpty(player.Int(Key.Level) + 1).Min(); break;
 				case "update_user_rank": player.Data[Key.Level] = value("level"); break;
 				case "recover_hp_full": SetHp(player, state.MaxHp); break;
-				case "hp_plus_1": Grant(player, 1001, 1); break;
-				case "add_medal_plus_10000": case "add_medal_plus_50000": Grant(player, 3001, value("medal")); break;
-				case "add_coin_give_plus_100": case "add_coin_give_plus_500": Grant(player, 2001, value("coin")); break;
+				case "hp_plus_1": Grant(player, (int)ItemType.Item.Bag, 1); break;
+				case "add_medal_plus_10000": case "add_medal_plus_50000": Grant(player, (int)ItemType.Item.Medal, value("medal")); break;
+				case "add_coin_give_plus_100": case "add_coin_give_plus_500": Grant(player, (int)ItemType.Item.GoldBall, value("coin")); break;
 				case "add_cosplay": Grant(player, 100000 + value("card_id"), 1); break;
 				case "update_league": player.Data["league"] = value("league"); break;
 				case "update_user_score": player.Data[Key.HiPoint] = value("score"); break;
