@@ -95,7 +95,7 @@ namespace GameServer
 			if (prize.Count > 0)
 			{
 				var card = (Dictionary<string, object>)prize[0];
-				reply[Key.MutateCardID] = player.Data[Key.MutateCardID] = Convert.ToInt32(card["item_id"]) - 100000;
+				reply[Key.MutateCardID] = player.Data[Key.MutateCardID] = Convert.ToInt32(card["item_id"]) - (int)PresentData.PresentTypeId.COSPLAY_BORDER;
 				reply[Key.MutateCardLevel] = player.Data[Key.MutateCardLevel] = card["after"];
 			}
 			reply["mutated_open"] = 1;

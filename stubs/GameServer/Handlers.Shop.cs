@@ -106,9 +106,9 @@ namespace GameServer
 		// a costume's level, else how many of the item the player holds
 		int Held(int itemId)
 		{
-			if (itemId > 100000 && itemId < 200000)
+			if (itemId > (int)PresentData.PresentTypeId.COSPLAY_BORDER && itemId < (int)PresentData.PresentTypeId.SUPPORTER_BORDER)
 			{
-				var card = Rows(Key.Card).Find(r => Convert.ToInt32(r["id"]) == itemId - 100000);
+				var card = Rows(Key.Card).Find(r => Convert.ToInt32(r["id"]) == itemId - (int)PresentData.PresentTypeId.COSPLAY_BORDER);
 				return card == null ? 0 : Convert.ToInt32(card["lv"]);
 			}
 			if (itemId == (int)ItemType.Item.Medal) return player.Int(Key.Medal);

@@ -20,11 +20,11 @@ namespace GameServer
 		void Grant(Player p, int itemId, int num)
 		{
 			var d = p.Data;
-			if (itemId > 300000) AddTo(p, Key.AdultCharacter, Reply("adult_id", (itemId - 300000) / 1000 * 1000, "item_id", (itemId - 300000) % 1000), num);
-			else if (itemId > 200000) GainSupporter((itemId - 200000).ToString(), p);
-			else if (itemId > 100000)
+			if (itemId > (int)PresentData.PresentTypeId.ADULT_BORDER) AddTo(p, Key.AdultCharacter, Reply("adult_id", (itemId - (int)PresentData.PresentTypeId.ADULT_BORDER) / 1000 * 1000, "item_id", (itemId - (int)PresentData.PresentTypeId.ADULT_BORDER) % 1000), num);
+			else if (itemId > (int)PresentData.PresentTypeId.SUPPORTER_BORDER) GainSupporter((itemId - (int)PresentData.PresentTypeId.SUPPORTER_BORDER).ToString(), p);
+			else if (itemId > (int)PresentData.PresentTypeId.COSPLAY_BORDER)
 			{
-				var card = AddTo(p, Key.Card, Reply("id", itemId - 100000), num);
+				var card = AddTo(p, Key.Card, Reply("id", itemId - (int)PresentData.PresentTypeId.COSPLAY_BORDER), num);
 				if (card["id"].ToString() == d[Key.EquipCardID].ToString()) d[Key.EquipCardLevel] = card["lv"];	// the equipped costume's level follows
 			}
 			else if (itemId == (int)ItemType.Item.Bag) SetHp(p, Hp(p) + num);
@@ -359,7 +359,7 @@ namespace GameServer
 				case "hp_plus_1": Grant(player, (int)ItemType.Item.Bag, 1); break;
 				case "add_medal_plus_10000": case "add_medal_plus_50000": Grant(player, (int)ItemType.Item.Medal, value("medal")); break;
 				case "add_coin_give_plus_100": case "add_coin_give_plus_500": Grant(player, (int)ItemType.Item.GoldBall, value("coin")); break;
-				case "add_cosplay": Grant(player, 100000 + value("card_id"), 1); break;
+				case "add_cosplay": Grant(player, (int)PresentData.PresentTypeId.COSPLAY_BORDER + value("card_id"), 1); break;
 				case "update_league": player.Data["league"] = value("league"); break;
 				case "update_user_score": player.Data[Key.HiPoint] = value("score"); break;
 				case "update_bargain_point": player.Data[Key.BargainPoint] = value("point"); break;
