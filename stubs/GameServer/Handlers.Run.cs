@@ -48,7 +48,7 @@ namespace GameServer
 			if (GalaxyOpen())
 			{
 				var galaxy = (Dictionary<string, object>)Content("galaxy");
-				mission = Reply(Key.MissionTypeId, 520, Key.Rank, 1, Key.Threshold, galaxy["ufo_point_cap"]);
+				mission = Reply(Key.MissionTypeId, (int)RunSceneController.MissionType.UFO, Key.Rank, 1, Key.Threshold, galaxy["ufo_point_cap"]);
 				foreach (string k in new[] { "ufo_point_cap", "ufo_point_plus_run", "ufo_point_plus_mutate" }) reply[k] = galaxy[k];
 			}
 			if (mission != null)
@@ -151,8 +151,8 @@ namespace GameServer
 		// the count of a mission type in ScoreRegister's form: the form's field of that type
 		long MissionCount(int type)
 		{
-			var fields = new Dictionary<int, string> { { 10, "point" }, { 20, "distance" }, { 30, "mission_sweets_all" }, { 100, "mission_enemy_all" },
-				{ 130, "mission_double_jump" }, { 140, "mission_jump" }, { 250, "mission_glide" }, { 270, "mission_spin_score" }, { 280, "mission_fire_mode" } };
+			var fields = new Dictionary<int, string> { { (int)RunSceneController.MissionType.Score, "point" }, { (int)RunSceneController.MissionType.Distance, "distance" }, { (int)RunSceneController.MissionType.SweetsAll, "mission_sweets_all" }, { (int)RunSceneController.MissionType.EnemyAll, "mission_enemy_all" },
+				{ (int)RunSceneController.MissionType.DoubleJump, "mission_double_jump" }, { (int)RunSceneController.MissionType.Jump, "mission_jump" }, { (int)RunSceneController.MissionType.Glide, "mission_glide" }, { (int)RunSceneController.MissionType.SpinScore, "mission_spin_score" }, { (int)RunSceneController.MissionType.FireMode, "mission_fire_mode" } };
 			string field;
 			return fields.TryGetValue(type, out field) && Param(field) != null ? long.Parse(Param(field)) : 0;
 		}
