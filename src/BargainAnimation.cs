@@ -176,7 +176,7 @@ public class BargainAnimation : DialogBase
 
         // One result above R is enough to mark the whole draw as rare.
         foreach (System.Collections.Generic.Dictionary<string,object> tmp in gachaResult) {
-            int rare = (int)Int32.Parse (tmp ["rare"].ToString ());
+            int rare = Int32.Parse (tmp ["rare"].ToString ());
             if (rare > (int)GachaResultRare.R && !grade_rare) {
                 grade_rare = true;
             }
@@ -242,7 +242,7 @@ public class BargainAnimation : DialogBase
         yield return null;
 
         foreach (System.Collections.Generic.Dictionary<string,object> tmp in gachaResult) {
-            int rare = (int)Int32.Parse (tmp ["rare"].ToString ());
+            int rare = Int32.Parse (tmp ["rare"].ToString ());
             if (rare > (int)GachaResultRare.R && !grade_rare)
             {
                 grade_rare = true;
@@ -264,7 +264,7 @@ public class BargainAnimation : DialogBase
     {
         gachaLanguageTexture = bundle.LoadAsset<Texture2D> (L10n.Get ("GachaAnimation_jp"));
         // gachaLanguageAtlas(GachaAnimation_jp)Atlas
-        GameObject atlasObject = (GameObject)Resources.Load <GameObject>("Atlas/L10n/Gacha/GachaAnimation_jp");
+        GameObject atlasObject = Resources.Load <GameObject>("Atlas/L10n/Gacha/GachaAnimation_jp");
         UIAtlas atlas = atlasObject.GetComponent<UIAtlas>();
         atlas.spriteMaterial.mainTexture = gachaLanguageTexture;
         atlas.MarkAsChanged();
@@ -288,7 +288,7 @@ public class BargainAnimation : DialogBase
         }
 
         // bargainAtlas(BargainAnimation)
-        GameObject atlasObject = (GameObject)Resources.Load <GameObject>("Atlas/L10n/Bargain/BargainDoor");
+        GameObject atlasObject = Resources.Load <GameObject>("Atlas/L10n/Bargain/BargainDoor");
         UIAtlas atlas = atlasObject.GetComponent<UIAtlas>();
         atlas.spriteMaterial.mainTexture = bargainDoorTexture;
         atlas.MarkAsChanged();

@@ -106,12 +106,12 @@ namespace GameServer
 		// a costume's level, else how many of the item the player holds
 		int Held(int itemId)
 		{
-			if (itemId > 100000 && itemId < 200000)
+			if (itemId > (int)PresentData.PresentTypeId.COSPLAY_BORDER && itemId < (int)PresentData.PresentTypeId.SUPPORTER_BORDER)
 			{
-				var card = Rows(Key.Card).Find(r => Convert.ToInt32(r["id"]) == itemId - 100000);
+				var card = Rows(Key.Card).Find(r => Convert.ToInt32(r["id"]) == itemId - (int)PresentData.PresentTypeId.COSPLAY_BORDER);
 				return card == null ? 0 : Convert.ToInt32(card["lv"]);
 			}
-			if (itemId == 3001) return player.Int(Key.Medal);
+			if (itemId == (int)ItemType.Item.Medal) return player.Int(Key.Medal);
 			var item = Rows(Key.Item).Find(r => Convert.ToInt32(r["id"]) == itemId);
 			return item == null ? 0 : Convert.ToInt32(item["num"]);
 		}

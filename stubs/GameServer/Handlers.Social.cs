@@ -20,17 +20,17 @@ namespace GameServer
 		void Grant(Player p, int itemId, int num)
 		{
 			var d = p.Data;
-			if (itemId > 300000) AddTo(p, Key.AdultCharacter, Reply("adult_id", (itemId - 300000) / 1000 * 1000, "item_id", (itemId - 300000) % 1000), num);
-			else if (itemId > 200000) GainSupporter((itemId - 200000).ToString(), p);
-			else if (itemId > 100000)
+			if (itemId > (int)PresentData.PresentTypeId.ADULT_BORDER) AddTo(p, Key.AdultCharacter, Reply("adult_id", (itemId - (int)PresentData.PresentTypeId.ADULT_BORDER) / 1000 * 1000, "item_id", (itemId - (int)PresentData.PresentTypeId.ADULT_BORDER) % 1000), num);
+			else if (itemId > (int)PresentData.PresentTypeId.SUPPORTER_BORDER) GainSupporter((itemId - (int)PresentData.PresentTypeId.SUPPORTER_BORDER).ToString(), p);
+			else if (itemId > (int)PresentData.PresentTypeId.COSPLAY_BORDER)
 			{
-				var card = AddTo(p, Key.Card, Reply("id", itemId - 100000), num);
+				var card = AddTo(p, Key.Card, Reply("id", itemId - (int)PresentData.PresentTypeId.COSPLAY_BORDER), num);
 				if (card["id"].ToString() == d[Key.EquipCardID].ToString()) d[Key.EquipCardLevel] = card["lv"];	// the equipped costume's level follows
 			}
-			else if (itemId == 1001) SetHp(p, Hp(p) + num);
-			else if (itemId == 2001 || itemId == 2002) { string coin = itemId == 2001 ? Key.CoinGive : Key.CoinPurchase; d[coin] = p.Int(coin) + num; d[Key.CoinSum] = p.Int(Key.CoinSum) + num; }
-			else if (itemId == 3001) d[Key.Medal] = p.Int(Key.Medal) + num;
-			else if (itemId == 8001) { d[Key.BargainPoint] = Int(d, Key.BargainPoint) + num; d[Key.BargainTotalPoint] = Int(d, Key.BargainTotalPoint) + num; }
+			else if (itemId == (int)ItemType.Item.Bag) SetHp(p, Hp(p) + num);
+			else if (itemId == (int)ItemType.Item.GoldBall || itemId == (int)ItemType.Item.GoldBallPresent) { string coin = itemId == (int)ItemType.Item.GoldBall ? Key.CoinGive : Key.CoinPurchase; d[coin] = p.Int(coin) + num; d[Key.CoinSum] = p.Int(Key.CoinSum) + num; }
+			else if (itemId == (int)ItemType.Item.Medal) d[Key.Medal] = p.Int(Key.Medal) + num;
+			else if (itemId == (int)ItemType.Item.Tension) { d[Key.BargainPoint] = Int(d, Key.BargainPoint) + num; d[Key.BargainTotalPoint] = Int(d, Key.BargainTotalPoint) + num; }
 			else AddTo(p, Key.Item, Reply("id", itemId), num);
 		}
 
@@ -72,7 +72,7 @@ namespace GameServer
 			var present = player.Presents.Find(r => r["id"].ToString() == Param("present_id"));
 			if (present == null) return Failed(Api.FailedCode.PresentNotFound);
 			int itemId = Convert.ToInt32(present["item_id"]), num = Convert.ToInt32(present["item_num"]);
-			if (itemId == 8001)
+			if (itemId == (int)ItemType.Item.Tension)
 			{
 				BargainState(new Dictionary<string, object>());	// a new day's total starts at 0
 				int room = state.MasterInt("bargain_setting", "daily_max_total_point") - Int(player.Data, Key.BargainTotalPoint);
@@ -122,7 +122,7 @@ namespace GameServer
 
 		int FriendCount(int userId)
 		{
-			return state.Friendships.Count(f => Convert.ToInt32(f["owner_user_id"]) == userId && Convert.ToInt32(f["status"]) == 3);
+			return state.Friendships.Count(f => Convert.ToInt32(f["owner_user_id"]) == userId && Convert.ToInt32(f["status"]) == (int)Friend.FriendStatus.Friend);
 		}
 
 		// 0, or why the two cannot become friends: OwnerFriendMax / SenderFriendMax
@@ -148,8 +148,8 @@ namespace GameServer
 				int other = Convert.ToInt32(id), detail = FriendRoom(player.UserId, other);
 				if (detail == 0 && Row(player.UserId, other) == null)
 				{
-					SetRow(player.UserId, other, 1);
-					SetRow(other, player.UserId, 2);
+					SetRow(player.UserId, other, (int)Friend.FriendStatus.Send);
+					SetRow(other, player.UserId, (int)Friend.FriendStatus.Receive);
 				}
 				details.Add(Reply("user_id", other, "detail", detail));
 			}
@@ -165,10 +165,10 @@ namespace GameServer
 				int other = Convert.ToInt32(id), detail = FriendRoom(player.UserId, other);
 				var row = Row(player.UserId, other);
 				if (Param("type") != "permission") DropRows(player.UserId, other);
-				else if (detail == 0 && row != null && Convert.ToInt32(row["status"]) == 2)
+				else if (detail == 0 && row != null && Convert.ToInt32(row["status"]) == (int)Friend.FriendStatus.Receive)
 				{
-					SetRow(player.UserId, other, 3);
-					SetRow(other, player.UserId, 3);
+					SetRow(player.UserId, other, (int)Friend.FriendStatus.Friend);
+					SetRow(other, player.UserId, (int)Friend.FriendStatus.Friend);
 				}
 				details.Add(Reply("user_id", other, "detail", detail));
 			}
@@ -193,7 +193,7 @@ namespace GameServer
 		bool SendTo(int to)
 		{
 			var row = Row(player.UserId, to);
-			if (row == null || Convert.ToInt32(row["status"]) != 3) return false;
+			if (row == null || Convert.ToInt32(row["status"]) != (int)Friend.FriendStatus.Friend) return false;
 			state.Give(state.PlayerByUserId(to), IntParam("id"), IntParam("num"), string.Format(Content("present_send_mes").ToString(), player.Data[Key.Nickname]));
 			row["send_open_at"] = Date(DateTime.UtcNow.AddSeconds(Convert.ToInt32(Content("present_send_interval"))));
 			return true;
@@ -356,10 +356,10 @@ namespace GameServer
 					.Select(l => Convert.ToInt32(l)).Where(l => l > player.Int(Key.Level)).DefaultIfEmpty(player.Int(Key.Level) + 1).Min(); break;
 				case "update_user_rank": player.Data[Key.Level] = value("level"); break;
 				case "recover_hp_full": SetHp(player, state.MaxHp); break;
-				case "hp_plus_1": Grant(player, 1001, 1); break;
-				case "add_medal_plus_10000": case "add_medal_plus_50000": Grant(player, 3001, value("medal")); break;
-				case "add_coin_give_plus_100": case "add_coin_give_plus_500": Grant(player, 2001, value("coin")); break;
-				case "add_cosplay": Grant(player, 100000 + value("card_id"), 1); break;
+				case "hp_plus_1": Grant(player, (int)ItemType.Item.Bag, 1); break;
+				case "add_medal_plus_10000": case "add_medal_plus_50000": Grant(player, (int)ItemType.Item.Medal, value("medal")); break;
+				case "add_coin_give_plus_100": case "add_coin_give_plus_500": Grant(player, (int)ItemType.Item.GoldBall, value("coin")); break;
+				case "add_cosplay": Grant(player, (int)PresentData.PresentTypeId.COSPLAY_BORDER + value("card_id"), 1); break;
 				case "update_league": player.Data["league"] = value("league"); break;
 				case "update_user_score": player.Data[Key.HiPoint] = value("score"); break;
 				case "update_bargain_point": player.Data[Key.BargainPoint] = value("point"); break;
