@@ -60,12 +60,10 @@ public class BargainConfirm
     private void ViewPointShortage ()
     {
         GameObject shortage = transform.FindChild ("Shortage").gameObject;
-        // Variable names are swapped against the child names: button4 holds "button3" and closes,
-        // and button3 holds "button4" and goes to the draw shop.
-        GameObject button4 = shortage.transform.FindChild("button3").gameObject;
-        GameObject button3 = shortage.transform.FindChild("button4").gameObject;
-        UIEventListener.Get(button4).onClick = CloseAndReload;
-        UIEventListener.Get(button3).onClick = CloseAndGacha;
+        GameObject closeButton = shortage.transform.FindChild("button3").gameObject;
+        GameObject gachaButton = shortage.transform.FindChild("button4").gameObject;
+        UIEventListener.Get(closeButton).onClick = CloseAndReload;
+        UIEventListener.Get(gachaButton).onClick = CloseAndGacha;
         UILabel string3 = shortage.transform.FindChild("string3").GetComponent<UILabel>();
         UILabel string4 = shortage.transform.FindChild("string4").GetComponent<UILabel>();
         int userPoint = GameData.userData.GetInt(Api.Key.BargainPoint);
