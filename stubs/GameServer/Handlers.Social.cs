@@ -28,7 +28,7 @@ namespace GameServer
 				if (card["id"].ToString() == d[Key.EquipCardID].ToString()) d[Key.EquipCardLevel] = card["lv"];	// the equipped costume's level follows
 			}
 			else if (itemId == (int)ItemType.Item.Bag) SetHp(p, Hp(p) + num);
-			else if (itemId == (int)ItemType.Item.GoldBall || itemId == (int)ItemType.Item.GoldBallPresent) { string coin = itemId == (int)ItemType.Item.GoldBall ? Key.CoinGive : Key.CoinPurchase; d[coin] = p.Int(coin) + num; d[Key.CoinSum] = p.Int(Key.CoinSum) + num; }
+			else if (itemId == (int)PresentData.PresentTypeId.GOLD_GIVE || itemId == (int)PresentData.PresentTypeId.GOLD_BUY) { string coin = itemId == (int)PresentData.PresentTypeId.GOLD_GIVE ? Key.CoinGive : Key.CoinPurchase; d[coin] = p.Int(coin) + num; d[Key.CoinSum] = p.Int(Key.CoinSum) + num; }
 			else if (itemId == (int)ItemType.Item.Medal) d[Key.Medal] = p.Int(Key.Medal) + num;
 			else if (itemId == (int)ItemType.Item.Tension) { d[Key.BargainPoint] = Int(d, Key.BargainPoint) + num; d[Key.BargainTotalPoint] = Int(d, Key.BargainTotalPoint) + num; }
 			else AddTo(p, Key.Item, Reply("id", itemId), num);
