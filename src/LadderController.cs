@@ -112,9 +112,6 @@ public class LadderController : MonoBehaviourExtends {
 	/// データのリフレッシュ中
 	/// </summary>
 	void RefreshUpdate() {
-		LadderController.scene = LadderController.scene ?? RefCache.Get<RunSceneController>("RunSceneController");
-		LadderController.player = LadderController.player ?? RefCache.Get<PlayerController>("PlayerController");
-		LadderController.runCamera = LadderController.runCamera ?? RefCache.Get<CameraController>("CameraController");
 		// 復活直後は、プレイヤーの参照をもう一度取る
 		if(!this.refreshed && LadderController.scene != null && LadderController.scene.resurrected) {
 			LadderController.player = RefCache.Get<PlayerController>("PlayerController");
@@ -123,6 +120,7 @@ public class LadderController : MonoBehaviourExtends {
 		}
 
 		if(LadderController.scene == null || LadderController.player == null || LadderController.runCamera == null) {
+			this.stateMachine.SetState(State.Construct);
 			return;
 		}
 		this.stateMachine.SetState(State.Initialize);
@@ -147,10 +145,8 @@ public class LadderController : MonoBehaviourExtends {
 	/// 有効化判定待ち
 	/// </summary>
 	void ReadyUpdate() {
-		LadderController.scene = LadderController.scene ?? RefCache.Get<RunSceneController>("RunSceneController");
-		LadderController.player = LadderController.player ?? RefCache.Get<PlayerController>("PlayerController");
-		LadderController.runCamera = LadderController.runCamera ?? RefCache.Get<CameraController>("CameraController");
 		if(LadderController.scene == null || LadderController.player == null || LadderController.runCamera == null) {
+			this.stateMachine.SetState(State.Construct);
 			return;
 		}
 

@@ -138,9 +138,8 @@ public class SensorController : MonoBehaviourExtends {
 	/// 生成時初期化中
 	/// </summary>
 	void InitializeUpdate() {
-		SensorController.runCamera = SensorController.runCamera ?? RefCache.Get<CameraController>("CameraController");
-		SensorController.scene = SensorController.scene ?? RefCache.Get<RunSceneController>("RunSceneController");
 		if(SensorController.runCamera == null || SensorController.scene == null) {
+			this.stateMachine.SetState(State.Construct);
 			return;
 		}
 
