@@ -125,10 +125,7 @@ public class RequestController : MonoBehaviour
     void OnDestroy()
     {
         // 重複制御フラグを立てたまま破棄されたら解除する
-        if (ownsApiRequest)
-        {
-            aliveApiRequest = false;
-        }
+        ReleaseApiRequest();
         if (sendParams != null)
         {
             sendParams.Clear();
@@ -197,11 +194,7 @@ public class RequestController : MonoBehaviour
             yield return new WaitForSeconds(0.5f);
             retryCount++;
             retryFlg = false;
-            if (ownsApiRequest)
-            {
-                aliveApiRequest = false;
-                ownsApiRequest = false;
-            }
+            ReleaseApiRequest();
         }
 		
         yield return !retry;
@@ -227,12 +220,20 @@ public class RequestController : MonoBehaviour
             while (!(bool)agent.Current);
 
             agent = null;
-            if (ownsApiRequest)
-            {
-                aliveApiRequest = false;
-                ownsApiRequest = false;
-            }
+            ReleaseApiRequest();
             finished = true;
+        }
+    }
+
+    /// <summary>
+    /// このインスタンスが立てた重複制御フラグだけを下ろす
+    /// </summary>
+    void ReleaseApiRequest()
+    {
+        if (ownsApiRequest)
+        {
+            aliveApiRequest = false;
+            ownsApiRequest = false;
         }
     }
 
