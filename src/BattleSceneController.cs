@@ -864,12 +864,12 @@ public class BattleSceneController : UnityEngine.MonoBehaviour
             UnityEngine.GameObject playerGaugeObj = null;
 			if(UnityEngine.GameObject.Find(string.Format("playerGauge_{0}p", i))){
 	            playerGaugeObj = UnityEngine.GameObject.Find(string.Format("playerGauge_{0}p", i));
+				RefCache.Set (string.Format ("playerGauge_{0}p", i), playerGaugeObj);
             
                 //名前
     	        UnityEngine.GameObject nameObj = UnityEngine.GameObject.Find(string.Concat("name", i, "p"));
 			   
 	            if (!playerGaugeObj || !nameObj) {
-                    RefCache.Set (string.Format ("playerGauge_{0}p", i), playerGaugeObj);
                     mileageForMarker.Add(0);
                     submileageForMarker.Add(0);
                     continue;
@@ -881,7 +881,6 @@ public class BattleSceneController : UnityEngine.MonoBehaviour
 				var playerStatus = manager.playersStatus.Values.FirstOrDefault (s => s.slot == i);
 
 				if (playerStatus == null) {
-					RefCache.Set (string.Format ("playerGauge_{0}p", i), playerGaugeObj);
 					mileageForMarker.Add(0);
 					submileageForMarker.Add(0);
 					continue;
@@ -894,8 +893,6 @@ public class BattleSceneController : UnityEngine.MonoBehaviour
 					playerMissionGauge.myPlayer = true;
 				}
 				playerMissionGauge.Init();
-
-				RefCache.Set (string.Format ("playerGauge_{0}p", i), playerGaugeObj);
 
 				// 位置を設定する
 				nameObj.transform.localPosition = new UnityEngine.Vector3 (-600f + (1180f / (players+1) * i), nameObj.transform.localPosition.y, 1);
