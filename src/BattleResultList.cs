@@ -53,7 +53,7 @@ public class BattleResultList : MonoBehaviour {
 		// For example, slot 1 gives "ico_1p".
 		this.playerNum.spriteName = string.Format("ico_{0}p", slot.ToString());
 		
-		if(peerId.Equals("peerID")) {
+		if(peerId.Equals(playersManager.session.serverPeer.peerID)) {
 			this.userType.spriteName = string.Format("ico_leader_jp");
 		} else {
 			this.userType.spriteName = string.Format("ico_runner_jp");
@@ -84,7 +84,7 @@ public class BattleResultList : MonoBehaviour {
 		
 		this.playerNum.spriteName = string.Format("ico_{0}p", slot.ToString());
 		
-		if(peerId.Equals("peerID")) {
+		if(peerId.Equals(playersManager.session.serverPeer.peerID)) {
 			this.userType.spriteName = string.Format("ico_leader_jp");
 		} else {
 			this.userType.spriteName = string.Format("ico_runner_jp");

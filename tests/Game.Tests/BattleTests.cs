@@ -134,6 +134,8 @@ public class BattleTests
 			Assert.Greater(manager.playerControllers.Values.First(p => p.slot == 2).transform.position.x, 10, "the runner's moves reach the host");
 			Assert.Greater(manager.missionCounts[2], 0);
 			StringAssert.IsMatch(@"^\d+ m$", Player.Find(Result + "/PlayersRanking0/missionCount").GetComponent<UILabel>().text, "the distance in the unit of the mission's unit type");
+			foreach (var row in new[] { Player.Find(Result + "/PlayersRanking0"), Player.Find(Result + "/PlayersRanking1") })
+				Assert.AreEqual(row.transform.FindChild("userName").GetComponent<UILabel>().text == "Kaza" ? "ico_leader_jp" : "ico_runner_jp", row.transform.FindChild("userType").GetComponent<UISprite>().spriteName, "the host leads");
 			Do("tap " + Result + "/ButtonClose");
 			StringAssert.Contains("userName [UILabel \"Kaza\"]", RunnerShows(Result, @"^  ButtonClose \["), "the host in the runner's ranking");
 			Say("tap " + Result + "/ButtonClose");
