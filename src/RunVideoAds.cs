@@ -172,9 +172,12 @@ public class RunVideoAds : MonoBehaviour
 		if (!VideoAdsManager.IsAvailable (selectAdType, VideoAdsManager.Zone.Run)) {
 			return;
 		}
-		VideoAdsManager.ShowAds (selectAdType, VideoAdsManager.Zone.Run);
 		// 再生終了後に報酬のAPIを呼ぶ
-		StartCoroutine ("RunVideoRewardGet", selectAdType);
+		VideoAdsManager.ShowAds (selectAdType, VideoAdsManager.Zone.Run, (adType, result) => {
+			if (result == VideoAdsManager.ShowResult.Finished) {
+				StartCoroutine ("RunVideoRewardGet", adType);
+			}
+		});
 	}
 
 	/// <summary>
