@@ -72,8 +72,8 @@ public class EaseTween {
         // Once the cycle time passes, every step is reset and selection starts again from the
         // first step of each kind.
         if (nowTime>=loopTime) {
-            // With a nonzero count, nowCount rises twice per restarted cycle, so a count of 4
-            // gives two restarts before it stops.
+            // nowCount counts the finished cycles; with a nonzero count the tween stops after that
+            // many.
             nowCount++;
 
             if (loopCount==0) {
@@ -86,7 +86,6 @@ public class EaseTween {
                     // every later frame comes back to this branch.
                     masterBool = true; 
                 } else { 
-                    nowCount++;
                     easeReset();
                     easeSelect();
                 }
