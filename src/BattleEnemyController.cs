@@ -255,6 +255,8 @@ public class BattleEnemyController : MonoBehaviour
 					// Pushes the player back down after hitting the enemy from below.
 					velocity.y = -8;
 					other.gameObject.GetComponent<Rigidbody2D>().velocity = velocity;
+					this.hittedSlot.Remove(player.slot);
+					return ;
 				}
 				else if(playerFlying)
 				{

@@ -313,7 +313,7 @@ public class EnemyController : MonoBehaviourExtends
 
 	/// <summary>
 	/// Called on both trigger enter and stay, but it clears hitAction at the end, so each enemy
-	/// resolves at most one contact per Run.
+	/// is defeated at most once per Run.
 	/// </summary>
 	protected virtual void HitOtherObject(Collider2D other)
 	{
@@ -381,6 +381,7 @@ public class EnemyController : MonoBehaviourExtends
 				playerVelocity.y = -8.0f;
 
 				player.GetComponent<Rigidbody2D> ().velocity = playerVelocity;
+				return;
 			// 踏まれた場合
 			} else if (feet) {
 				player.Hop(hoppingForce);
@@ -388,8 +389,8 @@ public class EnemyController : MonoBehaviourExtends
 			}
 		}
 		
-		// From here on the enemy is defeated even after a head-butt bounce, so it awards score,
-		// growth points and a possible drop in every branch that reaches this line.
+		// From here on the enemy is defeated, so it awards score, growth points and a possible drop
+		// in every branch that reaches this line.
 		scene.AddScore(scorePoint, string.Format("{0}(Enemy)", ToString()), enemyType);
 		scene.AddFirePoint(firePoint);
 		DropItem();
